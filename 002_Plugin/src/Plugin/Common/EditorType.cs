@@ -1,0 +1,9 @@
+namespace Plugin.Common
+{
+    public enum EditorType
+    {
+        None,
+        Generic,
+        Application
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+
+namespace Plugin.Common.Interfaces
+{
+    public interface IModuleAttribute
+    {
+        String ModuleName { get; }
+    }
+}

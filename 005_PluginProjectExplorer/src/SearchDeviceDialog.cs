@@ -1,0 +1,206 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.Drawing;
+using System.Windows.Forms;
+using Plugin.Common;
+using Plugin.Common.Localization;
+
+using Plugin.Common.Interfaces;
+
+namespace Plugin.ProjectExplorer
+{
+    /// <summary>
+    /// Search Device Dialog
+    /// </summary>
+    public partial class SearchDeviceDialog : Form
+    {
+        String Plugin = ProjectExplorerCommandFacade.Plugin;
+
+        private DataTable tableDevice;
+
+        public SearchDeviceDialog()
+        {
+            InitializeComponent();
+            this.tableDevice = new DataTable();
+            this.tableDevice.Columns.Add(new DataColumn("Name", typeof(System.String)));
+            this.tableDevice.Columns.Add(new DataColumn("ModelName", typeof(System.String)));
+            this.tableDevice.Columns.Add(new DataColumn("IpAddress", typeof(System.String)));
+            this.tableDevice.Columns.Add(new DataColumn("Application", typeof(System.String)));
+            this.tableDevice.Columns.Add(new DataColumn("ApplicationVersion", typeof(System.String)));
+            this.tableDevice.Columns.Add(new DataColumn("UniqueDeviceName", typeof(System.String)));
+            this.tableDevice.Columns.Add(new DataColumn("Type", typeof(System.String)));
+            this.tableDevice.Columns.Add(new DataColumn("ManuafacturerName", typeof(System.String)));
+            this.tableDevice.Columns.Add(new DataColumn("ManuafacturerURL", typeof(System.String)));
+            this.tableDevice.Columns.Add(new DataColumn("SerialNumber", typeof(System.String)));
+
+            this.dataGridViewDevice.AutoGenerateColumns = false;
+            this.bindingSourcedDevice.DataSource = this.tableDevice;
+            this.dataGridViewDevice.DataSource = this.bindingSourcedDevice;
+            this.dataGridViewDevice.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCellsExceptHeader);
+            
+            DataGridViewColumn colName3 = new DataGridViewTextBoxColumn();
+            colName3.ReadOnly = true;
+            colName3.DataPropertyName = "Name";
+            colName3.HeaderText = this.Plugin.Localize("LAB_NAME");
+            this.dataGridViewDevice.Columns.Add(colName3);
+
+            DataGridViewColumn colName0 = new DataGridViewTextBoxColumn();
+            colName0.ReadOnly = true;
+            colName0.DataPropertyName = "ModelName";
+            colName0.HeaderText = this.Plugin.Localize("LAB_MODEL_NAME");
+            this.dataGridViewDevice.Columns.Add(colName0);
+
+            DataGridViewColumn colName1 = new DataGridViewTextBoxColumn();
+            colName1.ReadOnly = true;
+            colName1.DataPropertyName = "IpAddress";
+            colName1.HeaderText = this.Plugin.Localize("LAB_IPADR");
+            this.dataGridViewDevice.Columns.Add(colName1);
+
+            DataGridViewColumn colName2 = new DataGridViewTextBoxColumn();
+            colName2.ReadOnly = true;
+            colName2.DataPropertyName = "Application";
+            colName2.HeaderText = this.Plugin.Localize("LAB_APPLICATION");
+            this.dataGridViewDevice.Columns.Add(colName2);
+
+            DataGridViewColumn colName5 = new DataGridViewTextBoxColumn();
+            colName5.ReadOnly = true;
+            colName5.DataPropertyName = "ApplicationVersion";
+            colName5.HeaderText = this.Plugin.Localize("LAB_VERSION");
+            this.dataGridViewDevice.Columns.Add(colName5);
+
+            DataGridViewColumn colName10 = new DataGridViewTextBoxColumn();
+            colName10.ReadOnly = true;
+            colName10.Visible = false;
+            colName10.DataPropertyName = "UniqueDeviceName";
+            colName10.HeaderText = this.Plugin.Localize("LAB_UNIQUE_DEVICE_NAME");
+            this.dataGridViewDevice.Columns.Add(colName10);
+
+            DataGridViewColumn colName13 = new DataGridViewTextBoxColumn();
+            colName13.ReadOnly = true;
+            colName13.Visible = false;
+            colName13.DataPropertyName = "Type";
+            colName13.HeaderText = this.Plugin.Localize("LAB_TYPE");
+            this.dataGridViewDevice.Columns.Add(colName13);
+
+            IModule module = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("UPnP");
+            if (module != null)
+            {
+                List<Device> devices = module.Commands.Execute<List<Device>>("UPnP.GetUPnPDevices");
+                if (devices.Count == 0)
+                {
+                    this.okButton.Enabled = false;
+                }
+
+                DataRow dataRow;
+                foreach (Device d in devices)
+                {
+                    dataRow = this.tableDevice.NewRow();
+                    dataRow["Name"] = d.HostName;
+                    dataRow["ModelName"] = d.ModelName;
+                    dataRow["IpAddress"] = d.IpAddress;
+                    dataRow["Application"] = d.Application;
+                    dataRow["ApplicationVersion"] = d.ApplicationVersion;
+                    dataRow["UniqueDeviceName"] = d.UniqueDeviceName;
+                    dataRow["Type"] = d.Type;
+                    dataRow["ManuafacturerName"] = d.ManuafacturerName;
+                    dataRow["ManuafacturerURL"] = d.ManuafacturerURL;
+                    dataRow["SerialNumber"] = d.SerialNumber;
+                    this.tableDevice.Rows.Add(dataRow);
+                }
+            }
+
+            this.okButton.Text = this.Plugin.Localize("BTN_OK");
+            this.cancelButton.Text = this.Plugin.Localize("BTN_CANCEL");
+            this.Text = this.Plugin.Localize("CAP_SEARCH_DEVICE");
+
+            this.StartPosition = FormStartPosition.CenterParent;
+            foreach (Control c in this.Controls) { c.Font = SystemFonts.DefaultFont; }
+        }
+
+        private void okButton_Click(object sender, EventArgs e)
+        {
+            DataRowView view = (DataRowView)this.bindingSourcedDevice.Current;
+            if (view != null)
+            {
+                UPnPDevice = new Device();
+                UPnPDevice.HostName = (string)view.Row["Name"];
+                UPnPDevice.ModelName = (string)view.Row["ModelName"];
+                UPnPDevice.IpAddress = (string)view.Row["IpAddress"];
+                UPnPDevice.Application = (string)view.Row["Application"];
+                UPnPDevice.ApplicationVersion = (string)view.Row["ApplicationVersion"];
+                UPnPDevice.UniqueDeviceName = (string)view.Row["UniqueDeviceName"];
+                UPnPDevice.Type = (string)view.Row["Type"];
+                UPnPDevice.ManuafacturerName = (string)view.Row["ManuafacturerName"];
+                UPnPDevice.ManuafacturerURL = (string)view.Row["ManuafacturerURL"];
+                UPnPDevice.SerialNumber = (string)view.Row["SerialNumber"];
+            }
+            this.Close();
+        }
+
+        private void cancelButton_Click(object sender, EventArgs e)
+        {
+            this.Close();
+        }
+
+        private void bindingSourcedGeneric_CurrentChanged(object sender, EventArgs e)
+        {
+        }
+
+        private void bindingSourcedDevice_PositionChanged(object sender, EventArgs e)
+        {
+            DataRowView view = (DataRowView)this.bindingSourcedDevice.Current;
+        }
+
+        private void dataGridViewDevice_MouseDoubleClick(object sender, MouseEventArgs e)
+        {
+            if (this.bindingSourcedDevice.Count == 0)
+                return;
+
+            DataRowView view = (DataRowView)this.bindingSourcedDevice.Current;
+            if (view == null)
+                return;
+
+            if (e.Button == MouseButtons.Right)
+                return;
+
+            UPnPDevice = new Device();
+            UPnPDevice.HostName = (string)view.Row["Name"];
+            UPnPDevice.ModelName = (string)view.Row["ModelName"];
+            UPnPDevice.IpAddress = (string)view.Row["IpAddress"];
+            UPnPDevice.Application = (string)view.Row["Application"];
+            UPnPDevice.ApplicationVersion = (string)view.Row["ApplicationVersion"];
+            UPnPDevice.UniqueDeviceName = (string)view.Row["UniqueDeviceName"];
+            UPnPDevice.Type = (string)view.Row["Type"];
+            UPnPDevice.ManuafacturerName = (string)view.Row["ManuafacturerName"];
+            UPnPDevice.ManuafacturerURL = (string)view.Row["ManuafacturerURL"];
+            UPnPDevice.SerialNumber = (string)view.Row["SerialNumber"];
+            this.DialogResult = DialogResult.OK;
+            this.Close();
+        }
+
+        private void dataGridViewDevice_KeyDown(object sender, KeyEventArgs e)
+        {          
+            if (e.Alt)
+            {
+                if (e.Control)
+                {
+                    if (e.KeyCode == Keys.O)
+                    {
+                        if (this.bindingSourcedDevice.Count == 0)
+                            return;
+
+                        DataRowView view = (DataRowView)this.bindingSourcedDevice.Current;
+                        if (view == null)
+                            return;
+
+                        Process.Start("http://" + (string)view.Row["IpAddress"]);
+                    }
+                }
+            }
+        }
+
+        public Plugin.Common.Device UPnPDevice { get; private set; }
+    }
+}
