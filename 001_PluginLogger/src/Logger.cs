@@ -94,7 +94,6 @@ namespace Plugin.Logger
                     this.Margin = new System.Windows.Forms.Padding(4);
                     this.Name = "Logger";
                     this.Padding = new System.Windows.Forms.Padding(0, 3, 0, 3);
-                    this.ShouldShowAutoHideButton = false;
                     this.TabText = "Logger";
                     this.Text = "Logger";
                     this.ResumeLayout(false);

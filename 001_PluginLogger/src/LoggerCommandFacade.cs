@@ -101,6 +101,14 @@ namespace Plugin.Logger
 
         internal static bool CreateMenuItems(System.Windows.Forms.MenuStrip menuStrip)
         {
+            ToolStripItem[] menuView = menuStrip.Items.Find("MenuView", true);
+            if (menuView.Length > 0)
+            {
+                menuViewLogger.Name = "MenuViewLogger";
+                menuViewLogger.Text = Plugin.Localize("MENU_VIEW_LOGGER");
+                menuViewLogger.Click += MenuViewLogger;
+                ((ToolStripMenuItem)menuView[0]).DropDownItems.Add(menuViewLogger);
+            }
             return true;
         }
 

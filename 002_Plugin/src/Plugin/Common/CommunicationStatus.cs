@@ -19,6 +19,26 @@ namespace Plugin.Common
         FormatError,
         NoDataReceived,
         CmdReplyError,
-        TelegramError
+        TelegramError,
+        DeviceNotAccesable,
+        Incost,
+        FooterMissing,
+        ResourceIncorrect,
+        CEOSMissing,
+        CRCIncorrect,
+        TxError,
+        ServiceExecuting,
+        SensTelegramUnknown,
+        IllegalNTotal,
+        TelegramInverted,
+        IllegalCommand,
+        ResetAlreadyPerformed,
+        WaitingForResponse,
+        STXMissing,
+        CommunicationNumberIncorrect,
+        SentenceNumberIncorrect,
+        Timeout,
+        InvalidEndPoint,
+        ApplicationNotFound
     }
 }

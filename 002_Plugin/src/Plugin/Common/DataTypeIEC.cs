@@ -2,6 +2,7 @@ namespace Plugin.Common
 {
     public enum DataTypeIEC
     {
+        VOID = 0, // no value: the field takes no bytes in a record
         BOOL = 1,
         BYTE,
         WORD,
@@ -29,6 +30,19 @@ namespace Plugin.Common
         WEIGHT_UNIT = 100, // Unit as string ("KG", "LB", ...)
         WEIGHT_RAW, // Raw weight as INT
         WEIGHT_KG, // Weight in KG
-        IGNORE
+        IGNORE,
+
+        // Types of this program only: the device sends a type as a 16-bit number, so these lie above it.
+        LULINT = 0x10000,
+        LTIME,
+        NULL,
+        Error,
+        INT_BCD_UNSIGNED,
+        LINT_TORQUE,
+        INT_TORQUE,
+        DINT_TORQUE,
+        SINT_TORQUE,
+        UINT_HOURS,
+        TIME_LONG
     }
 }

@@ -5,7 +5,6 @@
  * must be assigned again after loading. Starting and stopping automatic import is passed on to
  * every device in the list.
  */
-using Plugin.Common.Extensions;
 using Plugin.Common.Localization;
 using System;
 using System.Collections.Generic;

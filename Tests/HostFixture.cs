@@ -1,0 +1,74 @@
+/*
+ * Starts the real program once for the tests that need it: Host.exe's Main runs on its own STA
+ * thread in this application domain (so it is the entry assembly that ModuleHandler composes
+ * from), and the tests reach its main form and module handler and run code on its UI thread.
+ */
+using System;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using Host;
+using Plugin.Common.Interfaces;
+using Xunit;
+
+namespace Tests
+{
+    public class HostFixture : IDisposable
+    {
+        private readonly Thread thread;
+
+        public MainForm Form { get; private set; }
+
+        public IModuleHandler ModuleHandler { get { return Form.ModuleHandler; } }
+
+        public HostFixture()
+        {
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Host.exe");
+            thread = new Thread(() => AppDomain.CurrentDomain.ExecuteAssembly(exe));
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
+            DateTime end = DateTime.Now.AddSeconds(60);
+            while (Form == null && DateTime.Now < end)
+            {
+                Thread.Sleep(100);
+                foreach (Form form in Application.OpenForms)
+                {
+                    var mainForm = form as MainForm;
+                    if (mainForm != null && mainForm.IsHandleCreated && mainForm.Visible)
+                    {
+                        Form = mainForm;
+                    }
+                }
+            }
+            Assert.NotNull(Form);
+        }
+
+        /// <summary>
+        /// Runs the function on the program's UI thread and returns its result.
+        /// </summary>
+        public T Run<T>(Func<T> function)
+        {
+            return (T)Form.Invoke(function);
+        }
+
+        /// <summary>
+        /// Executes a module's command on the UI thread, as the plug-ins call each other.
+        /// </summary>
+        public ICommandDispatcher Commands(string moduleName)
+        {
+            return Run(() => ModuleHandler.GetModuleInstance(moduleName).Commands);
+        }
+
+        public void Dispose()
+        {
+            Form.BeginInvoke(new Action(() => Form.Close()));
+            thread.Join(10000);
+        }
+    }
+
+    [CollectionDefinition("Host")]
+    public class HostCollection : ICollectionFixture<HostFixture>
+    {
+    }
+}
