@@ -16,7 +16,7 @@ namespace Plugin.Common
     public static class DatabaseFactory
     {
         private static string primaryKeyName = "AutoID";
-        private static string projectPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\Sartorius\QuadeNor\Projects\";
+        private static string projectPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\Ixtera\QuadeNor\Projects\";
         private static object locker = new object();
 
 

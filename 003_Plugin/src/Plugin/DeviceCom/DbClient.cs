@@ -254,7 +254,7 @@ namespace Plugin.DeviceCom
                 byte[] txBuff = new byte[2];
                 txBuff[0] = deviceTable.Handle;
 
-                List<DeviceField> ConditionalFields = deviceTable.fields.FindAll(p => p.UploadConditionType != ConditionType.None);
+                List<DeviceField> ConditionalFields = deviceTable.fields.FindAll(p => p.UploadConditionType != ConditionType.NONE);
 
                 int NCF = ConditionalFields.Count;
                 txBuff[1] = (byte)NCF;
@@ -373,7 +373,7 @@ namespace Plugin.DeviceCom
                 byte[] txBuff = new byte[2];
                 txBuff[0] = deviceTable.Handle;
 
-                List<DeviceField> ConditionalFields = deviceTable.fields.FindAll(p => p.DeleteConditionType != ConditionType.None && p.Index == true);
+                List<DeviceField> ConditionalFields = deviceTable.fields.FindAll(p => p.DeleteConditionType != ConditionType.NONE && p.Index == true);
 
                 int NCF = ConditionalFields.Count;
                 txBuff[1] = (byte)NCF;
@@ -473,7 +473,7 @@ namespace Plugin.DeviceCom
 
             //Rx telegram
             Telegram telegram = clientCom.Rx(-1);
-            byte[] rxBuffer = telegram.ubBuffer;
+            byte[] rxBuffer = telegram?.ubBuffer;
             while (rxBuffer != null)
             {
 
@@ -645,7 +645,7 @@ namespace Plugin.DeviceCom
                             if (rnc == 0) rnc = 1;
 
                             telegram = clientCom.Rx(-1);
-                            rxBuffer = telegram.ubBuffer;
+                            rxBuffer = telegram?.ubBuffer;
                         }
 
                     }

@@ -1,0 +1,201 @@
+using System;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Plugin.Common;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The DeviceCom module's commands, called as the Project Explorer calls them, against the
+    /// stand-in indicator (bin/stubs/Indicator.exe with its Indicator.tables.txt) started by each test.
+    /// </summary>
+    [Collection("Host")]
+    public class DeviceComTests
+    {
+        private const string Address = "127.0.0.4";
+        private readonly HostFixture host;
+
+        public DeviceComTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        private static Process StartIndicator()
+        {
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "stubs", "Indicator.exe");
+            var process = Process.Start(new ProcessStartInfo("mono", exe + " --address " + Address) { UseShellExecute = false, RedirectStandardOutput = true });
+            Assert.Equal("indicator listening on " + Address + ":11002", process.StandardOutput.ReadLine());
+            return process;
+        }
+
+        private static void Stop(Process indicator)
+        {
+            indicator.Kill();
+            indicator.WaitForExit();
+        }
+
+        private Device GetTables(string address = Address)
+        {
+            var device = new Device { IpAddress = address };
+            Assert.True(host.Commands("DeviceCom").Execute<Device, bool>("DeviceCom.GetTables", device));
+            return device;
+        }
+
+        /// <summary>
+        /// Uploads into a DataTable with the columns the program's database gives a device table.
+        /// </summary>
+        private DataTable Upload(Device device, DeviceTable table)
+        {
+            var dataTable = new DataTable(table.Name);
+            foreach (DeviceField field in table.fields)
+            {
+                dataTable.Columns.Add(field.Ident, typeof(object));
+                if (field.DataTypeIEC == DataTypeIEC.WEIGHT)
+                {
+                    foreach (string suffix in new[] { "_kg", "_unit", "_raw" })
+                        dataTable.Columns.Add(field.Ident + suffix, typeof(object));
+                }
+            }
+            Assert.True(host.Commands("DeviceCom").Execute<Device, DataTable, DeviceTable, bool>("DeviceCom.UploadTableData", device, dataTable, table));
+            return dataTable;
+        }
+
+        private bool Download(Device device, DataTable dataTable, DeviceTable table)
+        {
+            return host.Commands("DeviceCom").Execute<Device, DataTable, DeviceTable, bool>("DeviceCom.DownloadTableData", device, dataTable, table);
+        }
+
+        [Fact]
+        public void GetTablesReadsTablesFieldsAndFlags()
+        {
+            Process indicator = StartIndicator();
+            try
+            {
+                Device device = GetTables();
+                Assert.Equal(new[] { "Articles", "Customers", "Counters" }, device.Tables.Select(t => t.Name));
+                DeviceTable articles = device.Tables[0];
+                Assert.Equal(new[] { "Number", "Name", "Price", "Tare" }, articles.fields.Select(f => f.Ident));
+                Assert.Equal("UDINT STRING LREAL WEIGHT", string.Join(" ", articles.fields.Select(f => f.DataTypeIEC)));
+                Assert.Equal(new ushort[] { 32, 160, 64, 96 }, articles.fields.Select(f => f.Bits));
+                Assert.Equal(new[] { true, false, false, false }, articles.fields.Select(f => f.Index));
+                Assert.Equal(DataTypeIEC.DATE, device.Tables[1].fields[2].DataTypeIEC);
+                Assert.False(articles.Hidden || articles.ReadOnly || articles.System);
+                DeviceTable counters = device.Tables[2];
+                Assert.True(counters.Hidden && counters.ReadOnly && counters.System);
+                Assert.Equal(7, counters.Handle);
+            }
+            finally
+            {
+                Stop(indicator);
+            }
+        }
+
+        [Fact]
+        public void UploadReadsRecordsWithAndWithoutCondition()
+        {
+            Process indicator = StartIndicator();
+            try
+            {
+                Device device = GetTables();
+                DataTable customers = Upload(device, device.Tables[1]);
+                Assert.Equal(2, customers.Rows.Count);
+                Assert.Equal(new object[] { (short)10, "Miller", new DateTime(2019, 4, 1), true }, customers.Rows[0].ItemArray);
+
+                DeviceTable articles = device.Tables[0];
+                articles.fields[0].UploadConditionType = ConditionType.GT;
+                articles.fields[0].UploadConditionValue = 1;
+                DataTable found = Upload(device, articles);
+                Assert.Equal(new[] { "Pears", "Plums" }, found.Rows.Cast<DataRow>().Select(r => (string)r["Name"]));
+                Assert.Equal(0.12, (double)found.Rows[1]["Tare_kg"], 6);
+                Assert.Equal("g", found.Rows[1]["Tare_unit"]);
+            }
+            finally
+            {
+                Stop(indicator);
+            }
+        }
+
+        [Fact]
+        public void DownloadStoresRowsThatTheNextUploadReturns()
+        {
+            Process indicator = StartIndicator();
+            try
+            {
+                Device device = GetTables();
+                DeviceTable articles = device.Tables[0];
+                DataTable rows = Upload(device, articles);
+                rows.Rows[0]["Name"] = "Green apples";
+                string longName = new string('x', 250); // a record longer than one block
+                rows.Rows.Add(4u, longName, 9.5, null, null, null, Serialize.XmlSerializeToString<Weight>(new Weight { Value = 1.5, Unit = WeightUnit.KG }));
+                Assert.True(Download(device, rows, articles));
+
+                DataTable customers = Upload(device, device.Tables[1]);
+                customers.Rows.Add((short)12, "Jones", new DateTime(2024, 2, 29), true);
+                Assert.True(Download(device, customers, device.Tables[1]));
+
+                DataTable back = Upload(device, articles);
+                Assert.Equal(new[] { "Green apples", "Pears", "Plums", longName }, back.Rows.Cast<DataRow>().Select(r => (string)r["Name"]));
+                Assert.Equal(1.5, back.Rows[3]["Tare"]);
+                Assert.Equal(new DateTime(2024, 2, 29), Upload(device, device.Tables[1]).Rows[2]["Since"]);
+            }
+            finally
+            {
+                Stop(indicator);
+            }
+        }
+
+        [Fact]
+        public void DeleteRemovesTheRecordsMatchingAnIndexCondition()
+        {
+            Process indicator = StartIndicator();
+            try
+            {
+                Device device = GetTables();
+                DeviceTable articles = device.Tables[0];
+                articles.fields[0].DeleteConditionType = ConditionType.EQ;
+                articles.fields[0].DeleteConditionValue = 2;
+                Assert.True(host.Commands("DeviceCom").Execute<Device, DeviceTable, bool>("DeviceCom.DeleteTableData", device, articles));
+                articles.fields[0].DeleteConditionType = ConditionType.NONE;
+
+                Assert.Equal(new[] { "Apples", "Plums" }, Upload(device, articles).Rows.Cast<DataRow>().Select(r => (string)r["Name"]));
+            }
+            finally
+            {
+                Stop(indicator);
+            }
+        }
+
+        [Fact]
+        public void ADeviceThatDoesNotAnswerEndsInAFailedStatus()
+        {
+            var device = new Device { IpAddress = "127.0.0.5" };
+            var table = new DeviceTable { Name = "Articles", Handle = 1, Device = device };
+            Assert.False(host.Commands("DeviceCom").Execute<Device, bool>("DeviceCom.GetTables", device));
+            Assert.Equal(CommunicationStatus.TxError, device.Status);
+            device.Status = CommunicationStatus.Ok;
+            Assert.False(host.Commands("DeviceCom").Execute<Device, DataTable, DeviceTable, bool>("DeviceCom.UploadTableData", device, new DataTable(), table));
+            Assert.Equal(CommunicationStatus.TxError, device.Status);
+
+            // one that acknowledges the request and then stays silent
+            using (var silent = new UdpClient(new IPEndPoint(IPAddress.Parse("127.0.0.5"), 11002)))
+            {
+                Task.Run(() =>
+                {
+                    var from = new IPEndPoint(IPAddress.Any, 0);
+                    byte[] ack = silent.Receive(ref from).Take(14).ToArray();
+                    ack[6] |= 0x80;
+                    ack[12] = ack[13] = 0;
+                    silent.Send(ack, 14, from);
+                });
+                Assert.False(host.Commands("DeviceCom").Execute<Device, bool>("DeviceCom.GetTables", device));
+                Assert.Equal(CommunicationStatus.Timeout, device.Status);
+            }
+        }
+    }
+}
