@@ -242,7 +242,7 @@ namespace Plugin.GenericEditor
                         dataGridViewFilter[3, i].ReadOnly = true;
                         break;
                     case DataTypeIEC.LINT:
-                    case DataTypeIEC.TIME_OF_DAY:
+                    case DataTypeIEC.TOD:
                         cbCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
                         DataGridViewTextBoxCell textCell = new DataGridViewTextBoxCell();
                         dataGridViewFilter[2, i] = textCell;
@@ -424,7 +424,7 @@ namespace Plugin.GenericEditor
                         dataGridViewFilter[2, i] = numCell;
                         dataGridViewFilter[3, i].ReadOnly = true;
                         break;
-                    case DataTypeIEC.DATE_AND_TIME:
+                    case DataTypeIEC.DT:
                         cbCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
                         timeCell = new DataGridViewTimePickerBoxCell();
                         if (condVal == null)
@@ -541,7 +541,7 @@ namespace Plugin.GenericEditor
         {
             foreach (DeviceField field in deviceTable.fields)
             {
-                field.ConditionType = ConditionType.None;
+                field.ConditionType = ConditionType.NONE;
                 field.ConditionValue = null;
             }
             this.dataGridViewFilter.Rows.Clear();

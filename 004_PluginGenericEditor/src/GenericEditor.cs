@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
-using ZALNOMEX.ClipMon;
 using ZALNOMEX.ClipMon.Win32;
 using Plugin.Common;
 using System.Collections.Generic;
@@ -210,7 +209,7 @@ namespace Plugin.GenericEditor
                 {
                     if (col.Caption.EndsWith("_unit"))
                     {
-                        dataTypeIEC = DataTypeIEC.WeightUnit;
+                        dataTypeIEC = DataTypeIEC.WEIGHT_UNIT;
                     }
                     else
                     {
@@ -220,7 +219,7 @@ namespace Plugin.GenericEditor
 
                     switch (dataTypeIEC)
                     {
-                        case DataTypeIEC.WeightUnit:
+                        case DataTypeIEC.WEIGHT_UNIT:
                             DataGridViewComboBoxColumn comboColumn = new DataGridViewComboBoxColumn();
                             comboColumn.DataPropertyName = col.Caption;
                             comboColumn.HeaderText = "";
@@ -308,7 +307,7 @@ namespace Plugin.GenericEditor
                             col.DefaultValue = 0;
                             break;
                         case DataTypeIEC.REAL:
-                        case DataTypeIEC.RESULT:
+                        case DataTypeIEC.WEIGHT:
                             DataGridViewNumericBoxColumn dgvcol6 = new DataGridViewNumericBoxColumn();
                             dgvcol6.DataPropertyName = col.Caption;
                             dgvcol6.DecimalLength = 6;
@@ -349,16 +348,6 @@ namespace Plugin.GenericEditor
                             dataGridViewCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
                             timeColumn.DefaultCellStyle = dataGridViewCellStyle;
                             break;
-                        case DataTypeIEC.DT:
-                            DataGridViewNumericBoxColumn dgvcol9 = new DataGridViewNumericBoxColumn();
-                            dgvcol9.DataPropertyName = col.Caption;
-                            dgvcol9.DecimalLength = 0;
-                            dgvcol9.HeaderText = col.Caption;
-                            dgvcol9.AllowNegative = false;
-                            dgvcol9.Name = col.ColumnName;
-                            dataGridViewGeneric.Columns.Add(dgvcol9);
-                            col.DefaultValue = 0;
-                            break;
                         case DataTypeIEC.TOD:
                             DataGridViewTimePickerColumn timeColumn1 = new DataGridViewTimePickerColumn();
                             timeColumn1.DataPropertyName = col.Caption;
@@ -372,7 +361,7 @@ namespace Plugin.GenericEditor
                             dataGridViewCellStyle1.Format = "T";
                             timeColumn1.DefaultCellStyle = dataGridViewCellStyle1;
                             break;
-                        case DataTypeIEC.DATE_AND_TIME:
+                        case DataTypeIEC.DT:
                             DataGridViewTimePickerColumn timeColumn2 = new DataGridViewTimePickerColumn();
                             timeColumn2.DataPropertyName = col.Caption;
                             timeColumn2.HeaderText = col.Caption;
@@ -558,7 +547,11 @@ namespace Plugin.GenericEditor
                 return;
             }
 
+            // Mono's BindingSource.AddNew leaves the position where it was, and Mono's grid shows the
+            // committed new row twice: the edit is ended at the new row and the grid's rows rebuilt.
+            bindingSourceGeneric.MoveLast();
             bindingSourceGeneric.EndEdit();
+            bindingSourceGeneric.ResetBindings(false);
             if (dataGridViewGeneric.Rows.Count == 0 || deviceTable.ReadOnly)
                 bindingNavigatorDelete.Enabled = false;
             else
@@ -666,7 +659,7 @@ namespace Plugin.GenericEditor
                     }
                     else if (clipboardColumn.Name.EndsWith("_unit"))
                     {
-                        clipboardColumn.DataTypeIEC = DataTypeIEC.WeightUnit;
+                        clipboardColumn.DataTypeIEC = DataTypeIEC.WEIGHT_UNIT;
                     }
                     else
                     {
@@ -825,7 +818,8 @@ namespace Plugin.GenericEditor
                     dataGridViewGeneric.SuspendLayout();
                     foreach (DataGridViewRow dataGridViewRow in dataGridViewRowCollection)
                     {
-                        dataGridViewGeneric.Rows.Remove(dataGridViewRow);
+                        // Through the binding source: Mono's grid removes a bound row from the grid only.
+                        bindingSourceGeneric.Remove(dataGridViewRow.DataBoundItem);
                     }
                     dataGridViewGeneric.ResumeLayout();
                 }
@@ -902,7 +896,7 @@ namespace Plugin.GenericEditor
                     currentTable.RowChanged -= dataRowChangeEventHandler;
                     foreach (DeviceField deviceColumn in deviceTable.fields)
                     {
-                        if (deviceColumn.DataTypeIEC == DataTypeIEC.RESULT)
+                        if (deviceColumn.DataTypeIEC == DataTypeIEC.WEIGHT)
                         {
                             WeightUnit unit = EnumEx.GetValueFromDescription<WeightUnit>(Convert.ToString(e.Row[deviceColumn.Ident + "_unit"]));
                             double value = Convert.ToDouble(e.Row[deviceColumn.Ident]);
@@ -1273,7 +1267,6 @@ namespace Plugin.GenericEditor
             this.Controls.Add(this.bindingNavigatorGeneric);
             this.DockAreas = ((DockAreas)((DockAreas.Float | DockAreas.Document)));
             this.Name = "GenericEditor";
-            this.ShouldShowAutoHideButton = false;
             this.ShowHint = DockState.Document;
             this.FormClosing += new FormClosingEventHandler(this.GenericEditor_FormClosing);
             this.Load += new System.EventHandler(this.GenericEditor_Load);

@@ -43,7 +43,7 @@ namespace Plugin.GenericEditor
         }
         public static EditorType CanEditTable(DeviceTable deviceTable)
         {
-            return EditorType.ReadVariableLength;
+            return EditorType.Generic;
         }
         public static bool CloseEditor(DeviceTable deviceTable)
         {

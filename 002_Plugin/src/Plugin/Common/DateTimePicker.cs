@@ -26,7 +26,10 @@ namespace Plugin.Common {
       TimePickerEditingControl ctl = DataGridView.EditingControl as
           TimePickerEditingControl;
 
-      ctl.Value = DateTime.Parse((string)initialFormattedValue);
+      // Under Mono the text box cell's base call puts its own text box in the grid instead of the
+      // picker; the date is then edited as text.
+      if (ctl != null)
+        ctl.Value = DateTime.Parse((string)initialFormattedValue);
     }
 
     public override Type EditType {
