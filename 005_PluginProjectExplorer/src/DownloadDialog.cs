@@ -385,7 +385,7 @@ namespace Plugin.ProjectExplorer
 
 				}
 
-				cb.Value = Common.EnumHelper.GetAttributeOfType<DescriptionAttribute>(Common.ConditionType.none).Description;
+				cb.Value = Common.EnumHelper.GetAttributeOfType<DescriptionAttribute>(Common.ConditionType.NONE).Description;
 				index++;
 			}
 		}
@@ -430,7 +430,7 @@ namespace Plugin.ProjectExplorer
 		{
 			foreach (Common.DeviceField field in deviceTable.fields)
 			{
-				field.ConditionType = Common.ConditionType.none;
+				field.ConditionType = Common.ConditionType.NONE;
 				field.ConditionValue = null;
 			}
 

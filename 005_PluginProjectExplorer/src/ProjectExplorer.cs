@@ -781,7 +781,7 @@ namespace Plugin.ProjectExplorer
         /// <summary>
         /// Builds the tree to fill the panel and turns on node tooltips, which all status tooltips
         /// depend on. It also wires tree and form events and makes the panel dock only at the
-        /// bottom, without a close button and hidden rather than destroyed on close.
+        /// left, without a close button and hidden rather than destroyed on close.
         /// </summary>
         private void InitializeComponent()
         {
@@ -816,12 +816,11 @@ namespace Plugin.ProjectExplorer
             this.CloseButtonVisible = false;
             this.ControlBox = false;
             this.Controls.Add(this.treeViewProject);
-            this.DockAreas = WeifenLuo.WinFormsUI.Docking.DockAreas.DockBottom;
+            this.DockAreas = WeifenLuo.WinFormsUI.Docking.DockAreas.DockLeft;
             this.Font = new System.Drawing.Font("Microsoft Sans Serif", 7.8F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.HideOnClose = true;
             this.Name = "ProjectExplorer";
             this.Padding = new System.Windows.Forms.Padding(2);
-            this.ShouldShowAutoHideButton = false;
             this.TabText = "Project Explorer";
             this.Text = "Project Explorer";
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ProjectExplorer_FormClosing);

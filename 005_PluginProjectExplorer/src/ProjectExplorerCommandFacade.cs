@@ -580,7 +580,7 @@ namespace Plugin.ProjectExplorer
             controls = mainMenuStrip.Items.Find("MenuProject", true);
             mainMenu = (ToolStripMenuItem)controls[0];
 
-            controls = mainMenuStrip.Items.Find("MenuProjectExit", true);
+            controls = mainMenu.DropDownItems.Find("MenuProjectExit", true);
             menu = (ToolStripMenuItem)controls[0];
             mainMenu.DropDownItems.Insert(0, mainMenuProjectOpenFolder);
             mainMenu.DropDownItems.Insert(0, new ToolStripSeparator());
@@ -1581,15 +1581,15 @@ namespace Plugin.ProjectExplorer
                     genericColumn.Name = columns[column].ColumnName;
                     if (genericColumn.Name.EndsWith("_unit"))
                     {
-                        genericColumn.DataTypeIEC = DataTypeIEC.Unit;
+                        genericColumn.DataTypeIEC = DataTypeIEC.WEIGHT_UNIT;
                     }
                     else if (genericColumn.Name.EndsWith("_kg"))
                     {
-                        genericColumn.DataTypeIEC = DataTypeIEC.Kilogram;
+                        genericColumn.DataTypeIEC = DataTypeIEC.WEIGHT_KG;
                     }
                     else if (genericColumn.Name.EndsWith("_raw"))
                     {
-                        genericColumn.DataTypeIEC = DataTypeIEC.Raw;
+                        genericColumn.DataTypeIEC = DataTypeIEC.WEIGHT_RAW;
                     }
                     else
                     {
@@ -1992,11 +1992,11 @@ namespace Plugin.ProjectExplorer
                     {
                         switch (editorPlugin.Commands.Execute<DeviceTable, EditorType>(plugin + ".CanEditTable", ProjectExplorerCommandFacade.currentTable))
                         {
-                            case EditorType.External:
+                            case EditorType.Application:
                                 excelplugin = plugin;
                                 break;
 
-                            case EditorType.Internal:
+                            case EditorType.Generic:
                                 internalPlugin = plugin;
                                 break;
                         }
@@ -2037,7 +2037,7 @@ namespace Plugin.ProjectExplorer
             IModule deviceComPlugin = null;
             DeviceTable table = ProjectExplorerCommandFacade.currentDevice.Tables.Find(p => p.Name == ProjectExplorerCommandFacade.currentTable.Name);
 
-            UploadDialog dialog = new UploadDialog();
+            DownloadDialog dialog = new DownloadDialog();
             dialog.SetTableCondition(table);
             if (dialog.ShowDialog() == DialogResult.Cancel)
             {
@@ -2066,7 +2066,7 @@ namespace Plugin.ProjectExplorer
                     DataTable dt = DatabaseFactory.GetDataTable(ProjectExplorerCommandFacade.currentTable);
                     if (!deviceComPlugin.Commands.Execute<Device, DataTable, DeviceTable, bool>("DeviceCom.UploadTableData", ProjectExplorerCommandFacade.currentDevice, dt, table))
                     {
-                        if (ProjectExplorerCommandFacade.currentDevice.Status == CommunicationStatus.DatabaseIsLocked)
+                        if (ProjectExplorerCommandFacade.currentDevice.Status == CommunicationStatus.DbLocked)
                         {
                             MessageBoxManager.Register();
                             MessageBox.Show(string.Format(ProjectExplorerCommandFacade.Plugin.Localize("MSG_DB_LOCKED"), ProjectExplorerCommandFacade.currentDevice.HostName, ProjectExplorerCommandFacade.currentTable.Name), ProjectExplorerCommandFacade.Plugin.Localize("CAP_TABLE_UPLOAD"), MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -2138,7 +2138,7 @@ namespace Plugin.ProjectExplorer
 
             foreach (DeviceField field in table.fields)
             {
-                field.DeleteConditionType = ConditionType.None;
+                field.DeleteConditionType = ConditionType.NONE;
             }
 
             MessageBoxManager.Register();
@@ -2177,7 +2177,7 @@ namespace Plugin.ProjectExplorer
                 {
                     if (!editorPlugin.Commands.Execute<Device, DeviceTable, bool>("DeviceCom.DeleteTableData", ProjectExplorerCommandFacade.currentDevice, table))
                     {
-                        if (ProjectExplorerCommandFacade.currentDevice.Status == CommunicationStatus.DatabaseIsLocked)
+                        if (ProjectExplorerCommandFacade.currentDevice.Status == CommunicationStatus.DbLocked)
                         {
                             MessageBoxManager.Register();
                             MessageBox.Show(string.Format(ProjectExplorerCommandFacade.Plugin.Localize("MSG_DB_LOCKED"), ProjectExplorerCommandFacade.currentDevice.HostName, ProjectExplorerCommandFacade.currentTable.Name), ProjectExplorerCommandFacade.Plugin.Localize("CAP_TABLE_DOWNLOAD"), MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -2300,7 +2300,7 @@ namespace Plugin.ProjectExplorer
         private static void MenuProjectOpenFolder(object sender, EventArgs e)
         {
             if (Directory.Exists(ProjectExplorerCommandFacade.currentProject.Path))
-                System.Diagnostics.Process.Start("explorer.exe", ProjectExplorerCommandFacade.currentProject.Path);
+                System.Diagnostics.Process.Start("explorer.exe", "\"" + ProjectExplorerCommandFacade.currentProject.Path + "\"");
         }
 
         /// <summary>
@@ -2756,7 +2756,7 @@ namespace Plugin.ProjectExplorer
                     {
                         foreach (DeviceField field in deviceTable.fields)
                         {
-                            field.UploadConditionType = ConditionType.None;
+                            field.UploadConditionType = ConditionType.NONE;
                         }
 
                         DataTable dt = DatabaseFactory.GetDataTable(deviceTable);
@@ -2805,7 +2805,7 @@ namespace Plugin.ProjectExplorer
 
                         foreach (DeviceField field in deviceTable.fields)
                         {
-                            field.DeleteConditionType = ConditionType.Match;
+                            field.DeleteConditionType = ConditionType.EQ;
                         }
 
                         List<DeviceField> deleteFields = new List<DeviceField>();
@@ -2819,8 +2819,8 @@ namespace Plugin.ProjectExplorer
                         {
                             foreach (DeviceField field in deleteFields)
                             {
-                                field.DeleteConditionType = ConditionType.Match;
-                                if (field.DataTypeIEC == DataTypeIEC.Weight)
+                                field.DeleteConditionType = ConditionType.EQ;
+                                if (field.DataTypeIEC == DataTypeIEC.WEIGHT)
                                 {
                                     string b = (string)row[field.Ident + "_raw"];
                                     Weight weight = Serialize.XmlDeserializeFromString<Weight>(b);
@@ -2836,7 +2836,7 @@ namespace Plugin.ProjectExplorer
                             {
                                 if (!deviceComPlugin.Commands.Execute<Device, DeviceTable, bool>("DeviceCom.DeleteTableData", deviceTable.Device, deviceTable))
                                 {
-                                    if (deviceTable.Device.Status == CommunicationStatus.DatabaseIsLocked)
+                                    if (deviceTable.Device.Status == CommunicationStatus.DbLocked)
                                     {
                                         if (ProjectExplorer != null)
                                         {
@@ -2895,7 +2895,7 @@ namespace Plugin.ProjectExplorer
                     return;
                 }
 
-                DeviceTable table = ProjectExplorerCommandFacade.currentDevice.Tables.Find(p => p.Name == tb.Name);
+                DeviceTable table = ProjectExplorerCommandFacade.currentDevice == null ? null : ProjectExplorerCommandFacade.currentDevice.Tables.Find(p => p.Name == tb.Name);
                 if (table != null)
                 {
                     if (table.AutomaticImport)
@@ -3008,7 +3008,7 @@ namespace Plugin.ProjectExplorer
                     deviceComPlugin.Commands.Execute<Device, bool>("DeviceCom.GetTables", device);
                     switch (device.Status)
                     {
-                        case CommunicationStatus.LicenseNotFound:
+                        case CommunicationStatus.NoOPCLicense:
                             device.OPCLicense = false;
                             break;
 

@@ -1,5 +1,6 @@
 /*
- * Provides the module named Common. MEF builds it through the importing constructor, which stores
+ * Provides the module named Properties: a docked panel with a PropertyGrid that shows the object
+ * handed to Properties.SetProperty. MEF builds it through the importing constructor, which stores
  * the supplied IModuleHandler in CommonCommandFacade.ModuleHandler.
  */
 using Plugin.Common.Interfaces;
@@ -7,15 +8,21 @@ using System.ComponentModel.Composition;
 
 namespace Plugin.Common
 {
-    [ModuleAttibute("Common")]
+    [ModuleAttibute("Properties")]
 
     public class PropertiesModule : IModule
     {
 
         private ICommandDispatcher _commands = new ModuleCommandDispatcher();
+
+        /// <summary>
+        /// Made with the module, which the host builds on its UI thread.
+        /// </summary>
+        private readonly PropertiesPanel panel = new PropertiesPanel();
+
         public string Name
         {
-            get { return "Common"; }
+            get { return "Properties"; }
         }
 
         public ICommandDispatcher Commands
@@ -39,7 +46,10 @@ namespace Plugin.Common
 
         public void RegisterCommands()
         {
-
+            _commands.Register("Properties.SetProperty", new ModuleCommand<object, string, bool>((selected, caption) => panel.SetProperty(selected, caption)));
+            _commands.Register("Properties.Show", new ModuleCommand<bool>(() => panel.ShowIn(ModuleHandler.Host.GetDockPanel())));
+            _commands.Register("Properties.Hide", new ModuleCommand<bool>(() => { panel.Hide(); return true; }));
         }
+
     }
 }
