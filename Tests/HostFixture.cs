@@ -60,6 +60,27 @@ namespace Tests
             return Run(() => ModuleHandler.GetModuleInstance(moduleName).Commands);
         }
 
+        /// <summary>
+        /// Stops the UPnP search that the explorer starts on a thread of its own when the program
+        /// starts (waiting 3 s at most for it to begin), so that a test's search runs alone.
+        /// </summary>
+        public void StopUPnPSearch()
+        {
+            DateTime end = DateTime.Now.AddSeconds(3);
+            while (true)
+            {
+                try
+                {
+                    Commands("UPnP").Execute<bool>("UPnP.StopSearch");
+                    return;
+                }
+                catch (NullReferenceException) when (DateTime.Now < end)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+        }
+
         public void Dispose()
         {
             Form.BeginInvoke(new Action(() => Form.Close()));

@@ -298,7 +298,7 @@ namespace Tests
         {
             Environment.SetEnvironmentVariable("UPNP_SEARCH_ADDRESSES", "127.0.0.72");
             StartIndicator("127.0.0.72", "--model PR5900 --host found72");
-            host.Commands("UPnP").Execute<bool>("UPnP.StopSearch");
+            host.StopUPnPSearch();
             host.Commands("UPnP").Execute<List<string>, bool>("UPnP.StartSearch", new List<string> { "PR5900", "PR5500" });
             WaitUntil(() => host.Commands("UPnP").Execute<List<Device>>("UPnP.GetUPnPDevices").Count == 1);
             Select(NewProject("6-Search"));

@@ -24,8 +24,7 @@ namespace Tests
         public UPnPTests(HostFixture host)
         {
             upnp = host.Commands("UPnP");
-            // The explorer starts a search when the program starts: only the tests' own searches run.
-            upnp.Execute<bool>("UPnP.StopSearch");
+            host.StopUPnPSearch();
             Environment.SetEnvironmentVariable("UPNP_SEARCH_ADDRESSES", "127.0.0.2,127.0.0.3");
         }
 
