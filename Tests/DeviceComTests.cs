@@ -26,20 +26,6 @@ namespace Tests
             this.host = host;
         }
 
-        private static Process StartIndicator()
-        {
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "stubs", "Indicator.exe");
-            var process = Process.Start(new ProcessStartInfo("mono", exe + " --address " + Address) { UseShellExecute = false, RedirectStandardOutput = true });
-            Assert.Equal("indicator listening on " + Address + ":11002", process.StandardOutput.ReadLine());
-            return process;
-        }
-
-        private static void Stop(Process indicator)
-        {
-            indicator.Kill();
-            indicator.WaitForExit();
-        }
-
         private Device GetTables(string address = Address)
         {
             var device = new Device { IpAddress = address };
@@ -74,7 +60,7 @@ namespace Tests
         [Fact]
         public void GetTablesReadsTablesFieldsAndFlags()
         {
-            Process indicator = StartIndicator();
+            Process indicator = HostFixture.StartIndicator(Address);
             try
             {
                 Device device = GetTables();
@@ -92,14 +78,14 @@ namespace Tests
             }
             finally
             {
-                Stop(indicator);
+                HostFixture.StopIndicator(indicator);
             }
         }
 
         [Fact]
         public void UploadReadsRecordsWithAndWithoutCondition()
         {
-            Process indicator = StartIndicator();
+            Process indicator = HostFixture.StartIndicator(Address);
             try
             {
                 Device device = GetTables();
@@ -117,14 +103,14 @@ namespace Tests
             }
             finally
             {
-                Stop(indicator);
+                HostFixture.StopIndicator(indicator);
             }
         }
 
         [Fact]
         public void DownloadStoresRowsThatTheNextUploadReturns()
         {
-            Process indicator = StartIndicator();
+            Process indicator = HostFixture.StartIndicator(Address);
             try
             {
                 Device device = GetTables();
@@ -146,14 +132,14 @@ namespace Tests
             }
             finally
             {
-                Stop(indicator);
+                HostFixture.StopIndicator(indicator);
             }
         }
 
         [Fact]
         public void DeleteRemovesTheRecordsMatchingAnIndexCondition()
         {
-            Process indicator = StartIndicator();
+            Process indicator = HostFixture.StartIndicator(Address);
             try
             {
                 Device device = GetTables();
@@ -167,7 +153,7 @@ namespace Tests
             }
             finally
             {
-                Stop(indicator);
+                HostFixture.StopIndicator(indicator);
             }
         }
 

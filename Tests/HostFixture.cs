@@ -4,6 +4,7 @@
  * from), and the tests reach its main form and module handler and run code on its UI thread.
  */
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
@@ -78,6 +79,40 @@ namespace Tests
                 {
                     Thread.Sleep(100);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Starts a stand-in indicator (bin/stubs/Indicator.exe) on the address and waits until it
+        /// listens.
+        /// </summary>
+        public static Process StartIndicator(string address, string arguments = "")
+        {
+            var info = new ProcessStartInfo("mono", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "stubs", "Indicator.exe") + " --address " + address + " " + arguments);
+            info.UseShellExecute = false;
+            info.RedirectStandardOutput = true;
+            Process indicator = Process.Start(info);
+            Assert.StartsWith("indicator listening on " + address, indicator.StandardOutput.ReadLine());
+            return indicator;
+        }
+
+        public static void StopIndicator(Process indicator)
+        {
+            if (!indicator.HasExited)
+            {
+                indicator.Kill();
+            }
+            indicator.WaitForExit();
+        }
+
+        /// <summary>
+        /// Waits until the condition holds, for the given seconds at most.
+        /// </summary>
+        public static void WaitUntil(Func<bool> condition, int seconds)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(seconds); !condition() && DateTime.Now < end; )
+            {
+                Thread.Sleep(100);
             }
         }
 

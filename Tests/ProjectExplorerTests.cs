@@ -40,11 +40,7 @@ namespace Tests
             {
                 Directory.Delete(folder, true);
             }
-            foreach (Process indicator in indicators)
-            {
-                if (!indicator.HasExited) indicator.Kill();
-                indicator.WaitForExit();
-            }
+            indicators.ForEach(HostFixture.StopIndicator);
         }
 
         private TreeView Tree
@@ -177,17 +173,12 @@ namespace Tests
 
         private void StartIndicator(string address, string arguments = "")
         {
-            var info = new ProcessStartInfo("mono", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "stubs", "Indicator.exe") + " --address " + address + " " + arguments);
-            info.UseShellExecute = false;
-            info.RedirectStandardOutput = true;
-            Process indicator = Process.Start(info);
-            indicators.Add(indicator);
-            Assert.StartsWith("indicator listening", indicator.StandardOutput.ReadLine());
+            indicators.Add(HostFixture.StartIndicator(address, arguments));
         }
 
         private static void WaitUntil(Func<bool> condition)
         {
-            for (DateTime end = DateTime.Now.AddSeconds(30); !condition() && DateTime.Now < end; ) Thread.Sleep(200);
+            HostFixture.WaitUntil(condition, 30);
         }
 
         /// <summary>
@@ -311,7 +302,7 @@ namespace Tests
             Assert.Contains(device.Tables, t => t.Name == "Articles");
 
             // Leaves the search as found: the stopped indicator is gone from its list.
-            indicators[0].Kill();
+            HostFixture.StopIndicator(indicators[0]);
             WaitUntil(() => host.Commands("UPnP").Execute<List<Device>>("UPnP.GetUPnPDevices").Count == 0);
             host.Commands("UPnP").Execute<bool>("UPnP.StopSearch");
         }
@@ -367,8 +358,7 @@ namespace Tests
         {
             Device device = OnlineDevice("6-Obsolete", "Scale12", "127.0.0.75");
             DeviceTable articles = device.Tables.Single(t => t.Name == "Articles");
-            indicators[0].Kill();
-            indicators[0].WaitForExit();
+            HostFixture.StopIndicator(indicators[0]);
             string data = Path.GetTempFileName();
             File.WriteAllText(data, "table Other 3 0x0 1\nfield Id INT 16\n");
             StartIndicator("127.0.0.75", "--data " + data);

@@ -31,30 +31,14 @@ namespace Tests
         public void Dispose()
         {
             upnp.Execute<bool>("UPnP.StopSearch");
-            indicators.ForEach(Stop);
+            indicators.ForEach(HostFixture.StopIndicator);
         }
 
-        /// <summary>
-        /// Starts a stand-in indicator and waits until it answers.
-        /// </summary>
         private Process Start(string address, string arguments)
         {
-            var info = new ProcessStartInfo("mono", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "stubs", "Indicator.exe") + " --address " + address + " " + arguments);
-            info.UseShellExecute = false;
-            info.RedirectStandardOutput = true;
-            Process indicator = Process.Start(info);
+            Process indicator = HostFixture.StartIndicator(address, arguments);
             indicators.Add(indicator);
-            Assert.StartsWith("indicator listening", indicator.StandardOutput.ReadLine());
             return indicator;
-        }
-
-        private static void Stop(Process indicator)
-        {
-            if (!indicator.HasExited)
-            {
-                indicator.Kill();
-                indicator.WaitForExit();
-            }
         }
 
         private void StartSearch()
@@ -62,16 +46,9 @@ namespace Tests
             Assert.True(upnp.Execute<List<string>, bool>("UPnP.StartSearch", new List<string> { "PR5900", "PR5500" }));
         }
 
-        /// <summary>
-        /// Waits (10 s at most) until the condition holds.
-        /// </summary>
         private static void WaitUntil(Func<bool> condition)
         {
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while (!condition() && DateTime.Now < end)
-            {
-                Thread.Sleep(100);
-            }
+            HostFixture.WaitUntil(condition, 10);
         }
 
         private List<Device> WaitForDevices(int count)
@@ -120,7 +97,7 @@ namespace Tests
                 Process indicator = Start("127.0.0.2", "--model PR5900");
                 StartSearch();
                 WaitUntil(() => added.Count == 1);
-                Stop(indicator);
+                HostFixture.StopIndicator(indicator);
                 WaitUntil(() => removed.Count == 1);
                 Assert.Equal(new[] { "127.0.0.2" }, added);
                 Assert.Equal(new[] { "127.0.0.2" }, removed);
@@ -134,7 +111,7 @@ namespace Tests
             // Once removed, they hear nothing of an indicator that comes and goes.
             Process again = Start("127.0.0.3", "--model PR5500");
             WaitForDevices(1);
-            Stop(again);
+            HostFixture.StopIndicator(again);
             WaitForDevices(0);
             Assert.Single(added);
             Assert.Single(removed);
