@@ -32,7 +32,7 @@ namespace Tests
             DataTable data = DatabaseFactory.GetDataTable(table);
             foreach (object[] row in new[] { new object[] { 1, "one", 1.0 }, new object[] { 2, "two", 2.0 }, new object[] { 3, "three", 3.0 } })
             {
-                data.Rows.Add(null, row[0], row[1], row[2], "kg", Serialize.XmlSerializeToString<Weight>(new Weight()), row[2], new DateTime(2024, 1, 1), false);
+                data.Rows.Add(null, row[0], row[1], row[2], "kg", Serialize.XmlSerializeToString<Weight>(new Weight()), row[2], new DateTime(2024, 1, 1), false, row[2]);
             }
             Assert.Equal(0, DatabaseFactory.UpdateTableData(table.Device, data));
         }
@@ -48,7 +48,7 @@ namespace Tests
 
         /// <summary>
         /// A device of the project with a table "Articles" (a unique number, a text, a weight, a date and
-        /// time, a bool) in its database.
+        /// time, a bool, a real number) in its database.
         /// </summary>
         private DeviceTable NewTable(string hostName)
         {
@@ -61,6 +61,7 @@ namespace Tests
             deviceTable.fields.Add(new DeviceField { Ident = "Tare", DataTypeIEC = DataTypeIEC.WEIGHT, Bits = 32 });
             deviceTable.fields.Add(new DeviceField { Ident = "Made", DataTypeIEC = DataTypeIEC.DT, Bits = 32 });
             deviceTable.fields.Add(new DeviceField { Ident = "Active", DataTypeIEC = DataTypeIEC.BOOL, Bits = 8 });
+            deviceTable.fields.Add(new DeviceField { Ident = "Price", DataTypeIEC = DataTypeIEC.LREAL, Bits = 64 });
             device.Tables.Add(deviceTable);
             Assert.True(DatabaseFactory.UpdateTableSchema(device));
             return deviceTable;
@@ -156,7 +157,7 @@ namespace Tests
             Assert.Equal(3, host.Run(() => grid.Rows.Count));
             Assert.Equal("Articles - 7-A", host.Run(() => Editor(table).Text));
             Assert.Equal(DockState.Document, host.Run(() => Editor(table).DockState));
-            Assert.Equal(new[] { "Number", "Name", "Tare", "Tare_unit", "Made", "Active" }, host.Run(() => grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.Name).ToArray()));
+            Assert.Equal(new[] { "Number", "Name", "Tare", "Tare_unit", "Made", "Active", "Price" }, host.Run(() => grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.Name).ToArray()));
         }
 
         [Fact]
@@ -201,13 +202,24 @@ namespace Tests
                     ((IDataGridViewEditingCell)grid.CurrentCell).EditingCellFormattedValue = true;
                     grid.NotifyCurrentCellDirty(true);
                 });
+                Edit(grid, 0, "Price", c =>
+                {
+                    c.Text = "";
+                    foreach (char key in "2.95")
+                    {
+                        var e = new KeyPressEventArgs(key);
+                        typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { e });
+                        if (!e.Handled)
+                            ((TextBox)c).AppendText(key.ToString());
+                    }
+                });
                 Click(table, "bindingNavigatorSave");
                 return keys.ToArray();
             });
             Assert.Equal(new[] { true, false }, refused);
             DataRow row = DatabaseFactory.SelectTableData(table).Rows[0];
-            Assert.Equal(new object[] { 11, "eleven", 2500.0, "g", 2.5, made, true },
-                new[] { "Number", "Name", "Tare", "Tare_unit", "Tare_kg", "Made", "Active" }.Select(c => row[c]).ToArray());
+            Assert.Equal(new object[] { 11, "eleven", 2500.0, "g", 2.5, made, true, 2.95 },
+                new[] { "Number", "Name", "Tare", "Tare_unit", "Tare_kg", "Made", "Active", "Price" }.Select(c => row[c]).ToArray());
             Assert.Equal(WeightUnit.G, Serialize.XmlDeserializeFromString<Weight>((string)row["Tare_raw"]).Unit);
             Assert.False(Command("HasChanges", table));
         }
@@ -276,7 +288,7 @@ namespace Tests
                 list.SetItemChecked(list.Items.IndexOf("Tare"), false);
                 Find<Button>(f, "buttonOk").PerformClick();
             }, () => Click(table, "bindingNavigatorColFilter")));
-            Assert.Equal(new[] { "Number", "Made", "Active" }, host.Run(() => grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.Name).ToArray()));
+            Assert.Equal(new[] { "Number", "Made", "Active", "Price" }, host.Run(() => grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.Name).ToArray()));
             Assert.False(table.fields[1].ColumnVisible);
         }
 

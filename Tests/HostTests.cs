@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Plugin.Common.Interfaces;
@@ -41,6 +42,15 @@ namespace Tests
             Assert.True(host.Commands("Logger").Execute<string, bool>("Logger.Log", "a logged line"));
             var list = host.Run(() => (ListBox)logger.Controls["listBoxLog"]);
             Assert.Contains("a logged line", host.Run(() => list.Items.Cast<string>().ToList()));
+
+            // The UPnP plug-in logs each search it starts.
+            Func<int> started = () => host.Run(() => list.Items.Cast<string>().Count(line => line == "Started..."));
+            int before = started();
+            host.StopUPnPSearch();
+            host.Commands("UPnP").Execute<List<string>, bool>("UPnP.StartSearch", new List<string> { "PR5900" });
+            HostFixture.WaitUntil(() => started() > before, 10);
+            host.Commands("UPnP").Execute<bool>("UPnP.StopSearch");
+            Assert.True(started() > before);
         }
     }
 }

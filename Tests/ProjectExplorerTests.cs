@@ -225,6 +225,7 @@ namespace Tests
 
             Project project = Node<Project>("6-Edited");
             Assert.False(Directory.Exists(Path.Combine(Projects, "6-Edit")));
+            Assert.EndsWith("6-Edited", project.Path);
             Assert.Contains("after", Saved(project));
         }
 
@@ -337,7 +338,10 @@ namespace Tests
             Device source = OnlineDevice("6-Copy", "Scale10", "127.0.0.73");
             Device target = AddDevice(source.Project, "Scale11", "127.0.0.74");
             WaitUntil(() => host.Run(() => target.Available && target.OPCLicense));
+            // The editor's record filter gives the weight field a Weight as its condition value.
             Select(source.Tables.Single(t => t.Name == "Articles"));
+            Click("MainMenuTableEdit", d => Press(d, "ButtonOk"));
+            Assert.IsType<Weight>(source.Tables.Single(t => t.Name == "Articles").fields.Single(f => f.Ident == "Tare").ConditionValue);
             Click("MenuTableCopy");
             Select(target);
             Click("MenuTablePaste");

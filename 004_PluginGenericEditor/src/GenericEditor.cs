@@ -287,7 +287,6 @@ namespace Plugin.GenericEditor
                         case DataTypeIEC.LINT:
                         case DataTypeIEC.TIME:
                         case DataTypeIEC.LTIME:
-                        case DataTypeIEC.LREAL:
                             DataGridViewNumericBoxColumn dgvcol4 = new DataGridViewNumericBoxColumn();
                             dgvcol4.DataPropertyName = col.Caption;
                             dgvcol4.DecimalLength = 0;
@@ -307,6 +306,7 @@ namespace Plugin.GenericEditor
                             col.DefaultValue = 0;
                             break;
                         case DataTypeIEC.REAL:
+                        case DataTypeIEC.LREAL:
                         case DataTypeIEC.WEIGHT:
                             DataGridViewNumericBoxColumn dgvcol6 = new DataGridViewNumericBoxColumn();
                             dgvcol6.DataPropertyName = col.Caption;

@@ -1004,6 +1004,7 @@ namespace Plugin.ProjectExplorer
                     PermissionController controller = new PermissionController(projectPath + project.Name);
                     controller.Allow(FileSystemRights.FullControl);
                     ProjectExplorerCommandFacade.currentProject.Name = project.Name;
+                    ProjectExplorerCommandFacade.currentProject.Path = path;
                 }
             }
 

@@ -250,6 +250,11 @@ namespace Plugin.UPnP
 
         public static void Log(string message)
         {
+            IModule loggerPlugin = UPnPCommandFacade.ModuleHandler.GetModuleInstance("Logger");
+            if (loggerPlugin != null)
+            {
+                bool ret = loggerPlugin.Commands.Execute<string, bool>("Logger.Log", message);
+            }
         }
 
         #endregion

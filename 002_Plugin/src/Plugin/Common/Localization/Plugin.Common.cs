@@ -472,6 +472,7 @@ namespace Plugin.Common
     /// <summary>
     /// Class for a Weight Object with Unit, Exponent
     /// </summary>
+    [Serializable]
     public class Weight
     {
         private double _value;
