@@ -1,6 +1,7 @@
 /*
  * The dock panel's theme: DockPanelSuite shows no content while the panel keeps its built-in
- * default theme, so this theme takes over the default theme's window factories.
+ * default theme, so this theme takes over the default theme's window factories, with the pane
+ * caption and tab strip of stubs/DockPaneTheme.cs.
  */
 using WeifenLuo.WinFormsUI.Docking;
 
@@ -15,10 +16,10 @@ namespace Host
             Extender.AutoHideWindowFactory = source.AutoHideWindowFactory;
             Extender.DockIndicatorFactory = source.DockIndicatorFactory;
             Extender.DockOutlineFactory = source.DockOutlineFactory;
-            Extender.DockPaneCaptionFactory = source.DockPaneCaptionFactory;
+            Extender.DockPaneCaptionFactory = new DockPaneCaptionFactory();
             Extender.DockPaneFactory = source.DockPaneFactory;
             Extender.DockPaneSplitterControlFactory = source.DockPaneSplitterControlFactory;
-            Extender.DockPaneStripFactory = source.DockPaneStripFactory;
+            Extender.DockPaneStripFactory = new DockPaneStripFactory();
             Extender.DockWindowFactory = source.DockWindowFactory;
             Extender.FloatWindowFactory = source.FloatWindowFactory;
             Extender.PaneIndicatorFactory = source.PaneIndicatorFactory;
