@@ -144,6 +144,16 @@ namespace Tests
             grid.EndEdit();
         }
 
+        /// <summary>
+        /// Types the key into the editing control and returns whether the control refused it.
+        /// </summary>
+        private static bool Refused(Control control, char key)
+        {
+            var e = new KeyPressEventArgs(key);
+            typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
+            return e.Handled;
+        }
+
         private List<object> Saved(DeviceTable deviceTable, string column)
         {
             return DatabaseFactory.SelectTableData(deviceTable).Rows.Cast<DataRow>().Select(r => r[column]).ToList();
@@ -179,12 +189,7 @@ namespace Tests
                 var keys = new List<bool>();
                 Edit(grid, 0, "Number", c =>
                 {
-                    foreach (char key in "x5")
-                    {
-                        var e = new KeyPressEventArgs(key);
-                        typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { e });
-                        keys.Add(e.Handled);
-                    }
+                    keys.AddRange("x5".Select(key => Refused(c, key)));
                     c.Text = "11";
                 });
                 Edit(grid, 0, "Name", c => c.Text = "eleven");
@@ -207,9 +212,7 @@ namespace Tests
                     c.Text = "";
                     foreach (char key in "2.95")
                     {
-                        var e = new KeyPressEventArgs(key);
-                        typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { e });
-                        if (!e.Handled)
+                        if (!Refused(c, key))
                             ((TextBox)c).AppendText(key.ToString());
                     }
                 });

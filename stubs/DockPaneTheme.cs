@@ -47,11 +47,12 @@ namespace Host
         }
 
         /// <summary>
-        /// Shows the button while the pane's active content has a visible close button.
+        /// Shows the button, where it is wanted, while the pane's active content has a visible close
+        /// button.
         /// </summary>
-        public void ShowFor(DockPane pane)
+        public void ShowFor(DockPane pane, bool wanted)
         {
-            Visible = pane.ActiveContent != null && pane.ActiveContent.DockHandler.CloseButtonVisible;
+            Visible = wanted && pane.ActiveContent != null && pane.ActiveContent.DockHandler.CloseButtonVisible;
         }
 
         /// <summary>
@@ -71,7 +72,7 @@ namespace Host
 
         public DockPaneCaption(DockPane pane) : base(pane)
         {
-            SetStyle(ControlStyles.ResizeRedraw | ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
+            ResizeRedraw = true;
             closeButton = new DockPaneCloseButton(pane);
             Controls.Add(closeButton);
         }
@@ -83,7 +84,7 @@ namespace Host
 
         protected override void OnRefreshChanges()
         {
-            closeButton.ShowFor(DockPane);
+            closeButton.ShowFor(DockPane, true);
             Invalidate();
         }
 
@@ -105,7 +106,7 @@ namespace Host
 
         public DockPaneStrip(DockPane pane) : base(pane)
         {
-            SetStyle(ControlStyles.ResizeRedraw | ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
+            ResizeRedraw = true;
             closeButton = new DockPaneCloseButton(pane);
             Controls.Add(closeButton);
         }
@@ -158,8 +159,7 @@ namespace Host
 
         protected override void OnRefreshChanges()
         {
-            closeButton.ShowFor(DockPane);
-            closeButton.Visible &= Appearance == DockPane.AppearanceStyle.Document;
+            closeButton.ShowFor(DockPane, Appearance == DockPane.AppearanceStyle.Document);
             Invalidate();
         }
 
