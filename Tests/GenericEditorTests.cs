@@ -133,18 +133,6 @@ namespace Tests
         }
 
         /// <summary>
-        /// Edits a cell as the user does: the grid's editing control (or, for a check box, the editing
-        /// cell) gets the new value and the grid commits it.
-        /// </summary>
-        private static void Edit(DataGridView grid, int row, string column, Action<Control> enter)
-        {
-            grid.CurrentCell = grid[column, row];
-            grid.BeginEdit(true);
-            enter(grid.EditingControl);
-            grid.EndEdit();
-        }
-
-        /// <summary>
         /// Types the key into the editing control and returns whether the control refused it.
         /// </summary>
         private static bool Refused(Control control, char key)
@@ -187,27 +175,27 @@ namespace Tests
             bool[] refused = host.Run(() =>
             {
                 var keys = new List<bool>();
-                Edit(grid, 0, "Number", c =>
+                HostFixture.Edit(grid, 0, "Number", c =>
                 {
                     keys.AddRange("x5".Select(key => Refused(c, key)));
                     c.Text = "11";
                 });
-                Edit(grid, 0, "Name", c => c.Text = "eleven");
-                Edit(grid, 0, "Tare", c => c.Text = "2500");
-                Edit(grid, 0, "Tare_unit", c => ((ComboBox)c).SelectedItem = "g");
-                Edit(grid, 0, "Made", c =>
+                HostFixture.Edit(grid, 0, "Name", c => c.Text = "eleven");
+                HostFixture.Edit(grid, 0, "Tare", c => c.Text = "2500");
+                HostFixture.Edit(grid, 0, "Tare_unit", c => ((ComboBox)c).SelectedItem = "g");
+                HostFixture.Edit(grid, 0, "Made", c =>
                 {
                     if (c is DateTimePicker picker)
                         picker.Value = made;
                     else
                         c.Text = made.ToString(); // Mono edits the date in a text box
                 });
-                Edit(grid, 0, "Active", c =>
+                HostFixture.Edit(grid, 0, "Active", c =>
                 {
                     ((IDataGridViewEditingCell)grid.CurrentCell).EditingCellFormattedValue = true;
                     grid.NotifyCurrentCellDirty(true);
                 });
-                Edit(grid, 0, "Price", c =>
+                HostFixture.Edit(grid, 0, "Price", c =>
                 {
                     c.Text = "";
                     foreach (char key in "2.95")
@@ -260,7 +248,7 @@ namespace Tests
             string message = null;
             Assert.True(Answer("MessageBoxForm", f => { message = MessageText(f); f.DialogResult = DialogResult.OK; }, () =>
             {
-                Edit(grid, 0, "Number", c => c.Text = "2");
+                HostFixture.Edit(grid, 0, "Number", c => c.Text = "2");
                 Click(table, "bindingNavigatorSave");
             }));
             Assert.Equal(string.Format("Generic Editor".Localize("MSG_DUPLICATE_KEY"), "7-A", "Articles", Environment.NewLine), message);
@@ -273,7 +261,7 @@ namespace Tests
         public void CloseAsksToSaveAndTheSavedEditIsThereWhenOpenedAgain()
         {
             DataGridView grid = Open(table);
-            host.Run(() => { Edit(grid, 1, "Name", c => c.Text = "changed"); return true; });
+            host.Run(() => { HostFixture.Edit(grid, 1, "Name", c => c.Text = "changed"); return true; });
             Assert.True(Answer("MessageBoxForm", f => f.DialogResult = DialogResult.Yes, () => Assert.True(Command("CloseEditor", table))));
             Assert.Null(host.Run(() => Editor(table)));
             grid = Open(table);
@@ -302,11 +290,10 @@ namespace Tests
             {
                 filter[1, 0].Value = ">";
                 filter[2, 0].Value = 1;
-                filter[1, 2].Value = ">";
-                filter[2, 2].Value = 2500;
-                filter[3, 2].Value = "g";
+                filter[1, 2].Value = "<=";
+                HostFixture.Edit(filter, 2, "DataGridViewTextBoxData", c => c.Text = "2.5");
             });
-            Assert.Equal(new object[] { "three" }, host.Run(() => grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["Name"].Value).ToArray()));
+            Assert.Equal(new object[] { "two" }, host.Run(() => grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["Name"].Value).ToArray()));
         }
 
         [Fact]

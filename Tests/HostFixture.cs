@@ -116,6 +116,18 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// Edits a cell as the user does: the grid's editing control (or, for a check box, the editing
+        /// cell) gets the new value and the grid commits it.
+        /// </summary>
+        public static void Edit(DataGridView grid, int row, string column, Action<Control> enter)
+        {
+            grid.CurrentCell = grid[column, row];
+            grid.BeginEdit(true);
+            enter(grid.EditingControl);
+            grid.EndEdit();
+        }
+
         public void Dispose()
         {
             Form.BeginInvoke(new Action(() => Form.Close()));

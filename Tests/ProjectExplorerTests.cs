@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -184,7 +185,8 @@ namespace Tests
         /// <summary>
         /// A project with a device on a started stand-in indicator, found online by the explorer's
         /// device check (every 10 s) and its tables read, and Articles uploaded from it (the Table
-        /// menu's Upload, through the Data Filter and the warning).
+        /// menu's Upload, through the Data Filter with Price < 2.6 and Tare <= 0.28 kg typed in, and
+        /// the warning): Apples alone.
         /// </summary>
         private Device OnlineDevice(string project, string hostName, string address)
         {
@@ -192,7 +194,15 @@ namespace Tests
             Device device = AddDevice(NewProject(project), hostName, address);
             WaitUntil(() => host.Run(() => device.Available) && Nodes().Count(n => n.Tag is DeviceTable && ((DeviceTable)n.Tag).Device == device) == 3);
             Select(device.Tables.Single(t => t.Name == "Articles"));
-            Click("MainMenuTableUpload", d => Press(d, "ButtonOk"), d => Answer(d, DialogResult.OK));
+            Click("MainMenuTableUpload", d =>
+            {
+                var filter = (DataGridView)d.Controls.Find("dataGridViewFilter", true).Single();
+                filter[1, 2].Value = "<";
+                HostFixture.Edit(filter, 2, "DataGridViewTextBoxData", c => c.Text = "2.6");
+                filter[1, 3].Value = "<=";
+                HostFixture.Edit(filter, 3, "DataGridViewTextBoxData", c => c.Text = "0.28");
+                Press(d, "ButtonOk");
+            }, d => Answer(d, DialogResult.OK));
             return device;
         }
 
@@ -347,7 +357,7 @@ namespace Tests
             Click("MenuTablePaste");
 
             DeviceTable pasted = target.Tables.Single(t => t.Name == "Articles");
-            Assert.Equal(3, DatabaseFactory.SelectTableData(pasted).Rows.Count);
+            Assert.Equal(new object[] { "Apples" }, DatabaseFactory.SelectTableData(pasted).Rows.Cast<DataRow>().Select(r => r["Name"]).ToArray());
 
             Select(source.Project);
             Click("MenuProjectClose1", m => Answer(m, DialogResult.Cancel));
@@ -381,14 +391,15 @@ namespace Tests
         {
             Device device = OnlineDevice("6-Auto", "Scale13", "127.0.0.76");
             DeviceTable articles = device.Tables.Single(t => t.Name == "Articles");
+            Select(device);
             Select(articles);
             Click("MenuTableAutoImportInterval", d => { ((NumericUpDown)d.Controls.Find("numericUpDownValue", true).Single()).Value = 5; Press(d, "okButton"); });
             Assert.Equal(5, articles.AutomaticImportInterval);
 
-            Click("MenuTableAutoImportActive");
+            Click("MainMenuTableAutoImportActive");
             Assert.True(articles.AutomaticImport);
             Assert.False(host.Run(() => Menu("MenuTableAutoImportInterval").Enabled));
-            Click("MenuTableAutoImportActive");
+            Click("MainMenuTableAutoImportActive");
             Assert.False(articles.AutomaticImport);
         }
     }

@@ -362,7 +362,7 @@ namespace Plugin.GenericEditor
                         numCell.DecimalLength = 6;
                         if (condVal == null)
                         {
-                            numCell.Value = 0;
+                            numCell.Value = 0.0;
                         }
                         else
                         {
@@ -394,7 +394,7 @@ namespace Plugin.GenericEditor
                         numCell.DecimalLength = 6;
                         if (condVal == null)
                         {
-                            numCell.Value = 0;
+                            numCell.Value = 0.0;
                         }
                         else
                         {
@@ -412,7 +412,7 @@ namespace Plugin.GenericEditor
                         numCell.DecimalLength = 3;
                         if (condVal == null)
                         {
-                            numCell.Value = 0;
+                            numCell.Value = 0.0;
                         }
                         else
                         {

@@ -294,7 +294,7 @@ namespace Plugin.ProjectExplorer
 						cb.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
 						cbNum = new Common.DataGridViewNumericBoxCell();
 						cbNum.DecimalLength = 6;
-						cbNum.Value = 0;
+						cbNum.Value = 0.0;
 						cellStyle = new DataGridViewCellStyle();
 						cellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
 						cbNum.Style = cellStyle;
@@ -313,7 +313,7 @@ namespace Plugin.ProjectExplorer
 						cb.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
 						cbNum = new Common.DataGridViewNumericBoxCell();
 						cbNum.DecimalLength = 6;
-						cbNum.Value = 0;
+						cbNum.Value = 0.0;
 						cellStyle = new DataGridViewCellStyle();
 						cellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
 						cbNum.Style = cellStyle;
@@ -325,7 +325,7 @@ namespace Plugin.ProjectExplorer
 						cb.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
 						cbNum = new Common.DataGridViewNumericBoxCell();
 						cbNum.DecimalLength = 3;
-						cbNum.Value = 0;
+						cbNum.Value = 0.0;
 						cellStyle = new DataGridViewCellStyle();
 						cellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
 						cbNum.Style = cellStyle;
@@ -405,6 +405,7 @@ namespace Plugin.ProjectExplorer
 					Common.Weight weight = new Common.Weight();
 					weight.Value = Convert.ToDouble(dataGridViewFilter[2,row].Value);
 					weight.Unit = Common.EnumEx.GetValueFromDescription<Common.WeightUnit>(Convert.ToString(dataGridViewFilter[3,row].Value));
+					weight.Update(true);
 					field.UploadConditionValue = weight;
 				}
 				else

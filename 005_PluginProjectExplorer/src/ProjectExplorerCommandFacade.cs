@@ -2420,6 +2420,7 @@ namespace Plugin.ProjectExplorer
                     mainMenuTableProperties.Enabled = true;
                     mainMenuTableEdit.Enabled = true;
                     mainMenuTableAutoImport.Enabled = true;
+                    mainMenuTableAutoImportActive.Enabled = true;
                     ProjectExplorerCommandFacade.ProjectExplorer.SetContextMenu(ProjectExplorerCommandFacade.contextMenuTable);
 
                     ProjectExplorerCommandFacade.menuTableAutoImportActive.Checked = ProjectExplorerCommandFacade.currentTable.AutomaticImport;

@@ -3,7 +3,8 @@
  * and again with SSDP M-SEARCH for SearchURI, sent unicast to UDP port 1900 of each address that
  * the environment variable UPNP_SEARCH_ADDRESSES names (separated by commas or spaces; read when
  * Active is set), fetches each new answer's LOCATION description over HTTP, and tells of devices
- * that come and of found devices that no longer answer a search.
+ * that come and of found devices that no longer answer a search. The rounds are one continuing
+ * search: SearchStarted comes once at its start, SearchEnded once after its first round.
  */
 using System;
 using System.Collections.Generic;
@@ -92,9 +93,9 @@ namespace ManagedUPnP.Components
 
             using (var client = new UdpClient(new IPEndPoint(IPAddress.Any, 0)))
             {
-                while (!stopped.WaitOne(0))
+                Raise(SearchStarted, stopped);
+                for (bool first = true; !stopped.WaitOne(0); first = false)
                 {
-                    Raise(SearchStarted, stopped);
                     var answered = new HashSet<string>();
                     bool failed = false;
                     try
@@ -153,7 +154,11 @@ namespace ManagedUPnP.Components
                         }
                     }
 
-                    Raise(SearchEnded, stopped);
+                    if (first)
+                    {
+                        Raise(SearchEnded, stopped);
+                    }
+
                     stopped.WaitOne(SearchInterval);
                 }
             }
