@@ -114,12 +114,20 @@ namespace Tests
         /// </summary>
         private DataGridView Open(DeviceTable deviceTable, Action<DataGridView> conditions = null)
         {
+            Filter(conditions, () => Command("OpenEditor", deviceTable));
+            return host.Run(() => Find<DataGridView>(Editor(deviceTable)));
+        }
+
+        /// <summary>
+        /// Runs the action and answers the record filter it shows with OK, after setting the conditions.
+        /// </summary>
+        private void Filter(Action<DataGridView> conditions, Action show)
+        {
             Assert.True(Answer("DataFilterDialog", f =>
             {
                 conditions?.Invoke(Find<DataGridView>(f));
                 Find<Button>(f, "ButtonOk").PerformClick();
-            }, () => Command("OpenEditor", deviceTable)));
-            return host.Run(() => Find<DataGridView>(Editor(deviceTable)));
+            }, show));
         }
 
         private DockContent Editor(DeviceTable deviceTable)
@@ -293,7 +301,17 @@ namespace Tests
                 filter[1, 2].Value = "<=";
                 HostFixture.Edit(filter, 2, "DataGridViewTextBoxData", c => c.Text = "2.5");
             });
-            Assert.Equal(new object[] { "two" }, host.Run(() => grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["Name"].Value).ToArray()));
+            Func<object[]> names = () => host.Run(() => grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["Name"].Value).ToArray());
+            Assert.Equal(new object[] { "two" }, names());
+
+            // Again from the toolbar, with the weight in g.
+            Filter(filter =>
+            {
+                filter[1, 2].Value = ">";
+                filter[2, 2].Value = 2500.0;
+                filter[3, 2].Value = "g";
+            }, () => Click(table, "bindingNavigatorDataFilter"));
+            Assert.Equal(new object[] { "three" }, names());
         }
 
         [Fact]
