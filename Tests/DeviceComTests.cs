@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading.Tasks;
 using Plugin.Common;
 using Xunit;
@@ -182,6 +184,73 @@ namespace Tests
                 Assert.False(host.Commands("DeviceCom").Execute<Device, bool>("DeviceCom.GetTables", device));
                 Assert.Equal(CommunicationStatus.Timeout, device.Status);
             }
+
+            // one that lists a table and then fails to give its structure
+            using (var failing = new UdpClient(new IPEndPoint(IPAddress.Parse("127.0.0.5"), 11002)))
+            {
+                Answer(failing, false, SensResetOk, TableNames("Articles"), new byte[] { 0x65, 0x09, 0x02, 0x00 });
+                Assert.False(host.Commands("DeviceCom").Execute<Device, bool>("DeviceCom.GetTables", device));
+                Assert.Equal(CommunicationStatus.Incost, device.Status);
+            }
+        }
+
+        [Fact]
+        public void AReplyToAnEarlierRequestIsNotTakenForTheAnswer()
+        {
+            var device = new Device { IpAddress = "127.0.0.5" };
+            using (var late = new UdpClient(new IPEndPoint(IPAddress.Parse("127.0.0.5"), 11002)))
+            {
+                Answer(late, true, SensResetOk, TableNames());
+                Assert.True(host.Commands("DeviceCom").Execute<Device, bool>("DeviceCom.GetTables", device));
+                Assert.Equal(CommunicationStatus.Ok, device.Status);
+            }
+        }
+
+        private static readonly byte[] SensResetOk = { 0x65, 0x06, 0x06, 0x00 };
+
+        /// <summary>
+        /// The reply to GET_TABLE_NAMES (one block) listing the tables, with handles 1, 2, ...
+        /// </summary>
+        private static byte[] TableNames(params string[] names)
+        {
+            var reply = new List<byte> { 0x81, 0x80, 0x00, 0x01, (byte)names.Length };
+            for (int i = 0; i < names.Length; i++)
+            {
+                reply.Add((byte)(i + 1));
+                reply.Add((byte)names[i].Length);
+                reply.AddRange(Encoding.ASCII.GetBytes(names[i]));
+            }
+            return reply.ToArray();
+        }
+
+        /// <summary>
+        /// Answers one request after another as the indicator does: its acknowledgement, then a reply with
+        /// the next data, both with the request's transaction id; if late, the first acknowledgement is
+        /// preceded by one with the transaction id before (a reply to an earlier request).
+        /// </summary>
+        private static void Answer(UdpClient device, bool late, params byte[][] replies)
+        {
+            Task.Run(() =>
+            {
+                var from = new IPEndPoint(IPAddress.Any, 0);
+                foreach (byte[] reply in replies)
+                {
+                    byte[] ack = device.Receive(ref from).Take(14).ToArray();
+                    ack[6] |= 0x80;
+                    ack[12] = ack[13] = 0;
+                    if (late)
+                    {
+                        byte[] earlier = (byte[])ack.Clone();
+                        earlier[5]--;
+                        device.Send(earlier, 14, from);
+                        late = false;
+                    }
+                    device.Send(ack, 14, from);
+                    byte[] answer = ack.Concat(reply).ToArray();
+                    answer[13] = (byte)reply.Length;
+                    device.Send(answer, answer.Length, from);
+                }
+            });
         }
     }
 }

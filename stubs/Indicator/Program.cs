@@ -79,6 +79,7 @@ namespace Indicator
                     continue;
 
                 int command = telegram[16] << 8 | telegram[17];
+                transId = (uint)(telegram[2] << 24 | telegram[3] << 16 | telegram[4] << 8 | telegram[5]);
                 Reply(udp, remote, command, Execute(command, request));
                 request = new byte[0];
             }
@@ -192,14 +193,15 @@ namespace Indicator
         }
 
         /// <summary>
-        /// One data telegram: header length 12, transaction id, type 0, status 0, sequence number, data length, data.
+        /// One data telegram, a reply to the request's last telegram: header length 12, its transaction id,
+        /// type 0x8000, status 0, sequence number, data length, data.
         /// </summary>
         private static void Send(UdpClient udp, IPEndPoint remote, byte[] content)
         {
-            transId++;
             var telegram = new List<byte>(BigEndian(12, 2));
             telegram.AddRange(BigEndian((int)transId, 4));
-            telegram.AddRange(BigEndian(0, 4));
+            telegram.AddRange(BigEndian(0x8000, 2));
+            telegram.AddRange(BigEndian(0, 2));
             telegram.AddRange(BigEndian((int)transId, 2));
             telegram.AddRange(BigEndian(content.Length, 2));
             telegram.AddRange(content);

@@ -95,10 +95,16 @@ namespace Plugin.DeviceCom
 
             receivedTelegram.uwHeaderLength = IPAddress.NetworkToHostOrder((short)BitConverter.ToUInt16(buffer, 0));
             receivedTelegram.ulTransactionID = IPAddress.NetworkToHostOrder((int)BitConverter.ToUInt32(buffer, 2));
-            receivedTelegram.uwTelType = IPAddress.NetworkToHostOrder((short)BitConverter.ToUInt16(buffer, 6));
+            receivedTelegram.uwTelType = (ushort)IPAddress.NetworkToHostOrder((short)BitConverter.ToUInt16(buffer, 6));
             receivedTelegram.uwStatus = IPAddress.NetworkToHostOrder((short)BitConverter.ToUInt16(buffer, 8));
             receivedTelegram.uwSequenceNumber = IPAddress.NetworkToHostOrder((short)BitConverter.ToUInt16(buffer, 10));
-            receivedTelegram.uwLengthData = IPAddress.NetworkToHostOrder((short)BitConverter.ToUInt16(buffer, 12));
+            receivedTelegram.uwLengthData = (ushort)IPAddress.NetworkToHostOrder((short)BitConverter.ToUInt16(buffer, 12));
+
+            if (receivedTelegram.uwTelType != want || receivedTelegram.ulTransactionID != transId)
+            {
+                // not the reply to the current request (e.g. a late one to an earlier request): wait for the next
+                return Rx(want);
+            }
             
 			if (receivedTelegram.uwLengthData > buffer.Length - 14)
 			{

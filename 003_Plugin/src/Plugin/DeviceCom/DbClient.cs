@@ -76,7 +76,8 @@ namespace Plugin.DeviceCom
                     table.Name = ident;
                     table.Handle = rxBuff[handleIndex];
                     table.Device = device;
-                    GetTableStruct(table);
+                    if (GetTableStruct(table) == false)
+                        return false;
                     table.Obsolete = false;
 
                     handleIndex += rxBuff[index] + 2;
@@ -562,7 +563,7 @@ namespace Plugin.DeviceCom
                         {
                             //illegal command
                             rxData = null;
-                            return CommunicationStatus.TelegramInverted;
+                            return CommunicationStatus.IllegalCommand;
                         }
                         else if (rxBuffer[2] == 0x12)
                         {
