@@ -119,6 +119,7 @@ namespace Tests
                 DeviceTable articles = device.Tables[0];
                 DataTable rows = Upload(device, articles);
                 rows.Rows[0]["Name"] = "Green apples";
+                rows.Rows[1]["Tare_raw"] = Serialize.XmlSerializeToString<Weight>(new Weight { Value = -0.3, Unit = WeightUnit.KG });
                 string longName = new string('x', 250); // a record longer than one block
                 rows.Rows.Add(4u, longName, 9.5, null, null, null, Serialize.XmlSerializeToString<Weight>(new Weight { Value = 1.5, Unit = WeightUnit.KG }));
                 Assert.True(Download(device, rows, articles));
@@ -130,11 +131,39 @@ namespace Tests
                 DataTable back = Upload(device, articles);
                 Assert.Equal(new[] { "Green apples", "Pears", "Plums", longName }, back.Rows.Cast<DataRow>().Select(r => (string)r["Name"]));
                 Assert.Equal(1.5, back.Rows[3]["Tare"]);
+                Assert.Equal(-0.3, back.Rows[1]["Tare"]);
                 Assert.Equal(new DateTime(2024, 2, 29), Upload(device, device.Tables[1]).Rows[2]["Since"]);
             }
             finally
             {
                 HostFixture.StopIndicator(indicator);
+            }
+        }
+
+        [Fact]
+        public void WordAndDwordValuesAboveTheSignedRangeAreDownloaded()
+        {
+            string data = Path.GetTempFileName();
+            File.WriteAllLines(data, new[] { "table Flags 1 0x0 1", "field Id UINT 16", "field Mask WORD 16", "field Bits DWORD 32" });
+            Process indicator = HostFixture.StartIndicator(Address, "--data " + data);
+            try
+            {
+                Device device = GetTables();
+                DeviceTable flags = device.Tables[0];
+                DataTable rows = Upload(device, flags);
+                rows.Rows.Add(1, 40000, 3000000000);
+                Assert.True(Download(device, rows, flags));
+
+                flags.fields[1].UploadConditionType = ConditionType.EQ;
+                flags.fields[1].UploadConditionValue = 40000;
+                flags.fields[2].UploadConditionType = ConditionType.EQ;
+                flags.fields[2].UploadConditionValue = 3000000000;
+                Assert.Equal((ushort)1, Assert.Single(Upload(device, flags).Rows.Cast<DataRow>())["Id"]);
+            }
+            finally
+            {
+                HostFixture.StopIndicator(indicator);
+                File.Delete(data);
             }
         }
 

@@ -27,7 +27,7 @@ namespace QuadeNor.Modules.DeviceCom
                     return Pack.DT(Convert.ToDateTime(value));
 
                 case DataTypeIEC.DWORD:
-                    return Pack.DWORD(Convert.ToInt32(value));
+                    return Pack.DWORD(Convert.ToDecimal(value) < 0 ? Convert.ToInt32(value) : unchecked((int)Convert.ToUInt32(value)));
 
                 case DataTypeIEC.INT:
                     return Pack.INT(Convert.ToInt16(value));
@@ -39,7 +39,7 @@ namespace QuadeNor.Modules.DeviceCom
                     return Pack.LREAL(Convert.ToDouble(value));
 
                 case DataTypeIEC.LWORD:
-                    return Pack.LWORD(Convert.ToInt64(value));
+                    return Pack.LWORD(Convert.ToDecimal(value) < 0 ? Convert.ToInt64(value) : unchecked((long)Convert.ToUInt64(value)));
 
                 case DataTypeIEC.REAL:
                     return Pack.REAL(Convert.ToSingle(value));
@@ -75,7 +75,7 @@ namespace QuadeNor.Modules.DeviceCom
                     return Pack.WEIGHT((Weight)value);
 
                 case DataTypeIEC.WORD:
-                    return Pack.WORD(Convert.ToInt16(value));
+                    return Pack.WORD(Convert.ToDecimal(value) < 0 ? Convert.ToInt16(value) : unchecked((short)Convert.ToUInt16(value)));
 
                 case DataTypeIEC.WSTRING:
                     return Pack.WSTRING(Convert.ToString(value));
@@ -317,7 +317,7 @@ namespace QuadeNor.Modules.DeviceCom
             byte[] a = ConvertIntToBcd(val.Hour);
             byte[] b = ConvertIntToBcd(val.Minute);
             byte[] c = ConvertIntToBcd(val.Second);
-            byte[] d = ConvertIntToBcd(val.Millisecond);
+            byte[] d = ConvertIntToBcd(val.Millisecond / 10);
 
             bytes[0] = a[0];
             bytes[1] = b[0];
@@ -341,7 +341,7 @@ namespace QuadeNor.Modules.DeviceCom
             byte[] d = ConvertIntToBcd(val.Hour);
             byte[] e = ConvertIntToBcd(val.Minute);
             byte[] f = ConvertIntToBcd(val.Second);
-            byte[] g = ConvertIntToBcd(val.Millisecond);
+            byte[] g = ConvertIntToBcd(val.Millisecond / 10);
 
             bytes[0] = a[1];
             bytes[1] = a[0];
@@ -423,7 +423,7 @@ namespace QuadeNor.Modules.DeviceCom
         {
             byte[] bytes = new byte[12];
 
-            int exp = (int)val.Exponent;
+            int exp = -(int)val.Exponent;
             if (val.Exponent > 127)
             {
                 exp = 256 - val.Exponent;
@@ -438,7 +438,7 @@ namespace QuadeNor.Modules.DeviceCom
             {
                 val.Bits = (byte)(val.Bits & 0xfe);
             }
-            int bitval = Convert.ToInt32(d * Math.Pow(10, exp));
+            int bitval = Convert.ToInt32(Math.Abs(d) * Math.Pow(10, exp));
 
             byte[] value = BitConverter.GetBytes(bitval);
             Array.Reverse(value);

@@ -147,7 +147,7 @@ namespace QuadeNor.Modules.DeviceCom
             byte[] BCDMSec = new byte[1];
             Buffer.BlockCopy(buf, 3, BCDMSec, 0, 1);
 
-            DateTime Tmp = new DateTime(1, 1, 1, (int)ConvertBCDToBigInt(BCDHour), (int)ConvertBCDToBigInt(BCDMin), (int)ConvertBCDToBigInt(BCDSec), (int)ConvertBCDToBigInt(BCDMSec));
+            DateTime Tmp = new DateTime(1, 1, 1, (int)ConvertBCDToBigInt(BCDHour), (int)ConvertBCDToBigInt(BCDMin), (int)ConvertBCDToBigInt(BCDSec), (int)ConvertBCDToBigInt(BCDMSec) * 10);
 
             return Tmp;
         }
@@ -175,7 +175,7 @@ namespace QuadeNor.Modules.DeviceCom
             byte[] BCDMSec = new byte[1];
             Buffer.BlockCopy(buf, 7, BCDMSec, 0, 1);
 
-            DateTime Tmp = new DateTime((int)ConvertBCDToBigInt(BCDYear), (int)ConvertBCDToBigInt(BCDMonth), (int)ConvertBCDToBigInt(BCDDay), (int)ConvertBCDToBigInt(BCDHour), (int)ConvertBCDToBigInt(BCDMin), (int)ConvertBCDToBigInt(BCDSec), (int)ConvertBCDToBigInt(BCDMSec));
+            DateTime Tmp = new DateTime((int)ConvertBCDToBigInt(BCDYear), (int)ConvertBCDToBigInt(BCDMonth), (int)ConvertBCDToBigInt(BCDDay), (int)ConvertBCDToBigInt(BCDHour), (int)ConvertBCDToBigInt(BCDMin), (int)ConvertBCDToBigInt(BCDSec), (int)ConvertBCDToBigInt(BCDMSec) * 10);
 
             return Tmp;
         }
@@ -221,7 +221,7 @@ namespace QuadeNor.Modules.DeviceCom
             
             int IntWeight = BitConverter.ToInt32(BCDWeight, 0);
 
-            int ExpValue = Weight.Exponent;
+            int ExpValue = -Weight.Exponent;
             if (Weight.Exponent > 127)
             {
                 ExpValue = 256 - Weight.Exponent;
