@@ -32,7 +32,7 @@ namespace Tests
             DataTable data = DatabaseFactory.GetDataTable(table);
             foreach (object[] row in new[] { new object[] { 1, "one", 1.0 }, new object[] { 2, "two", 2.0 }, new object[] { 3, "three", 3.0 } })
             {
-                data.Rows.Add(null, row[0], row[1], row[2], "kg", Serialize.XmlSerializeToString<Weight>(new Weight()), row[2], new DateTime(2024, 1, 1), false, row[2]);
+                data.Rows.Add(null, row[0], row[1], row[2], "kg", Serialize.XmlSerializeToString<Weight>(new Weight()), row[2], new DateTime(2024, 1, 1), false, row[2], 10 * (int)row[0]);
             }
             Assert.Equal(0, DatabaseFactory.UpdateTableData(table.Device, data));
         }
@@ -48,7 +48,8 @@ namespace Tests
 
         /// <summary>
         /// A device of the project with a table "Articles" (a unique number, a text, a weight, a date and
-        /// time, a bool, a real number) in its database.
+        /// time, a bool, a real number, and a small number that the grid shows no column for) in its
+        /// database.
         /// </summary>
         private DeviceTable NewTable(string hostName)
         {
@@ -62,6 +63,7 @@ namespace Tests
             deviceTable.fields.Add(new DeviceField { Ident = "Made", DataTypeIEC = DataTypeIEC.DT, Bits = 32 });
             deviceTable.fields.Add(new DeviceField { Ident = "Active", DataTypeIEC = DataTypeIEC.BOOL, Bits = 8 });
             deviceTable.fields.Add(new DeviceField { Ident = "Price", DataTypeIEC = DataTypeIEC.LREAL, Bits = 64 });
+            deviceTable.fields.Add(new DeviceField { Ident = "Level", DataTypeIEC = DataTypeIEC.USINT, Bits = 8 });
             device.Tables.Add(deviceTable);
             Assert.True(DatabaseFactory.UpdateTableSchema(device));
             return deviceTable;
@@ -74,7 +76,7 @@ namespace Tests
 
         /// <summary>
         /// Runs the action on the UI thread and answers the first form of the given type that shows
-        /// meanwhile; returns whether one showed.
+        /// meanwhile and is not answered yet; returns whether one showed.
         /// </summary>
         private bool Answer(string formType, Action<Form> answer, Action action)
         {
@@ -84,7 +86,7 @@ namespace Tests
                 var timer = new Timer { Interval = 50 };
                 timer.Tick += delegate
                 {
-                    Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == formType && f.Visible);
+                    Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == formType && f.Visible && f.DialogResult == DialogResult.None);
                     if (form != null)
                     {
                         timer.Stop();
@@ -277,6 +279,22 @@ namespace Tests
         }
 
         [Fact]
+        public void AFailedSaveBeforeTheRecordFilterKeepsTheEdits()
+        {
+            DataGridView grid = Open(table);
+            // Yes to save first, then OK to the duplicate key: the record filter does not show.
+            Assert.False(Answer("DataFilterDialog", f => Find<Button>(f, "ButtonOk").PerformClick(), () =>
+                Assert.True(Answer("MessageBoxForm", f => f.DialogResult = DialogResult.Yes, () =>
+                    Assert.True(Answer("MessageBoxForm", f => f.DialogResult = DialogResult.Yes, () =>
+                    {
+                        HostFixture.Edit(grid, 0, "Number", c => c.Text = "2");
+                        Click(table, "bindingNavigatorDataFilter");
+                    }))))));
+            Assert.Equal(2, host.Run(() => grid["Number", 0].Value));
+            Assert.True(Command("HasChanges", table));
+        }
+
+        [Fact]
         public void TheColumnFilterHidesTheUncheckedColumns()
         {
             DataGridView grid = Open(table);
@@ -335,6 +353,7 @@ namespace Tests
             }));
             Assert.True(Command("SaveEditor", other));
             Assert.Equal(new object[] { "one", "two" }, Saved(other, "Name").OrderBy(n => n));
+            Assert.Equal(new object[] { (byte)10, (byte)20 }, Saved(other, "Level").OrderBy(n => n));
         }
 
         [Fact]

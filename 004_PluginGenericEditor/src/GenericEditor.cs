@@ -403,8 +403,8 @@ namespace Plugin.GenericEditor
                         if (deviceCol.ColumnWidth > 0)
                             column.Width = deviceCol.ColumnWidth;
                         column.Visible = deviceCol.ColumnVisible;
+                        column.Tag = deviceCol.DataTypeIEC;
                     }
-                    column.Tag = dataTypeIEC;
                 }
             }
 
@@ -502,7 +502,7 @@ namespace Plugin.GenericEditor
                 CheckedListBox columnSelection = cfd.GetSelectedColumns();
                 foreach (DataColumn col in currentTable.Columns)
                 {
-                    if (col.ColumnName.EndsWith("_unit"))
+                    if (col.ColumnName.EndsWith("_unit") || dataGridViewGeneric.Columns[col.ColumnName] == null)
                         continue;
 
                     if (columnSelection.CheckedItems.Contains(col.ColumnName))
@@ -610,7 +610,10 @@ namespace Plugin.GenericEditor
                 if (MessageBox.Show(String.Format(global::Plugin.Common.Localization.Extensions.Localize(this.Plugin, "MSG_TABLE_CHANGED"), currentTable.GetChanges().TableName), bindingNavigatorSave.ToolTipText, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
                     MessageBoxManager.Unregister();
-                    SaveEditorChanges();
+                    if (!SaveEditorChanges())
+                    {
+                        return;
+                    }
                 }
                 MessageBoxManager.Unregister();
             }
@@ -674,7 +677,7 @@ namespace Plugin.GenericEditor
                     for (int j = 1; j < currentTable.Columns.Count; j++)
                     {
                         GenericCell clipboardCell = new GenericCell();
-                        clipboardCell.Value = dataGridViewRowCollection[i].Cells[j].Value;
+                        clipboardCell.Value = ((DataRowView)dataGridViewRowCollection[i].DataBoundItem)[j];
                         clipboardCell.Row = clipboardRow;
                         clipboardRow.Cells.Add(clipboardCell);
                         clipboardCell.Column = clipboardTable.Columns[j - 1];
@@ -860,6 +863,7 @@ namespace Plugin.GenericEditor
             StringFormat format = new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
             Rectangle rowRect = new Rectangle(e.RowBounds.Left, e.RowBounds.Top, dgv.RowHeadersWidth, e.RowBounds.Height);
             e.Graphics.DrawString(rowNumber, this.Font, SystemBrushes.ControlText, rowRect, format);
+            format.Dispose();
         }
 
         protected override void WndProc(ref Message m)
