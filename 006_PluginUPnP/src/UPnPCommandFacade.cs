@@ -38,6 +38,8 @@ namespace Plugin.UPnP
 
         public static bool StartSearch(List<string> modelNames)
         {
+            if (uPnPDiscovery != null)
+                StopSearch();
             _modelNames.AddRange(modelNames);
             devices = new List<Device>();
             uPnPLogInterceptor = new UPnPLogInterceptor();
@@ -73,7 +75,7 @@ namespace Plugin.UPnP
         {
             List<Device> hosts = new List<Device>();
 
-            foreach (var host in devices)
+            foreach (var host in devices.ToArray())
             {
                 hosts.Add(new Device(host));
             }
