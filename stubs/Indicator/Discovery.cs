@@ -6,7 +6,8 @@
  *   --application Standard  --version 1.00  --build 1  --manufacturer Ixtera
  *   --manufacturer-url http://<address>/
  * The description's applName is "<model>-Appl-<application> <version> <build>", its friendlyName
- * "<model> "<host>"", and its UDN follows from the address.
+ * "<model> "<host>"", and its UDN follows from the address. An option given empty leaves its
+ * element out, as a device that lacks an optional one.
  */
 using System;
 using System.Collections.Generic;
@@ -62,7 +63,7 @@ namespace Indicator
 
         private static string Element(string name, string value)
         {
-            return "<" + name + ">" + SecurityElement.Escape(value) + "</" + name + ">\r\n";
+            return value == "" ? "" : "<" + name + ">" + SecurityElement.Escape(value) + "</" + name + ">\r\n";
         }
 
         private static void Run(ThreadStart loop)

@@ -154,7 +154,14 @@ namespace Indicator
                     Buffer.BlockCopy(request, 5, data, 0, length);
                     if ((uint)(request[length + 5] << 24 | request[length + 6] << 16 | request[length + 7] << 8 | request[length + 8]) != CRC32.ComputeCRC(data))
                         return SensIncost;
-                    table.Store(data);
+                    try
+                    {
+                        table.Store(data);
+                    }
+                    catch (ArgumentException) // a record that does not fill the table's fields
+                    {
+                        return SensIncost;
+                    }
                     return SensOk;
 
                 default:
