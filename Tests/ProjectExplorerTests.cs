@@ -4,6 +4,7 @@ using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Plugin.Common;
@@ -295,11 +296,15 @@ namespace Tests
             Assert.Equal("Articles", host.Run(() => panel.Text));
         }
 
+        /// <summary>
+        /// The indicator's description has no serial number; the search dialog's OK and a double
+        /// click on its row both take the device.
+        /// </summary>
         [Fact]
         public void AddDeviceBySearchTakesTheFoundIndicator()
         {
             Environment.SetEnvironmentVariable("UPNP_SEARCH_ADDRESSES", "127.0.0.72");
-            StartIndicator("127.0.0.72", "--model PR5900 --host found72");
+            StartIndicator("127.0.0.72", "--model PR5900 --host found72 --serial \"\"");
             host.StopUPnPSearch();
             host.Commands("UPnP").Execute<List<string>, bool>("UPnP.StartSearch", new List<string> { "PR5900", "PR5500" });
             WaitUntil(() => host.Commands("UPnP").Execute<List<Device>>("UPnP.GetUPnPDevices").Count == 1);
@@ -311,6 +316,15 @@ namespace Tests
             Assert.Equal("127.0.0.72", device.IpAddress);
             Assert.True(device.Available);
             Assert.Contains(device.Tables, t => t.Name == "Articles");
+
+            string name = null;
+            Select(device.Project);
+            Click("MenuDeviceAdd", d => Press(d, "searchButton"), s =>
+            {
+                var grid = (DataGridView)s.Controls.Find("dataGridViewDevice", true).Single();
+                typeof(Control).GetMethod("OnMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Left, 2, 10, 30, 0) });
+            }, d => { name = d.Controls.Find("textBoxName", true).Single().Text; Answer(d, DialogResult.Cancel); });
+            Assert.Equal("found72", name);
 
             // Leaves the search as found: the stopped indicator is gone from its list.
             HostFixture.StopIndicator(indicators[0]);
@@ -342,6 +356,29 @@ namespace Tests
             Assert.False(Directory.Exists(Path.Combine(Projects, "6-DeleteDevice", device.GUID)));
         }
 
+        /// <summary>
+        /// A file that cannot be removed (immutable here, as a file in use on Windows) keeps the
+        /// device's folder: the error is shown and the device stays.
+        /// </summary>
+        [Fact]
+        public void DeleteDeviceWithALockedFolderKeepsTheDevice()
+        {
+            Device device = AddDevice(NewProject("6-LockedDevice"), "Scale15", "127.0.0.78");
+            string locked = Path.Combine(Projects, "6-LockedDevice", device.GUID, "Locked.txt");
+            File.WriteAllText(locked, "");
+            Process.Start("chattr", "+i " + locked).WaitForExit();
+            try
+            {
+                Select(device);
+                Click("MenuDeviceDelete", m => Answer(m, DialogResult.OK), m => Answer(m, DialogResult.OK));
+                Assert.Contains(Nodes(), n => n.Tag == device);
+            }
+            finally
+            {
+                Process.Start("chattr", "-i " + locked).WaitForExit();
+            }
+        }
+
         [Fact]
         public void CopyTableAndPasteItIntoAnotherDeviceThenCloseAsksForTheDownload()
         {
@@ -351,6 +388,9 @@ namespace Tests
             // The editor's record filter gives the weight field a Weight as its condition value.
             Select(source.Tables.Single(t => t.Name == "Articles"));
             Click("MainMenuTableEdit", d => Press(d, "ButtonOk"));
+            Assert.IsType<Weight>(source.Tables.Single(t => t.Name == "Articles").fields.Single(f => f.Ident == "Tare").ConditionValue);
+            // The upload's Data Filter cleared and cancelled leaves that filter as it was.
+            Click("MainMenuTableUpload", d => { Press(d, "buttonClear"); Press(d, "buttonCancel"); });
             Assert.IsType<Weight>(source.Tables.Single(t => t.Name == "Articles").fields.Single(f => f.Ident == "Tare").ConditionValue);
             Click("MenuTableCopy");
             Select(target);
@@ -384,6 +424,26 @@ namespace Tests
 
             Assert.DoesNotContain(Nodes(), n => n.Tag == articles);
             Assert.False(DatabaseFactory.TableExists(device, "Articles"));
+        }
+
+        /// <summary>
+        /// The indicator's Articles has a field more than the device's table since it was read:
+        /// it refuses the records, and the table is not taken as downloaded.
+        /// </summary>
+        [Fact]
+        public void DownloadTheIndicatorRefusesLeavesTheTableNotDownloaded()
+        {
+            Device device = OnlineDevice("6-Download", "Scale16", "127.0.0.79");
+            DeviceTable articles = device.Tables.Single(t => t.Name == "Articles");
+            DateTime downloaded = articles.Downloaded;
+            HostFixture.StopIndicator(indicators[0]);
+            string data = Path.GetTempFileName();
+            File.WriteAllText(data, "table Articles 1 0x0 1\nfield Number UDINT 32\nfield Name STRING 160\nfield Price LREAL 64\nfield Tare WEIGHT 96\nfield Extra LREAL 64\n");
+            StartIndicator("127.0.0.79", "--data " + data);
+            Select(articles);
+            Click("MainMenuTableDownload", d => Press(d, "ButtonOk"), m => Answer(m, DialogResult.OK));
+
+            Assert.Equal(downloaded, articles.Downloaded);
         }
 
         [Fact]

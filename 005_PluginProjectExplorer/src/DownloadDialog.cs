@@ -431,8 +431,8 @@ namespace Plugin.ProjectExplorer
 		{
 			foreach (Common.DeviceField field in deviceTable.fields)
 			{
-				field.ConditionType = Common.ConditionType.NONE;
-				field.ConditionValue = null;
+				field.UploadConditionType = Common.ConditionType.NONE;
+				field.UploadConditionValue = null;
 			}
 
 			dataGridViewFilter.Rows.Clear();

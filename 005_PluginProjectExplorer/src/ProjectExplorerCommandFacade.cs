@@ -1405,7 +1405,15 @@ namespace Plugin.ProjectExplorer
                     MessageBox.Show(ex.Message, ProjectExplorerCommandFacade.Plugin.Localize("CAP_DEVICE_DELETE"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                     MessageBoxManager.Unregister();
                     Thread.Sleep(0);
-                    Directory.Delete(location, true);
+                    try
+                    {
+                        Directory.Delete(location, true);
+                    }
+                    catch (System.IO.IOException)
+                    {
+                        Cursor.Current = Cursors.Default;
+                        return;
+                    }
                 }
             }
 
@@ -2171,6 +2179,7 @@ namespace Plugin.ProjectExplorer
                 }
             }
 
+            bool downloaded = false;
             editorPlugin = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("DeviceCom");
             if (editorPlugin != null)
             {
@@ -2189,14 +2198,17 @@ namespace Plugin.ProjectExplorer
                     }
 
                     DataTable dt = DatabaseFactory.SelectTableData(table);
-                    editorPlugin.Commands.Execute<Device, DataTable, DeviceTable, bool>("DeviceCom.DownloadTableData", ProjectExplorerCommandFacade.currentDevice, dt, table);
+                    downloaded = editorPlugin.Commands.Execute<Device, DataTable, DeviceTable, bool>("DeviceCom.DownloadTableData", ProjectExplorerCommandFacade.currentDevice, dt, table);
                     ProjectExplorerCommandFacade.ProjectExplorer.SelectTable(table);
                 }
             }
 
-            ProjectExplorerCommandFacade.currentTable.Downloaded = DateTime.Now;
-            ProjectExplorerCommandFacade.currentTable.Updated = ProjectExplorerCommandFacade.currentTable.Downloaded;
-            SaveProject(ProjectExplorerCommandFacade.currentProject);
+            if (downloaded)
+            {
+                ProjectExplorerCommandFacade.currentTable.Downloaded = DateTime.Now;
+                ProjectExplorerCommandFacade.currentTable.Updated = ProjectExplorerCommandFacade.currentTable.Downloaded;
+                SaveProject(ProjectExplorerCommandFacade.currentProject);
+            }
 
             Cursor.Current = Cursors.Default;
         }

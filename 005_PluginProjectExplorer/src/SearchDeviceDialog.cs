@@ -125,16 +125,16 @@ namespace Plugin.ProjectExplorer
             if (view != null)
             {
                 UPnPDevice = new Device();
-                UPnPDevice.HostName = (string)view.Row["Name"];
-                UPnPDevice.ModelName = (string)view.Row["ModelName"];
-                UPnPDevice.IpAddress = (string)view.Row["IpAddress"];
-                UPnPDevice.Application = (string)view.Row["Application"];
-                UPnPDevice.ApplicationVersion = (string)view.Row["ApplicationVersion"];
-                UPnPDevice.UniqueDeviceName = (string)view.Row["UniqueDeviceName"];
-                UPnPDevice.Type = (string)view.Row["Type"];
-                UPnPDevice.ManuafacturerName = (string)view.Row["ManuafacturerName"];
-                UPnPDevice.ManuafacturerURL = (string)view.Row["ManuafacturerURL"];
-                UPnPDevice.SerialNumber = (string)view.Row["SerialNumber"];
+                UPnPDevice.HostName = view.Row["Name"] as string;
+                UPnPDevice.ModelName = view.Row["ModelName"] as string;
+                UPnPDevice.IpAddress = view.Row["IpAddress"] as string;
+                UPnPDevice.Application = view.Row["Application"] as string;
+                UPnPDevice.ApplicationVersion = view.Row["ApplicationVersion"] as string;
+                UPnPDevice.UniqueDeviceName = view.Row["UniqueDeviceName"] as string;
+                UPnPDevice.Type = view.Row["Type"] as string;
+                UPnPDevice.ManuafacturerName = view.Row["ManuafacturerName"] as string;
+                UPnPDevice.ManuafacturerURL = view.Row["ManuafacturerURL"] as string;
+                UPnPDevice.SerialNumber = view.Row["SerialNumber"] as string;
             }
             this.Close();
         }
@@ -166,16 +166,16 @@ namespace Plugin.ProjectExplorer
                 return;
 
             UPnPDevice = new Device();
-            UPnPDevice.HostName = (string)view.Row["Name"];
-            UPnPDevice.ModelName = (string)view.Row["ModelName"];
-            UPnPDevice.IpAddress = (string)view.Row["IpAddress"];
-            UPnPDevice.Application = (string)view.Row["Application"];
-            UPnPDevice.ApplicationVersion = (string)view.Row["ApplicationVersion"];
-            UPnPDevice.UniqueDeviceName = (string)view.Row["UniqueDeviceName"];
-            UPnPDevice.Type = (string)view.Row["Type"];
-            UPnPDevice.ManuafacturerName = (string)view.Row["ManuafacturerName"];
-            UPnPDevice.ManuafacturerURL = (string)view.Row["ManuafacturerURL"];
-            UPnPDevice.SerialNumber = (string)view.Row["SerialNumber"];
+            UPnPDevice.HostName = view.Row["Name"] as string;
+            UPnPDevice.ModelName = view.Row["ModelName"] as string;
+            UPnPDevice.IpAddress = view.Row["IpAddress"] as string;
+            UPnPDevice.Application = view.Row["Application"] as string;
+            UPnPDevice.ApplicationVersion = view.Row["ApplicationVersion"] as string;
+            UPnPDevice.UniqueDeviceName = view.Row["UniqueDeviceName"] as string;
+            UPnPDevice.Type = view.Row["Type"] as string;
+            UPnPDevice.ManuafacturerName = view.Row["ManuafacturerName"] as string;
+            UPnPDevice.ManuafacturerURL = view.Row["ManuafacturerURL"] as string;
+            UPnPDevice.SerialNumber = view.Row["SerialNumber"] as string;
             this.DialogResult = DialogResult.OK;
             this.Close();
         }
