@@ -756,13 +756,18 @@ namespace Plugin.ProjectExplorer
             }
         }
         /// <summary>
-        /// Disposes designer components when present, then the docked window itself.
+        /// Disposes designer components when present and the table timer, then the docked window
+        /// itself.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                tableTimer.Dispose();
             }
             base.Dispose(disposing);
         }

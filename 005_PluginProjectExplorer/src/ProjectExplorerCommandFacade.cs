@@ -379,6 +379,11 @@ namespace Plugin.ProjectExplorer
 
             upnpThread = null;
 
+            if (deviceTimer != null)
+            {
+                deviceTimer.Dispose();
+            }
+
             return true;
         }
 
@@ -475,6 +480,7 @@ namespace Plugin.ProjectExplorer
                             // Check network
                             Ping pingSender = new Ping();
                             PingReply reply = pingSender.Send(device.IpAddress, 1000);
+                            pingSender.Dispose();
                             if (reply.Status != IPStatus.Success)
                             {
                                 if (device.Available)
@@ -1641,8 +1647,11 @@ namespace Plugin.ProjectExplorer
 
                 Clipboard.SetDataObject(dataObject);
             }
-            catch (ExternalException)
+            catch (ExternalException ex)
             {
+                MessageBoxManager.Register();
+                MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK);
+                MessageBoxManager.Unregister();
             }
 
             Cursor.Current = Cursors.Default;
@@ -2716,7 +2725,7 @@ namespace Plugin.ProjectExplorer
                     GetTablesStructure(Device);
                     ProjectExplorerCommandFacade.ProjectExplorer.UpdateTables(Device);
                     ProjectExplorerCommandFacade.ProjectExplorer.UpdateDevice(Device);
-                    return;
+                    break;
                 }
             }
 
