@@ -87,6 +87,7 @@ namespace Tests
             Assert.Equal(typeof(long), columns["AutoID"]);
             Assert.Equal(typeof(bool), columns["F_BOOL"]);
             Assert.Equal(typeof(byte), columns["F_BYTE"]);
+            Assert.Equal(typeof(int), columns["F_WORD"]); // 0..65535 does not fit a short
             Assert.Equal(typeof(short), columns["F_INT"]);
             Assert.Equal(typeof(int), columns["F_DINT"]);
             Assert.Equal(typeof(float), columns["F_REAL"]);
@@ -114,6 +115,15 @@ namespace Tests
             Assert.Equal(7, data.Rows[0]["Number"]);
             Assert.Equal("seven", data.Rows[0]["Name"]);
             Assert.Equal(DBNull.Value, data.Rows[0]["Tare"]);
+
+            // A STRING and an LREAL field changed to WEIGHT get their weight fields.
+            articles.fields.Find(f => f.Ident == "Name").DataTypeIEC = DataTypeIEC.WEIGHT;
+            articles.fields.Find(f => f.Ident == "Price").DataTypeIEC = DataTypeIEC.WEIGHT;
+            Assert.True(DatabaseFactory.UpdateTableSchema(device));
+            data = DatabaseFactory.SelectTableData(articles);
+            Assert.Equal(typeof(double), data.Columns["Name"].DataType);
+            Assert.Equal(new[] { "Name_unit", "Name_raw", "Name_kg", "Price_unit", "Price_raw", "Price_kg" }, data.Columns.Cast<DataColumn>().Select(c => c.ColumnName).Where(n => n.StartsWith("Name_") || n.StartsWith("Price_")));
+            Assert.Equal(7, data.Rows[0]["Number"]);
         }
 
         [Fact]
