@@ -462,5 +462,24 @@ namespace Tests
             Click("MainMenuTableAutoImportActive");
             Assert.False(articles.AutomaticImport);
         }
+
+        [Fact]
+        public void AutoUploadGoesOnAfterAnImportThatFailed()
+        {
+            var articles = new DeviceTable { Name = "Articles", Device = new Device { Available = true }, AutomaticImport = true, AutomaticImportInterval = 1 };
+            int imports = 0;
+            articles.StartAutomaticImport(t =>
+            {
+                if (Interlocked.Increment(ref imports) == 1)
+                    throw new IOException("The indicator did not answer.");
+                return true;
+            });
+            // A tick every 50 ms instead of every minute.
+            ((System.Timers.Timer)typeof(DeviceTable).GetField("pollTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(articles)).Interval = 50;
+            HostFixture.WaitUntil(() => imports >= 2, 5);
+            articles.StopAutomaticImport();
+            articles.WaitForAutomaticImportStopped();
+            Assert.True(imports >= 2);
+        }
     }
 }

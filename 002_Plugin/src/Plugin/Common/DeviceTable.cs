@@ -164,19 +164,27 @@ namespace Plugin.Common
                 {
                     if ((global::System.Threading.Interlocked.CompareExchange(ref syncPoint, 1, 0) == 0))
                     {
-                        if (Device.Available && AutomaticImport)
+                        try
                         {
-                            timerMethod(this);
-                        }
-                        if (stopTimer)
-                        {
-                            if (pollTimer != null)
+                            if (Device.Available && AutomaticImport)
                             {
-                                pollTimer.Stop();
-                                pollTimer.Enabled = false;
+                                timerMethod(this);
+                            }
+                            if (stopTimer)
+                            {
+                                // WaitForAutomaticImportStopped may set the field to null meanwhile.
+                                var timer = pollTimer;
+                                if (timer != null)
+                                {
+                                    timer.Stop();
+                                    timer.Enabled = false;
+                                }
                             }
                         }
-                        syncPoint = 0;
+                        finally
+                        {
+                            syncPoint = 0;
+                        }
                     }
 
                 };
@@ -233,14 +241,12 @@ namespace Plugin.Common
 
         public PropertyDescriptorCollection GetProperties(Attribute[] attributes)
         {
-            if (_globalizedProps == null)
-            {
-                PropertyDescriptorCollection props = TypeDescriptor.GetProperties(this, attributes, true);
-                _globalizedProps = new PropertyDescriptorCollection(null);
-                for (int i = 0; i < props.Count; i++)
-                    _globalizedProps.Add(new GlobalPropertyDescriptor(props[i]));
-            }
-            return _globalizedProps;
+            // Built on each call: another call may filter by other attributes.
+            PropertyDescriptorCollection props = TypeDescriptor.GetProperties(this, attributes, true);
+            PropertyDescriptorCollection globalizedProps = new PropertyDescriptorCollection(null);
+            for (int i = 0; i < props.Count; i++)
+                globalizedProps.Add(new GlobalPropertyDescriptor(props[i]));
+            return globalizedProps;
         }
 
         public PropertyDescriptorCollection GetProperties()
