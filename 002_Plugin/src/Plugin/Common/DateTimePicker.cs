@@ -17,8 +17,9 @@ namespace Plugin.Common {
 
     /// <summary>
     /// Assumes the grid's editing control is the TimePickerEditingControl named by EditType and
-    /// that the formatted value is a string DateTime.Parse accepts in the current culture;
-    /// otherwise the cast or the parse throws.
+    /// that the formatted value is a string DateTime.Parse accepts in the current culture, or
+    /// empty for an empty cell, which starts at DefaultNewRowValue; otherwise the cast or the
+    /// parse throws.
     /// </summary>
     public override void InitializeEditingControl(int rowIndex, object
         initialFormattedValue, DataGridViewCellStyle cellStyle) {
@@ -29,7 +30,7 @@ namespace Plugin.Common {
       // Under Mono the text box cell's base call puts its own text box in the grid instead of the
       // picker; the date is then edited as text.
       if (ctl != null)
-        ctl.Value = DateTime.Parse((string)initialFormattedValue);
+        ctl.Value = string.IsNullOrEmpty((string)initialFormattedValue) ? (DateTime)DefaultNewRowValue : DateTime.Parse((string)initialFormattedValue);
     }
 
     public override Type EditType {
