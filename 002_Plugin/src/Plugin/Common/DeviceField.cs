@@ -258,25 +258,19 @@ namespace Plugin.Common
 
         
         /// <summary>
-        /// Both GetProperties overloads share this cache, and only the first call of either one
-        /// fills it.
+        /// The cache of the unfiltered GetProperties, filled by its first call.
         /// </summary>
         private PropertyDescriptorCollection _globalizedProps;
         /// <summary>
-        /// The attribute filter counts only on the first call. Later calls return the cached
-        /// collection unchanged, even when they pass a different filter or none.
+        /// Built on each call, as another call may pass a different filter or none.
         /// </summary>
         public PropertyDescriptorCollection GetProperties(Attribute[] attributes)
         {
-            if (_globalizedProps == null)
-            {
-                var originalProps = TypeDescriptor.GetProperties(this, attributes, true);
-                _globalizedProps = new PropertyDescriptorCollection(null);
-                for (int i = 0; i < originalProps.Count; i++)
-                    _globalizedProps.Add(new GlobalPropertyDescriptor(originalProps[i]));
-
-            }
-            return _globalizedProps;
+            var originalProps = TypeDescriptor.GetProperties(this, attributes, true);
+            var globalizedProps = new PropertyDescriptorCollection(null);
+            for (int i = 0; i < originalProps.Count; i++)
+                globalizedProps.Add(new GlobalPropertyDescriptor(originalProps[i]));
+            return globalizedProps;
         }
         
         public PropertyDescriptorCollection GetProperties()

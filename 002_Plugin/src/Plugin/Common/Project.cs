@@ -184,21 +184,17 @@ namespace Plugin.Common
 
 
         /// <summary>
-        /// The first GetProperties call of either overload builds this cache, and that call's
-        /// attribute filter decides the contents returned to every later call.
+        /// The cache of the unfiltered GetProperties, filled by its first call; the filtered one
+        /// builds its collection on each call, as another call may pass a different filter or none.
         /// </summary>
         private PropertyDescriptorCollection _globalizedProps;
         public PropertyDescriptorCollection GetProperties(Attribute[] attributes)
         {
-            if (_globalizedProps == null)
-            {
-                var originalProps = TypeDescriptor.GetProperties(this, attributes, true);
-                _globalizedProps = new PropertyDescriptorCollection(null);
-                for (int i = 0; i < originalProps.Count; i++)
-                    _globalizedProps.Add(new GlobalPropertyDescriptor(originalProps[i]));
-
-            }
-            return _globalizedProps;
+            var originalProps = TypeDescriptor.GetProperties(this, attributes, true);
+            var globalizedProps = new PropertyDescriptorCollection(null);
+            for (int i = 0; i < originalProps.Count; i++)
+                globalizedProps.Add(new GlobalPropertyDescriptor(originalProps[i]));
+            return globalizedProps;
         }
 
         public PropertyDescriptorCollection GetProperties()

@@ -323,6 +323,8 @@ namespace Plugin.Common
             this.UniqueDeviceName = device.UniqueDeviceName;
             this.Tables = new List<DeviceTable>(device.Tables);
             this.Description = device.Description;
+            this.Created = device.Created;
+            this.Database = device.Database;
             this.Status = CommunicationStatus.Ok;
         }
 
@@ -404,18 +406,15 @@ namespace Plugin.Common
 
         public PropertyDescriptorCollection GetProperties(Attribute[] attributes)
         {
-            // Only create the globalized collection once for this object
-            if (_globalizedProps == null)
-            {
-                PropertyDescriptorCollection _originalProps =
-                TypeDescriptor.GetProperties(this, attributes, true);
+            // Create the globalized collection on each call: another call may filter by other attributes
+            PropertyDescriptorCollection _originalProps =
+            TypeDescriptor.GetProperties(this, attributes, true);
 
-                _globalizedProps = new PropertyDescriptorCollection(null);
-                for (int i = 0; i < _originalProps.Count; i++)
-                    _globalizedProps.Add(
-                        new GlobalPropertyDescriptor(_originalProps[i]));
-            }
-            return _globalizedProps;
+            PropertyDescriptorCollection globalizedProps = new PropertyDescriptorCollection(null);
+            for (int i = 0; i < _originalProps.Count; i++)
+                globalizedProps.Add(
+                    new GlobalPropertyDescriptor(_originalProps[i]));
+            return globalizedProps;
 
         }
 
