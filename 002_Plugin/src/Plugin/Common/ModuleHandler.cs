@@ -54,10 +54,10 @@ namespace Plugin.Common
             // the loader returns the assembly already in the domain.
             var appName = Assembly.GetEntryAssembly().FullName;
             var catalog1 = new DirectoryCatalog(catalogPath, "*.dll");
-            var catalog2 = new AggregateCatalog(new AssemblyCatalog(Assembly.GetExecutingAssembly().Location),
-                                                new AssemblyCatalog(Assembly.Load(appName)),
-                                                catalog1);
-            var container = new CompositionContainer(catalog2);
+            catalog = new AggregateCatalog(new AssemblyCatalog(Assembly.GetExecutingAssembly().Location),
+                                           new AssemblyCatalog(Assembly.Load(appName)),
+                                           catalog1);
+            container = new CompositionContainer(catalog);
             // ComposeParts fills the imports on this instance and throws a CompositionException
             // when no export, or more than one, matches IHost.
             container.ComposeParts(this);
@@ -72,6 +72,11 @@ namespace Plugin.Common
         public bool ContainsModule(string moduleName_)
         {
             bool bFound = false;
+
+            if (ModuleList == null)
+            {
+                return bFound;
+            }
 
             foreach (var module in ModuleList)
             {
@@ -112,13 +117,16 @@ namespace Plugin.Common
 
         public void Dispose()
         {
-            catalog.Dispose();
+            container?.Dispose();
+            container = null;
+            catalog?.Dispose();
             catalog = null;
-            ModuleList.Clear();
+            ModuleList?.Clear();
             ModuleList = null;
         }
 
         AggregateCatalog catalog = new AggregateCatalog();
+        CompositionContainer container;
 
         public List<ToolStripMenuItem> ToolStripMenuItems { get; set; }
     }
