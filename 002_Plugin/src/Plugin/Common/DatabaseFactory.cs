@@ -83,63 +83,63 @@ namespace Plugin.Common
             string dest = projectPath + deviceTable.Device.Project.Name + @"\" + deviceTable.Device.GUID + @"\Data.accdb";
             lock (locker)
             {
-                DBEngine dbEngine = new DBEngine();
-                Database db = null;
+            DBEngine dbEngine = new DBEngine();
+            Database db = null;
+
+            try
+            {
+                db = dbEngine.OpenDatabase(dest, true, false);
+            }
+            catch (Exception ex)
+            {
+                return;
+            }
+
+            try
+            {
+            TableDef tableDef = db.TableDefs[deviceTable.Name];
+            Index bindingKey = tableDef.Indexes["SecondaryKey"];
+
+            if (bindingKey.Unique == true)
+            {
+                foreach (Field field in bindingKey.Fields)
+                {
+                    fieldNames.Add(field.Name);
+                }
 
                 try
                 {
-                    db = dbEngine.OpenDatabase(dest, true, false);
+                    // Try to delete "SecondaryKey"
+                    tableDef.Indexes.Delete("SecondaryKey");
                 }
                 catch (Exception ex)
                 {
-                    return;
+
                 }
 
-                try
+
+                bindingKey = tableDef.CreateIndex("SecondaryKey");
+                bindingKey.Name = "SecondaryKey";
+                bindingKey.Primary = false;
+                bindingKey.Required = true;
+                bindingKey.IgnoreNulls = false;
+                bindingKey.Unique = false;
+
+                foreach (string name in fieldNames)
                 {
-                    TableDef tableDef = db.TableDefs[deviceTable.Name];
-                    Index bindingKey = tableDef.Indexes["SecondaryKey"];
-
-                    if (bindingKey.Unique == true)
-                    {
-                        foreach (Field field in bindingKey.Fields)
-                        {
-                            fieldNames.Add(field.Name);
-                        }
-
-                        try
-                        {
-                            // Try to delete "SecondaryKey"
-                            tableDef.Indexes.Delete("SecondaryKey");
-                        }
-                        catch (Exception ex)
-                        {
-
-                        }
-
-
-                        bindingKey = tableDef.CreateIndex("SecondaryKey");
-                        bindingKey.Name = "SecondaryKey";
-                        bindingKey.Primary = false;
-                        bindingKey.Required = true;
-                        bindingKey.IgnoreNulls = false;
-                        bindingKey.Unique = false;
-
-                        foreach (string name in fieldNames)
-                        {
-                            bindingKey.Fields.Append(tableDef.CreateField(name));
-                        }
-
-                        // Append "SecondaryKey"
-                        tableDef.Indexes.Append(bindingKey);
-                    }
+                    bindingKey.Fields.Append(tableDef.CreateField(name));
                 }
-                finally
-                {
-                    db.Close();
-                    db = null;
-                    dbEngine = null;
-                }
+
+                // Append "SecondaryKey"
+                tableDef.Indexes.Append(bindingKey);
+            }
+            }
+            finally
+            {
+            db.Close();
+            db = null;
+            dbEngine = null;
+            }
             }
         }
 
@@ -181,464 +181,464 @@ namespace Plugin.Common
                 // Tables.
                 try
                 {
-                    foreach (DeviceTable deviceTable in device.Tables)
+                foreach (DeviceTable deviceTable in device.Tables)
+                {
+                    // Fields
+                    List<DeviceField> deviceFieldList = deviceTable.fields.FindAll(p => p.Index == true);
+                    List<Field> dbFieldList = new List<Field>();
+
+
+                    Index bindingKey = null;
+                    TableDef tableDef = null;
+
+                    try
                     {
-                        // Fields
-                        List<DeviceField> deviceFieldList = deviceTable.fields.FindAll(p => p.Index == true);
-                        List<Field> dbFieldList = new List<Field>();
+                        tableDef = db.TableDefs[deviceTable.Name];
+                    }
+                    catch (Exception ex)
+                    {
+                        tableDef = db.CreateTableDef(deviceTable.Name);
+                        Field field = tableDef.CreateField(primaryKeyName, DataTypeEnum.dbLong);
+                        field.Attributes = (int)FieldAttributeEnum.dbAutoIncrField;
+                        tableDef.Fields.Append(field);
+                        db.TableDefs.Append(tableDef);
+                    }
 
 
-                        Index bindingKey = null;
-                        TableDef tableDef = null;
 
-                        try
+                    // Create a copy of the DBFields list.
+                    foreach (Field field in tableDef.Fields)
+                    {
+                        dbFieldList.Add(field);
+                    }
+
+
+                    // Create AutoID, set as primaryKey 
+                    if (dbFieldList.Find(p => p.Name == primaryKeyName) == null)
+                    {
+                        Field field = tableDef.CreateField(primaryKeyName, DataTypeEnum.dbLong);
+                        field.Attributes = (int)FieldAttributeEnum.dbAutoIncrField;
+                        tableDef.Fields.Append(field);
+                    }
+
+                    // Append PrimaryKey Index.
+                    try
+                    {
+                        bindingKey = tableDef.Indexes["PrimaryKey"];
+                    }
+                    catch (Exception ex)
+                    {
+                        bindingKey = tableDef.CreateIndex("PrimaryKey");
+                        bindingKey.Name = "PrimaryKey";
+                        bindingKey.Required = true;
+                        bindingKey.Primary = true;
+                        bindingKey.IgnoreNulls = false;
+                        bindingKey.Fields.Append(tableDef.CreateField(primaryKeyName));
+                        tableDef.Indexes.Append(bindingKey);
+                        dbFieldList.Add(tableDef.Fields[primaryKeyName]);
+                    }
+
+
+                    // Try to access the "secondaryKey".
+                    try
+                    {
+                        bindingKey = tableDef.Indexes["SecondaryKey"];
+                    }
+                    catch (Exception ex)
+                    {
+                        bindingKey = null;
+                    }
+
+
+                    // Create missing Fields and refresh definitions.
+                    DataTypeEnum dbType = DataTypeEnum.dbInteger;
+                    foreach (DeviceField field in deviceTable.fields)
+                    {
+                        string validationText = null, validationRule = null;
+                        int size = 0;
+                        string defaultValue = null;
+                        bool allowZeroLength = false;
+
+
+                        switch (field.DataTypeIEC)
                         {
-                            tableDef = db.TableDefs[deviceTable.Name];
+                            case DataTypeIEC.BOOL:
+                                defaultValue = "false";
+                                dbType = DataTypeEnum.dbBoolean;
+                                break;
+
+                            case DataTypeIEC.BYTE:
+                                defaultValue = "0";
+                                dbType = DataTypeEnum.dbByte;
+                                break;
+
+                            case DataTypeIEC.DATE:
+                                defaultValue = "Date()";
+                                dbType = DataTypeEnum.dbDate;
+                                size = 0;
+                                break;
+
+                            case DataTypeIEC.DINT:
+                                defaultValue = "0";
+                                dbType = DataTypeEnum.dbLong;
+                                break;
+
+                            case DataTypeIEC.DT:
+                                defaultValue = "Now()";
+                                dbType = DataTypeEnum.dbDate;
+                                size = 50;
+                                break;
+
+                            case DataTypeIEC.DWORD:
+                                defaultValue = "0";
+                                dbType = DataTypeEnum.dbLong;
+                                break;
+
+                            case DataTypeIEC.INT:
+                                defaultValue = "0";
+                                dbType = DataTypeEnum.dbInteger;
+                                break;
+
+                            case DataTypeIEC.LINT:
+                                defaultValue = "0";
+                                dbType = DataTypeEnum.dbText;
+                                break;
+
+                            case DataTypeIEC.LREAL:
+                                defaultValue = "0";
+                                dbType = DataTypeEnum.dbDouble;
+                                break;
+
+                            case DataTypeIEC.LWORD:
+                                defaultValue = "0";
+                                dbType = DataTypeEnum.dbText;
+                                break;
+
+                            case DataTypeIEC.REAL:
+                                defaultValue = "0";
+                                dbType = DataTypeEnum.dbSingle;
+                                break;
+
+                            case DataTypeIEC.SINT:
+                                defaultValue = "0";
+                                dbType = DataTypeEnum.dbInteger;
+                                validationText = field.Ident + ": Number must be between -127 and 127";
+                                validationRule = "BETWEEN -127 AND 127";
+                                break;
+
+                            case DataTypeIEC.STRING:
+                                defaultValue = "";
+                                allowZeroLength = true;
+                                dbType = DataTypeEnum.dbText;
+                                size = field.Bits / 8 - 1;
+                                field.Size = size;
+                                break;
+
+                            case DataTypeIEC.WSTRING:
+                                defaultValue = "";
+                                allowZeroLength = true;
+                                dbType = DataTypeEnum.dbText;
+                                size = field.Bits / 16 - 1;
+                                field.Size = size;
+                                break;
+
+                            case DataTypeIEC.TIME:
+                                defaultValue = "0";
+                                size = 0;
+                                dbType = DataTypeEnum.dbDouble;
+                                break;
+
+                            case DataTypeIEC.TOD:
+                                defaultValue = "Time()";
+                                size = 0;
+                                dbType = DataTypeEnum.dbDate;
+                                break;
+
+                            case DataTypeIEC.UDINT:
+                                defaultValue = "0";
+                                dbType = DataTypeEnum.dbDouble;
+                                break;
+
+                            case DataTypeIEC.UINT:
+                                defaultValue = "0";
+                                dbType = DataTypeEnum.dbLong;
+                                validationText = field.Ident + ": Number must be between 0 and 65536";
+                                validationRule = "BETWEEN 0 AND 65536";
+                                break;
+
+                            case DataTypeIEC.ULINT:
+                                defaultValue = "0";
+                                dbType = DataTypeEnum.dbText;
+                                break;
+
+                            case DataTypeIEC.USINT:
+                                defaultValue = "0";
+                                dbType = DataTypeEnum.dbByte;
+                                break;
+
+                            case DataTypeIEC.WEIGHT:
+                                defaultValue = "0";
+                                dbType = DataTypeEnum.dbComplexText;
+                                break;
+
+                            case DataTypeIEC.WORD:
+                                defaultValue = "0";
+                                dbType = DataTypeEnum.dbLong;
+                                validationText = field.Ident + ": Number must be between 0 and 65536";
+                                break;
                         }
-                        catch (Exception ex)
+
+
+                        Field dbField = dbFieldList.Find(p => p.Name.ToLower() == field.Ident.ToLower());
+
+
+                        // Check if derivation of DataType changed.
+                        if (dbField != null)
                         {
-                            tableDef = db.CreateTableDef(deviceTable.Name);
-                            Field field = tableDef.CreateField(primaryKeyName, DataTypeEnum.dbLong);
-                            field.Attributes = (int)FieldAttributeEnum.dbAutoIncrField;
-                            tableDef.Fields.Append(field);
-                            db.TableDefs.Append(tableDef);
-                        }
-
-
-
-                        // Create a copy of the DBFields list.
-                        foreach (Field field in tableDef.Fields)
-                        {
-                            dbFieldList.Add(field);
-                        }
-
-
-                        // Create AutoID, set as primaryKey 
-                        if (dbFieldList.Find(p => p.Name == primaryKeyName) == null)
-                        {
-                            Field field = tableDef.CreateField(primaryKeyName, DataTypeEnum.dbLong);
-                            field.Attributes = (int)FieldAttributeEnum.dbAutoIncrField;
-                            tableDef.Fields.Append(field);
-                        }
-
-                        // Append PrimaryKey Index.
-                        try
-                        {
-                            bindingKey = tableDef.Indexes["PrimaryKey"];
-                        }
-                        catch (Exception ex)
-                        {
-                            bindingKey = tableDef.CreateIndex("PrimaryKey");
-                            bindingKey.Name = "PrimaryKey";
-                            bindingKey.Required = true;
-                            bindingKey.Primary = true;
-                            bindingKey.IgnoreNulls = false;
-                            bindingKey.Fields.Append(tableDef.CreateField(primaryKeyName));
-                            tableDef.Indexes.Append(bindingKey);
-                            dbFieldList.Add(tableDef.Fields[primaryKeyName]);
-                        }
-
-
-                        // Try to access the "secondaryKey".
-                        try
-                        {
-                            bindingKey = tableDef.Indexes["SecondaryKey"];
-                        }
-                        catch (Exception ex)
-                        {
-                            bindingKey = null;
-                        }
-
-
-                        // Create missing Fields and refresh definitions.
-                        DataTypeEnum dbType = DataTypeEnum.dbInteger;
-                        foreach (DeviceField field in deviceTable.fields)
-                        {
-                            string validationText = null, validationRule = null;
-                            int size = 0;
-                            string defaultValue = null;
-                            bool allowZeroLength = false;
-
-
-                            switch (field.DataTypeIEC)
+                            // Check if changed to dataTypeIEC.WEIGHT
+                            if (dbType == DataTypeEnum.dbComplexText)
                             {
-                                case DataTypeIEC.BOOL:
-                                    defaultValue = "false";
-                                    dbType = DataTypeEnum.dbBoolean;
-                                    break;
-
-                                case DataTypeIEC.BYTE:
-                                    defaultValue = "0";
-                                    dbType = DataTypeEnum.dbByte;
-                                    break;
-
-                                case DataTypeIEC.DATE:
-                                    defaultValue = "Date()";
-                                    dbType = DataTypeEnum.dbDate;
-                                    size = 0;
-                                    break;
-
-                                case DataTypeIEC.DINT:
-                                    defaultValue = "0";
-                                    dbType = DataTypeEnum.dbLong;
-                                    break;
-
-                                case DataTypeIEC.DT:
-                                    defaultValue = "Now()";
-                                    dbType = DataTypeEnum.dbDate;
-                                    size = 50;
-                                    break;
-
-                                case DataTypeIEC.DWORD:
-                                    defaultValue = "0";
-                                    dbType = DataTypeEnum.dbLong;
-                                    break;
-
-                                case DataTypeIEC.INT:
-                                    defaultValue = "0";
-                                    dbType = DataTypeEnum.dbInteger;
-                                    break;
-
-                                case DataTypeIEC.LINT:
-                                    defaultValue = "0";
-                                    dbType = DataTypeEnum.dbText;
-                                    break;
-
-                                case DataTypeIEC.LREAL:
-                                    defaultValue = "0";
-                                    dbType = DataTypeEnum.dbDouble;
-                                    break;
-
-                                case DataTypeIEC.LWORD:
-                                    defaultValue = "0";
-                                    dbType = DataTypeEnum.dbText;
-                                    break;
-
-                                case DataTypeIEC.REAL:
-                                    defaultValue = "0";
-                                    dbType = DataTypeEnum.dbSingle;
-                                    break;
-
-                                case DataTypeIEC.SINT:
-                                    defaultValue = "0";
-                                    dbType = DataTypeEnum.dbInteger;
-                                    validationText = field.Ident + ": Number must be between -127 and 127";
-                                    validationRule = "BETWEEN -127 AND 127";
-                                    break;
-
-                                case DataTypeIEC.STRING:
-                                    defaultValue = "";
-                                    allowZeroLength = true;
-                                    dbType = DataTypeEnum.dbText;
-                                    size = field.Bits / 8 - 1;
-                                    field.Size = size;
-                                    break;
-
-                                case DataTypeIEC.WSTRING:
-                                    defaultValue = "";
-                                    allowZeroLength = true;
-                                    dbType = DataTypeEnum.dbText;
-                                    size = field.Bits / 16 - 1;
-                                    field.Size = size;
-                                    break;
-
-                                case DataTypeIEC.TIME:
-                                    defaultValue = "0";
-                                    size = 0;
-                                    dbType = DataTypeEnum.dbDouble;
-                                    break;
-
-                                case DataTypeIEC.TOD:
-                                    defaultValue = "Time()";
-                                    size = 0;
-                                    dbType = DataTypeEnum.dbDate;
-                                    break;
-
-                                case DataTypeIEC.UDINT:
-                                    defaultValue = "0";
-                                    dbType = DataTypeEnum.dbDouble;
-                                    break;
-
-                                case DataTypeIEC.UINT:
-                                    defaultValue = "0";
-                                    dbType = DataTypeEnum.dbLong;
-                                    validationText = field.Ident + ": Number must be between 0 and 65536";
-                                    validationRule = "BETWEEN 0 AND 65536";
-                                    break;
-
-                                case DataTypeIEC.ULINT:
-                                    defaultValue = "0";
-                                    dbType = DataTypeEnum.dbText;
-                                    break;
-
-                                case DataTypeIEC.USINT:
-                                    defaultValue = "0";
-                                    dbType = DataTypeEnum.dbByte;
-                                    break;
-
-                                case DataTypeIEC.WEIGHT:
-                                    defaultValue = "0";
-                                    dbType = DataTypeEnum.dbComplexText;
-                                    break;
-
-                                case DataTypeIEC.WORD:
-                                    defaultValue = "0";
-                                    dbType = DataTypeEnum.dbLong;
-                                    validationText = field.Ident + ": Number must be between 0 and 65536";
-                                    break;
-                            }
-
-
-                            Field dbField = dbFieldList.Find(p => p.Name.ToLower() == field.Ident.ToLower());
-
-
-                            // Check if derivation of DataType changed.
-                            if (dbField != null)
-                            {
-                                // Check if changed to dataTypeIEC.WEIGHT
-                                if (dbType == DataTypeEnum.dbComplexText)
+                                if (dbField.Type != (int)DataTypeEnum.dbDouble || dbFieldList.Find(p => p.Name.ToLower() == field.Ident.ToLower() + "_kg") == null)
                                 {
-                                    if (dbField.Type != (int)DataTypeEnum.dbDouble || dbFieldList.Find(p => p.Name.ToLower() == field.Ident.ToLower() + "_kg") == null)
+                                    // Remove broken indexes
+                                    if (bindingKey != null)
                                     {
-                                        // Remove broken indexes
-                                        if (bindingKey != null)
-                                        {
-                                            tableDef.Indexes.Delete(bindingKey.Name);
-                                            bindingKey = null;
-                                        }
-
-                                        string fldName = field.Ident;
-
-                                        Field kg = dbFieldList.Find(p => p.Name.ToLower() == fldName.ToLower() + "_kg");
-                                        Field unit = dbFieldList.Find(p => p.Name.ToLower() == fldName.ToLower() + "_unit");
-                                        Field raw = dbFieldList.Find(p => p.Name.ToLower() == fldName.ToLower() + "_raw");
-
-                                        tableDef.Fields.Delete(fldName);
-                                        dbFieldList.Remove(dbField);
-
-                                        // A field that was no weight has no child "weight" fields yet.
-                                        if (unit != null)
-                                        {
-                                            tableDef.Fields.Delete(fldName + "_unit");
-                                            dbFieldList.Remove(unit);
-                                        }
-
-                                        if (raw != null)
-                                        {
-                                            tableDef.Fields.Delete(fldName + "_raw");
-                                            dbFieldList.Remove(raw);
-                                        }
-
-                                        if (kg != null)
-                                        {
-                                            tableDef.Fields.Delete(fldName + "_kg");
-                                            dbFieldList.Remove(kg);
-                                        }
-
-                                        dbField = null;
+                                        tableDef.Indexes.Delete(bindingKey.Name);
+                                        bindingKey = null;
                                     }
-                                }
-                                else // Default;
-                                {
-                                    if (dbField.Type != (int)dbType)
+
+                                    string fldName = field.Ident;
+
+                                    Field kg = dbFieldList.Find(p => p.Name.ToLower() == fldName.ToLower() + "_kg");
+                                    Field unit = dbFieldList.Find(p => p.Name.ToLower() == fldName.ToLower() + "_unit");
+                                    Field raw = dbFieldList.Find(p => p.Name.ToLower() == fldName.ToLower() + "_raw");
+
+                                    tableDef.Fields.Delete(fldName);
+                                    dbFieldList.Remove(dbField);
+
+                                    // A field that was no weight has no child "weight" fields yet.
+                                    if (unit != null)
                                     {
-                                        // Remove broken indexes
-                                        if (bindingKey != null)
-                                        {
-                                            tableDef.Indexes.Delete(bindingKey.Name);
-                                            bindingKey = null;
-                                        }
-
-                                        dbFieldList.Remove(dbField);
-                                        tableDef.Fields.Delete(field.Ident);
-                                        dbField = null;
+                                        tableDef.Fields.Delete(fldName + "_unit");
+                                        dbFieldList.Remove(unit);
                                     }
+
+                                    if (raw != null)
+                                    {
+                                        tableDef.Fields.Delete(fldName + "_raw");
+                                        dbFieldList.Remove(raw);
+                                    }
+
+                                    if (kg != null)
+                                    {
+                                        tableDef.Fields.Delete(fldName + "_kg");
+                                        dbFieldList.Remove(kg);
+                                    }
+
+                                    dbField = null;
                                 }
                             }
-
-
-                            // Create a new dbField.
-                            if (dbField == null)
+                            else // Default;
                             {
-                                if (dbType == DataTypeEnum.dbComplexText)
+                                if (dbField.Type != (int)dbType)
                                 {
-                                    dbField = tableDef.CreateField(field.Ident, DataTypeEnum.dbDouble);
-                                    tableDef.Fields.Append(dbField);
+                                    // Remove broken indexes
+                                    if (bindingKey != null)
+                                    {
+                                        tableDef.Indexes.Delete(bindingKey.Name);
+                                        bindingKey = null;
+                                    }
 
-                                    dbField = tableDef.CreateField(field.Ident + "_unit", DataTypeEnum.dbText, 3);
-                                    dbField.DefaultValue = "kg";
-                                    dbField.AllowZeroLength = true;
-                                    dbFieldList.Add(dbField);
-                                    tableDef.Fields.Append(dbField);
-                                    dbField.Properties.Append(tableDef.CreateProperty("DataTypeIEC", DataTypeEnum.dbText, DataTypeIEC.WEIGHT_UNIT.ToString()));
-
-
-                                    dbField = tableDef.CreateField(field.Ident + "_raw", DataTypeEnum.dbMemo);
-                                    dbField.DefaultValue = "*";
-                                    dbFieldList.Add(dbField);
-                                    tableDef.Fields.Append(dbField);
-                                    dbField.Properties.Append(tableDef.CreateProperty("DataTypeIEC", DataTypeEnum.dbText, DataTypeIEC.WEIGHT_RAW.ToString()));
-
-
-                                    dbField = tableDef.CreateField(field.Ident + "_kg", DataTypeEnum.dbDouble);
-                                    dbField.DefaultValue = "0";
-                                    dbFieldList.Add(dbField);
-                                    tableDef.Fields.Append(dbField);
-                                    dbField.Properties.Append(tableDef.CreateProperty("DataTypeIEC", DataTypeEnum.dbText, DataTypeIEC.WEIGHT_KG.ToString()));
-
-                                    // Assure added field will not be deleted.
-                                    dbField = tableDef.Fields[field.Ident];
+                                    dbFieldList.Remove(dbField);
+                                    tableDef.Fields.Delete(field.Ident);
+                                    dbField = null;
                                 }
-                                else
-                                {
-                                    dbField = tableDef.CreateField(field.Ident, dbType, size);
-                                    tableDef.Fields.Append(dbField);
-                                }
+                            }
+                        }
 
 
-                                if (!string.IsNullOrEmpty(defaultValue))
-                                {
-                                    dbField.DefaultValue = defaultValue;
-                                }
+                        // Create a new dbField.
+                        if (dbField == null)
+                        {
+                            if (dbType == DataTypeEnum.dbComplexText)
+                            {
+                                dbField = tableDef.CreateField(field.Ident, DataTypeEnum.dbDouble);
+                                tableDef.Fields.Append(dbField);
 
-                                if (!string.IsNullOrEmpty(validationText))
-                                {
-                                    dbField.ValidationText = validationText;
-                                }
-
-                                if (!string.IsNullOrEmpty(validationRule))
-                                {
-                                    dbField.ValidationRule = validationRule;
-                                }
-
-                                if (allowZeroLength)
-                                {
-                                    dbField.AllowZeroLength = true;
-                                }
-
-                                dbField.Properties.Append(tableDef.CreateProperty("DataTypeIEC", DataTypeEnum.dbText, field.DataTypeIEC.ToString()));
-
-                                // Add this field in list
+                                dbField = tableDef.CreateField(field.Ident + "_unit", DataTypeEnum.dbText, 3);
+                                dbField.DefaultValue = "kg";
+                                dbField.AllowZeroLength = true;
                                 dbFieldList.Add(dbField);
+                                tableDef.Fields.Append(dbField);
+                                dbField.Properties.Append(tableDef.CreateProperty("DataTypeIEC", DataTypeEnum.dbText, DataTypeIEC.WEIGHT_UNIT.ToString()));
+
+
+                                dbField = tableDef.CreateField(field.Ident + "_raw", DataTypeEnum.dbMemo);
+                                dbField.DefaultValue = "*";
+                                dbFieldList.Add(dbField);
+                                tableDef.Fields.Append(dbField);
+                                dbField.Properties.Append(tableDef.CreateProperty("DataTypeIEC", DataTypeEnum.dbText, DataTypeIEC.WEIGHT_RAW.ToString()));
+
+
+                                dbField = tableDef.CreateField(field.Ident + "_kg", DataTypeEnum.dbDouble);
+                                dbField.DefaultValue = "0";
+                                dbFieldList.Add(dbField);
+                                tableDef.Fields.Append(dbField);
+                                dbField.Properties.Append(tableDef.CreateProperty("DataTypeIEC", DataTypeEnum.dbText, DataTypeIEC.WEIGHT_KG.ToString()));
+
+                                // Assure added field will not be deleted.
+                                dbField = tableDef.Fields[field.Ident];
                             }
+                            else
+                            {
+                                dbField = tableDef.CreateField(field.Ident, dbType, size);
+                                tableDef.Fields.Append(dbField);
+                            }
+
+
+                            if (!string.IsNullOrEmpty(defaultValue))
+                            {
+                                dbField.DefaultValue = defaultValue;
+                            }
+
+                            if (!string.IsNullOrEmpty(validationText))
+                            {
+                                dbField.ValidationText = validationText;
+                            }
+
+                            if (!string.IsNullOrEmpty(validationRule))
+                            {
+                                dbField.ValidationRule = validationRule;
+                            }
+
+                            if (allowZeroLength)
+                            {
+                                dbField.AllowZeroLength = true;
+                            }
+
+                            dbField.Properties.Append(tableDef.CreateProperty("DataTypeIEC", DataTypeEnum.dbText, field.DataTypeIEC.ToString()));
+
+                            // Add this field in list
+                            dbFieldList.Add(dbField);
+                        }
+                    }
+
+
+                    // Find and remove deleted fields.
+                    foreach (Field dbField in dbFieldList)
+                    {
+
+                        // Find the Field.
+                        Field field = dbField;
+
+
+                        // Skip Primary and Wght DataType.
+                        if (field.Name == primaryKeyName ||
+                            field.Name.EndsWith("_unit") ||
+                            field.Name.EndsWith("_raw") ||
+                            field.Name.EndsWith("_kg"))
+                        {
+                            continue;
                         }
 
 
-                        // Find and remove deleted fields.
-                        foreach (Field dbField in dbFieldList)
+                        // Remove deleted field.
+                        if (deviceTable.fields.Find(p => p.Ident.ToLower() == field.Name.ToLower()) == null)
                         {
-
-                            // Find the Field.
-                            Field field = dbField;
-
-
-                            // Skip Primary and Wght DataType.
-                            if (field.Name == primaryKeyName ||
-                                field.Name.EndsWith("_unit") ||
-                                field.Name.EndsWith("_raw") ||
-                                field.Name.EndsWith("_kg"))
-                            {
-                                continue;
-                            }
-
-
-                            // Remove deleted field.
-                            if (deviceTable.fields.Find(p => p.Ident.ToLower() == field.Name.ToLower()) == null)
-                            {
-                                // Remove broken indexes
-                                if (bindingKey != null)
-                                {
-                                    tableDef.Indexes.Delete(bindingKey.Name);
-                                    bindingKey = null;
-                                }
-
-                                if (dbFieldList.Find(p => p.Name.ToLower() == field.Name.ToLower() + "_unit") != null)
-                                {
-                                    // Remove child "weight" field
-                                    tableDef.Fields.Delete(field.Name + "_unit");
-                                }
-
-                                if (dbFieldList.Find(p => p.Name.ToLower() == field.Name.ToLower() + "_raw") != null)
-                                {
-                                    // Remove child "weight" field
-                                    tableDef.Fields.Delete(field.Name + "_raw");
-                                }
-
-                                if (dbFieldList.Find(p => p.Name.ToLower() == field.Name.ToLower() + "_kg") != null)
-                                {
-                                    // Remove child "weight" field
-                                    tableDef.Fields.Delete(field.Name + "_kg");
-                                }
-
-                                // Assure last action.
-                                tableDef.Fields.Delete(field.Name);
-                            }
-                        }
-
-                        // Check if "secondaryKey" is broken.
-                        if (bindingKey != null)
-                        {
-                            // Get included field names.
-                            bool containsBrokenFields = false;
-                            foreach (DeviceField field in deviceFieldList)
-                            {
-                                try
-                                {
-                                    object item = bindingKey.Fields[field.Ident];
-                                }
-                                catch (Exception ex)
-                                {
-                                    containsBrokenFields = true;
-                                    break;
-                                }
-                            }
-
-
-                            // Make sure
-                            foreach (Field item in bindingKey.Fields)
-                            {
-                                if (deviceFieldList.Find(p => p.Ident.ToLower() == item.Name.ToLower()) == null)
-                                {
-                                    containsBrokenFields = true;
-                                    break;
-                                }
-                            }
-
-
-                            // Delete any broken keys.
-                            if (containsBrokenFields)
+                            // Remove broken indexes
+                            if (bindingKey != null)
                             {
                                 tableDef.Indexes.Delete(bindingKey.Name);
                                 bindingKey = null;
                             }
-                        }
 
-
-                        // Create a "secondaryKey" for this table.
-                        if (bindingKey == null && deviceFieldList.Count > 0)
-                        {
-                            bindingKey = tableDef.CreateIndex("SecondaryKey");
-                            bindingKey.Name = "SecondaryKey";
-                            bindingKey.Primary = false;
-                            bindingKey.Required = true;
-                            bindingKey.IgnoreNulls = false;
-                            bindingKey.Unique = true; // Required.
-
-                            foreach (DeviceField field in deviceFieldList)
+                            if (dbFieldList.Find(p => p.Name.ToLower() == field.Name.ToLower() + "_unit") != null)
                             {
-                                bindingKey.Fields.Append(tableDef.CreateField(field.Ident));
+                                // Remove child "weight" field
+                                tableDef.Fields.Delete(field.Name + "_unit");
                             }
 
-                            tableDef.Indexes.Append(bindingKey);
+                            if (dbFieldList.Find(p => p.Name.ToLower() == field.Name.ToLower() + "_raw") != null)
+                            {
+                                // Remove child "weight" field
+                                tableDef.Fields.Delete(field.Name + "_raw");
+                            }
+
+                            if (dbFieldList.Find(p => p.Name.ToLower() == field.Name.ToLower() + "_kg") != null)
+                            {
+                                // Remove child "weight" field
+                                tableDef.Fields.Delete(field.Name + "_kg");
+                            }
+
+                            // Assure last action.
+                            tableDef.Fields.Delete(field.Name);
                         }
                     }
+
+                    // Check if "secondaryKey" is broken.
+                    if (bindingKey != null)
+                    {
+                        // Get included field names.
+                        bool containsBrokenFields = false;
+                        foreach (DeviceField field in deviceFieldList)
+                        {
+                            try
+                            {
+                                object item = bindingKey.Fields[field.Ident];
+                            }
+                            catch (Exception ex)
+                            {
+                                containsBrokenFields = true;
+                                break;
+                            }
+                        }
+
+
+                        // Make sure
+                        foreach (Field item in bindingKey.Fields)
+                        {
+                            if (deviceFieldList.Find(p => p.Ident.ToLower() == item.Name.ToLower()) == null)
+                            {
+                                containsBrokenFields = true;
+                                break;
+                            }
+                        }
+
+
+                        // Delete any broken keys.
+                        if (containsBrokenFields)
+                        {
+                            tableDef.Indexes.Delete(bindingKey.Name);
+                            bindingKey = null;
+                        }
+                    }
+
+
+                    // Create a "secondaryKey" for this table.
+                    if (bindingKey == null && deviceFieldList.Count > 0)
+                    {
+                        bindingKey = tableDef.CreateIndex("SecondaryKey");
+                        bindingKey.Name = "SecondaryKey";
+                        bindingKey.Primary = false;
+                        bindingKey.Required = true;
+                        bindingKey.IgnoreNulls = false;
+                        bindingKey.Unique = true; // Required.
+
+                        foreach (DeviceField field in deviceFieldList)
+                        {
+                            bindingKey.Fields.Append(tableDef.CreateField(field.Ident));
+                        }
+
+                        tableDef.Indexes.Append(bindingKey);
+                    }
+                }
                 }
                 finally
                 {
-                    // We're done, close the database.
-                    db.Close();
-                    db = null;
-                    dbEngine = null;
+                // We're done, close the database.
+                db.Close();
+                db = null;
+                dbEngine = null;
                 }
             }
 
