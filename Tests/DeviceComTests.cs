@@ -158,7 +158,9 @@ namespace Tests
                 flags.fields[1].UploadConditionValue = 40000;
                 flags.fields[2].UploadConditionType = ConditionType.EQ;
                 flags.fields[2].UploadConditionValue = 3000000000;
-                Assert.Equal((ushort)1, Assert.Single(Upload(device, flags).Rows.Cast<DataRow>())["Id"]);
+                DataRow found = Assert.Single(Upload(device, flags).Rows.Cast<DataRow>());
+                Assert.Equal((ushort)1, found["Id"]);
+                Assert.Equal((ushort)40000, found["Mask"]);
             }
             finally
             {

@@ -21,11 +21,11 @@ namespace QuadeNor.Modules.DeviceCom
             return buf[0];
         }
 
-        public static short WORD(byte[] buf)
+        public static ushort WORD(byte[] buf)
         {
             Array.Reverse(buf);
 
-            return BitConverter.ToInt16(buf, 0);
+            return BitConverter.ToUInt16(buf, 0);
         }
 
         public static int DWORD(byte[] buf)
