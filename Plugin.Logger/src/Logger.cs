@@ -38,10 +38,9 @@ namespace Plugin.Logger
         {
             if (listBoxLog.InvokeRequired)
             {                
-                LogCallback d = new LogCallback(Log);
                 // Invoke blocks until the interface thread has run Log again, where InvokeRequired
                 // is false and the item is added.
-                Invoke(d, new object[] { message });
+                Invoke(new LogCallback(Log), new object[] { message });
             }
             else
             {

@@ -54,9 +54,7 @@ namespace Plugin.Logger
             {
                 Logger = new Logger();
 
-                WeifenLuo.WinFormsUI.Docking.DockPanel dp = ModuleHandler.Host.GetDockPanel();
-                
-                Logger.Show(dp, WeifenLuo.WinFormsUI.Docking.DockState.DockBottom);
+                Logger.Show(ModuleHandler.Host.GetDockPanel(), WeifenLuo.WinFormsUI.Docking.DockState.DockBottom);
             }
 
             // Runs on every call, so Open always returns the panel hidden, even right after

@@ -43,9 +43,9 @@ namespace Plugin.Logger
         /// </summary>
         [ImportingConstructor]
         public LoggerModule([Import(typeof(Common.Interfaces.IModuleHandler))]
-                            Common.Interfaces.IModuleHandler moduleHandler_)
+                            Common.Interfaces.IModuleHandler moduleHandler)
         {
-            LoggerCommandFacade.ModuleHandler = moduleHandler_; 
+            LoggerCommandFacade.ModuleHandler = moduleHandler; 
             
             RegisterCommands();
            
