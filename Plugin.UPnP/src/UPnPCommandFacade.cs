@@ -255,7 +255,7 @@ namespace Plugin.UPnP
             IModule loggerPlugin = UPnPCommandFacade.ModuleHandler.GetModuleInstance("Logger");
             if (loggerPlugin != null)
             {
-                bool ret = loggerPlugin.Commands.Execute<string, bool>("Logger.Log", message);
+                loggerPlugin.Commands.Execute<string, bool>("Logger.Log", message);
             }
         }
 

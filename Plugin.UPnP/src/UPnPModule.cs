@@ -26,9 +26,9 @@ namespace Plugin.UPnP
         private ICommandDispatcher _commands = new ModuleCommandDispatcher();
 
         [ImportingConstructor]
-        public UPnPModule([Import(typeof(IModuleHandler))] IModuleHandler moduleHandler_)
+        public UPnPModule([Import(typeof(IModuleHandler))] IModuleHandler moduleHandler)
         {
-            UPnPCommandFacade.ModuleHandler = moduleHandler_;
+            UPnPCommandFacade.ModuleHandler = moduleHandler;
             RegisterCommands();
         }
 
