@@ -36,8 +36,6 @@ namespace Plugin.DeviceCom
 		
 		public bool Tx(byte[] content, int type = 0)
 		{
-            type = type; 
-
 			transId = (transId+1) % (65536);
 			int distBuf = content.Length+12+2; // 12 = auxDataBuflen, 2 = transId
 			
