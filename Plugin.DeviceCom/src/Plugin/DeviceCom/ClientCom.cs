@@ -49,7 +49,7 @@ namespace Plugin.DeviceCom
 			Buffer.BlockCopy(BitConverter.GetBytes(IPAddress.NetworkToHostOrder((short)content.Length)), 0, aux, 12, 2);		// membuflen
 			Buffer.BlockCopy(content, 0, aux, 14, content.Length); // imagebuffer
 			
-			int sendBufLen = udpClient.Send(aux, distBuf);
+			udpClient.Send(aux, distBuf);
 			
 			if (type < 0x8000)
 			{
@@ -59,8 +59,6 @@ namespace Plugin.DeviceCom
 				{
 					return false;
 				}
-				
-				byte[] content1 = receivedTelegram.ubBuffer;
             }
 			
 			return true;

@@ -183,7 +183,6 @@ namespace Plugin.DeviceCom
                     txBuff[2] = 0;
 
                     byte[] rxBuff = new byte[0];
-                    Int16 dataLen = 0;
 
                     //Pack records
                     byte[] data = new byte[0];
@@ -202,8 +201,6 @@ namespace Plugin.DeviceCom
                                 break;
                         }
 
-                        dataLen += (Int16)reg.Length;
-
                         int index = data.Length;
                         Array.Resize<byte>(ref data, data.Length + reg.Length);
                         Buffer.BlockCopy(reg, 0, data, index, reg.Length);
@@ -215,19 +212,17 @@ namespace Plugin.DeviceCom
 
 
                     //Updata Data Len
-                    Int16 dataLenHToNl = IPAddress.HostToNetworkOrder(((Int16)data.Length));
                     Buffer.BlockCopy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder((Int16)data.Length)), 0, txBuff, 3, 2);
 
 
                     //Compute and update CRC32
                     uint CRC = CRC32.ComputeCRC(data);
-                    byte[] b = BitConverter.GetBytes((Int32)CRC);
                     Buffer.BlockCopy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder((Int32)CRC)), 0, txBuff, txBuff.Length - 5, 4);
 
                     txBuff[txBuff.Length - 1] = 0x91;
 
 
-                    device.Status = DbCommand(DB_CMD_PUT_DATA, out rxBuff, txBuff); ;
+                    device.Status = DbCommand(DB_CMD_PUT_DATA, out rxBuff, txBuff);
                     if (device.Status != CommunicationStatus.Ok)
                         return false;
                 }
@@ -671,9 +666,6 @@ namespace Plugin.DeviceCom
             int index = 0;
             foreach (DeviceField field in fields)
             {
-                string fieldIdent = field.Ident;
-                ushort bits = field.Bits;
-
                 int len = 0;
 
                 switch (field.DataTypeIEC)

@@ -112,9 +112,7 @@ namespace QuadeNor.Modules.DeviceCom
         {
             Array.Reverse(buf);
 
-            double Value = (double)BitConverter.ToUInt64(buf, 0) / (double)1000;
-
-            return Value;
+            return BitConverter.ToUInt64(buf, 0) / 1000.0;
         }
 
         public static DateTime DATE(byte[] buf)
@@ -128,9 +126,7 @@ namespace QuadeNor.Modules.DeviceCom
             byte[] BCDDay = new byte[1];
             Buffer.BlockCopy(buf, 3, BCDDay, 0, 1);
 
-            DateTime Tmp = new DateTime((int)ConvertBCDToBigInt(BCDYear), (int)ConvertBCDToBigInt(BCDMonth), (int)ConvertBCDToBigInt(BCDDay));
-
-            return Tmp;
+            return new DateTime((int)ConvertBCDToBigInt(BCDYear), (int)ConvertBCDToBigInt(BCDMonth), (int)ConvertBCDToBigInt(BCDDay));
         }
 
         public static DateTime TOD(byte[] buf)
@@ -147,9 +143,7 @@ namespace QuadeNor.Modules.DeviceCom
             byte[] BCDMSec = new byte[1];
             Buffer.BlockCopy(buf, 3, BCDMSec, 0, 1);
 
-            DateTime Tmp = new DateTime(1, 1, 1, (int)ConvertBCDToBigInt(BCDHour), (int)ConvertBCDToBigInt(BCDMin), (int)ConvertBCDToBigInt(BCDSec), (int)ConvertBCDToBigInt(BCDMSec) * 10);
-
-            return Tmp;
+            return new DateTime(1, 1, 1, (int)ConvertBCDToBigInt(BCDHour), (int)ConvertBCDToBigInt(BCDMin), (int)ConvertBCDToBigInt(BCDSec), (int)ConvertBCDToBigInt(BCDMSec) * 10);
         }
 
         public static DateTime DT(byte[] buf)
@@ -175,9 +169,7 @@ namespace QuadeNor.Modules.DeviceCom
             byte[] BCDMSec = new byte[1];
             Buffer.BlockCopy(buf, 7, BCDMSec, 0, 1);
 
-            DateTime Tmp = new DateTime((int)ConvertBCDToBigInt(BCDYear), (int)ConvertBCDToBigInt(BCDMonth), (int)ConvertBCDToBigInt(BCDDay), (int)ConvertBCDToBigInt(BCDHour), (int)ConvertBCDToBigInt(BCDMin), (int)ConvertBCDToBigInt(BCDSec), (int)ConvertBCDToBigInt(BCDMSec) * 10);
-
-            return Tmp;
+            return new DateTime((int)ConvertBCDToBigInt(BCDYear), (int)ConvertBCDToBigInt(BCDMonth), (int)ConvertBCDToBigInt(BCDDay), (int)ConvertBCDToBigInt(BCDHour), (int)ConvertBCDToBigInt(BCDMin), (int)ConvertBCDToBigInt(BCDSec), (int)ConvertBCDToBigInt(BCDMSec) * 10);
         }
 
         public static string STRING(byte[] buf)
@@ -243,9 +235,8 @@ namespace QuadeNor.Modules.DeviceCom
 
             foreach (byte currByte in source)
             {
-                byte temp = currByte;
-                int firstDigit = (temp >> 4);
-                int secondDigit = ((byte)(temp << 4)) >> 4;
+                int firstDigit = (currByte >> 4);
+                int secondDigit = ((byte)(currByte << 4)) >> 4;
                 Value *= 10;
                 Value += firstDigit;
                 Value *= 10;
