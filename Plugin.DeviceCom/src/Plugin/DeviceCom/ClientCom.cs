@@ -53,7 +53,7 @@ namespace Plugin.DeviceCom
 			
 			if (type < 0x8000)
 			{
-				Telegram receivedTelegram = Rx((int)type | 0x8000);
+				Telegram receivedTelegram = Rx(type | 0x8000);
 				
 				if (receivedTelegram == null)
 				{
@@ -64,7 +64,7 @@ namespace Plugin.DeviceCom
 			return true;
 		}
 		
-		public Telegram Rx(int want = (int)-1)
+		public Telegram Rx(int want = -1)
 		{
             if (want == -1)
             {

@@ -767,7 +767,7 @@ namespace Plugin.DeviceCom
                         break;
 
                     case DataTypeIEC.STRING:
-                        len = ((int)packedRecord[index]);
+                        len = packedRecord[index];
                         byte[] vetSTRING = new byte[len];
                         Buffer.BlockCopy(packedRecord, index + 1, vetSTRING, 0, len);
 

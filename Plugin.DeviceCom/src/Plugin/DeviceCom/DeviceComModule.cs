@@ -29,12 +29,12 @@ namespace Plugin.DeviceCom
 
         public void RegisterCommands()
         {
-            _commands.Register("DeviceCom.GetPluginName", (Plugin.Common.Interfaces.ICommand)new ModuleCommand<string>(DeviceComCommandFacade.GetPluginName));
-            _commands.Register("DeviceCom.GetTables", (Plugin.Common.Interfaces.ICommand)new ModuleCommand<Device, bool>(DeviceComCommandFacade.GetTables));
+            _commands.Register("DeviceCom.GetPluginName", new ModuleCommand<string>(DeviceComCommandFacade.GetPluginName));
+            _commands.Register("DeviceCom.GetTables", new ModuleCommand<Device, bool>(DeviceComCommandFacade.GetTables));
 
-            _commands.Register("DeviceCom.UploadTableData", (Plugin.Common.Interfaces.ICommand)new ModuleCommand<Device, DataTable, DeviceTable, bool>(DeviceComCommandFacade.UploadTableData));
-            _commands.Register("DeviceCom.DeleteTableData", (Plugin.Common.Interfaces.ICommand)new ModuleCommand<Device, DeviceTable, bool>(DeviceComCommandFacade.DeleteTableData));
-            _commands.Register("DeviceCom.DownloadTableData", (Plugin.Common.Interfaces.ICommand)new ModuleCommand<Device, DataTable, DeviceTable, bool>(DeviceComCommandFacade.DownloadTableData));
+            _commands.Register("DeviceCom.UploadTableData", new ModuleCommand<Device, DataTable, DeviceTable, bool>(DeviceComCommandFacade.UploadTableData));
+            _commands.Register("DeviceCom.DeleteTableData", new ModuleCommand<Device, DeviceTable, bool>(DeviceComCommandFacade.DeleteTableData));
+            _commands.Register("DeviceCom.DownloadTableData", new ModuleCommand<Device, DataTable, DeviceTable, bool>(DeviceComCommandFacade.DownloadTableData));
         }
     }
 }

@@ -423,7 +423,7 @@ namespace QuadeNor.Modules.DeviceCom
         {
             byte[] bytes = new byte[12];
 
-            int exp = -(int)val.Exponent;
+            int exp = -val.Exponent;
             if (val.Exponent > 127)
             {
                 exp = 256 - val.Exponent;
