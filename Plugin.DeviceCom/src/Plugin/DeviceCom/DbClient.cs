@@ -18,7 +18,7 @@ namespace Plugin.DeviceCom
         ushort DB_CMD_RESET = 6;
         ushort DB_CMD_DELETE_DATA = 7;
         ushort DB_CMD_PUT_DATA = 8;
-        int MAX_BLOCK_SIZE = 237;
+        int MAX_BLOCK_SIZE = 237; //240 - 2 - n of teleg total - n of tel
         
         ClientCom clientCom;
 
@@ -113,13 +113,13 @@ namespace Plugin.DeviceCom
 
             uint access = (uint)IPAddress.NetworkToHostOrder(BitConverter.ToInt32(rxBuff, 2));
 
-            if ((access & 0x80) != 0x00)
+            if ((access & (uint)TableAttribute.Hidden) != 0x00)
                 table.Hidden = true;
 
-            if ((access & 0x40000) != 0x00)
+            if ((access & (uint)TableAttribute.System) != 0x00)
                 table.System = true;
 
-            if ((access & 0x20000) != 0x00)
+            if ((access & (uint)TableAttribute.ReadOnly) != 0x00)
                 table.ReadOnly = true;
 
 
@@ -419,13 +419,12 @@ namespace Plugin.DeviceCom
 
             //Tx telegram
             int iDTATOF = 0;
-            int MAXBLOCK_SIZE = 237; //240 - 2 - n of teleg total - n of tel
             do
             {
                 int i_send = iTxLength - i_step;
-                if (i_send > MAXBLOCK_SIZE)
+                if (i_send > MAX_BLOCK_SIZE)
                 {
-                    i_send = MAXBLOCK_SIZE;
+                    i_send = MAX_BLOCK_SIZE;
                 }
                 else
                 {
@@ -450,7 +449,7 @@ namespace Plugin.DeviceCom
                     Buffer.BlockCopy(txData, i_step, txData1, 4, i_send);
                 }
 
-                if (clientCom.Tx(txData1, 0) == false)
+                if (clientCom.Tx(txData1, (int)TelegramType.TT_DATA) == false)
                 {
                     rxData = null;
                     return CommunicationStatus.TxError;
