@@ -37,19 +37,19 @@ namespace Plugin.DeviceCom
 		public bool Tx(byte[] content, int type = 0)
 		{
 			transId = (transId+1) % (65536);
-			int distBuf = content.Length+12+2; // 12 = auxDataBuflen, 2 = transId
+			int txLength = content.Length+12+2; // 12 = auxDataBuflen, 2 = transId
 			
 			// copy data in transfer-buffer and fill header (big->little endian)
-			byte[] aux = new byte[distBuf];
-			Buffer.BlockCopy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder((short)12)), 0, aux, 0, 2); 	// telegram length
-			Buffer.BlockCopy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder((int)transId)), 0, aux, 2, 4);	// transaction ID
-			Buffer.BlockCopy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder((short)type)), 0, aux, 6, 2);	// telegram type
-			Buffer.BlockCopy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder((short)0)), 0, aux, 8, 2);		// status
-			Buffer.BlockCopy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder((short)transId)), 0, aux, 10, 2);	// sequence number
-			Buffer.BlockCopy(BitConverter.GetBytes(IPAddress.NetworkToHostOrder((short)content.Length)), 0, aux, 12, 2);		// membuflen
-			Buffer.BlockCopy(content, 0, aux, 14, content.Length); // imagebuffer
+			byte[] txBuffer = new byte[txLength];
+			Buffer.BlockCopy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder((short)12)), 0, txBuffer, 0, 2); 	// telegram length
+			Buffer.BlockCopy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder((int)transId)), 0, txBuffer, 2, 4);	// transaction ID
+			Buffer.BlockCopy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder((short)type)), 0, txBuffer, 6, 2);	// telegram type
+			Buffer.BlockCopy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder((short)0)), 0, txBuffer, 8, 2);		// status
+			Buffer.BlockCopy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder((short)transId)), 0, txBuffer, 10, 2);	// sequence number
+			Buffer.BlockCopy(BitConverter.GetBytes(IPAddress.NetworkToHostOrder((short)content.Length)), 0, txBuffer, 12, 2);		// membuflen
+			Buffer.BlockCopy(content, 0, txBuffer, 14, content.Length); // imagebuffer
 			
-			udpClient.Send(aux, distBuf);
+			udpClient.Send(txBuffer, txLength);
 			
 			if (type < 0x8000)
 			{
