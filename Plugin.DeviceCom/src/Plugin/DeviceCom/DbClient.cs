@@ -52,11 +52,11 @@ namespace Plugin.DeviceCom
                     return false;
                 }
 
-                int n = rxBuff[0];
+                int tableCount = rxBuff[0];
                 int index = 2;
                 int handleIndex = 1;
 
-                for (int i = 0; i < n; i++)
+                for (int i = 0; i < tableCount; i++)
                 {
                     if (index >= rxBuff.Length || index + rxBuff[index] >= rxBuff.Length)
                     {
@@ -104,8 +104,8 @@ namespace Plugin.DeviceCom
                 return false;
             }
 
-            int n = rxBuff[0];
-            int namedIndex = rxBuff[1];
+            int fieldCount = rxBuff[0];
+            int indexFieldCount = rxBuff[1];
 
             table.Hidden = false;
             table.System = false;
@@ -127,7 +127,7 @@ namespace Plugin.DeviceCom
 
             int handleIndex = 0;
 
-            for (int i = 1; i <= n; i++)
+            for (int i = 1; i <= fieldCount; i++)
             {
                 if (index >= rxBuff.Length || index + rxBuff[index] + 5 >= rxBuff.Length)
                 {
@@ -152,7 +152,7 @@ namespace Plugin.DeviceCom
                 field.DataTypeIEC = (DataTypeIEC)IPAddress.NetworkToHostOrder(BitConverter.ToInt16(rxBuff, handleIndex + 1));
                 field.Bits = (ushort)IPAddress.NetworkToHostOrder(BitConverter.ToInt16(rxBuff, handleIndex + 3));
 
-                if (i <= namedIndex)
+                if (i <= indexFieldCount)
                     field.Index = true;
 
                 index += rxBuff[index] + 6;
@@ -374,17 +374,17 @@ namespace Plugin.DeviceCom
                 int NCF = ConditionalFields.Count;
                 txBuff[1] = (byte)NCF;
 
-                int t = 2;
+                int index = 2;
                 foreach (DeviceField field in ConditionalFields)
                 {
                     byte[] reg = QuadeNor.Modules.DeviceCom.Pack.PackIt(field.DataTypeIEC, field.DeleteConditionValue);
 
                     Array.Resize<byte>(ref txBuff, txBuff.Length + reg.Length + 2);
 
-                    txBuff[t++] = field.Handle;
-                    txBuff[t++] = (byte)field.DeleteConditionType;
-                    Buffer.BlockCopy(reg, 0, txBuff, t, reg.Length);
-                    t += reg.Length;
+                    txBuff[index++] = field.Handle;
+                    txBuff[index++] = (byte)field.DeleteConditionType;
+                    Buffer.BlockCopy(reg, 0, txBuff, index, reg.Length);
+                    index += reg.Length;
 
                 }
 
@@ -415,16 +415,16 @@ namespace Plugin.DeviceCom
                 txData = new byte[0];
 
             int iTxLength = txData.Count<byte>();
-            int i_step = 0;
+            int sentLength = 0;
 
             //Tx telegram
             int iDTATOF = 0;
             do
             {
-                int i_send = iTxLength - i_step;
-                if (i_send > MAX_BLOCK_SIZE)
+                int blockLength = iTxLength - sentLength;
+                if (blockLength > MAX_BLOCK_SIZE)
                 {
-                    i_send = MAX_BLOCK_SIZE;
+                    blockLength = MAX_BLOCK_SIZE;
                 }
                 else
                 {
@@ -432,30 +432,30 @@ namespace Plugin.DeviceCom
                     iDTATOF |= 0x80;
                 }
 
-                byte[] txData1 = new byte[i_send + 4];
+                byte[] txTelegram = new byte[blockLength + 4];
 
                 //MSKD
-                txData1[0] = 0x81;
+                txTelegram[0] = 0x81;
 
                 //DTAIND
-                txData1[1] = (byte)iDTATOF;
+                txTelegram[1] = (byte)iDTATOF;
 
                 //CNO
-                Buffer.BlockCopy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder((short)dbCmdSend)), 0, txData1, 2, 2);
+                Buffer.BlockCopy(BitConverter.GetBytes(IPAddress.HostToNetworkOrder((short)dbCmdSend)), 0, txTelegram, 2, 2);
 
                 //DATABLOCK
                 if (iTxLength > 0)
                 {
-                    Buffer.BlockCopy(txData, i_step, txData1, 4, i_send);
+                    Buffer.BlockCopy(txData, sentLength, txTelegram, 4, blockLength);
                 }
 
-                if (clientCom.Tx(txData1, (int)TelegramType.TT_DATA) == false)
+                if (clientCom.Tx(txTelegram, (int)TelegramType.TT_DATA) == false)
                 {
                     rxData = null;
                     return CommunicationStatus.TxError;
                 }
 
-                i_step += i_send;
+                sentLength += blockLength;
 
                 iDTATOF = (iDTATOF + 1) % 0x3F;
                 if (iDTATOF == 0x00)
@@ -464,7 +464,7 @@ namespace Plugin.DeviceCom
                     iDTATOF = 0x01;
                 }
 
-            } while (i_step < iTxLength);
+            } while (sentLength < iTxLength);
 
             //Rx telegram
             Telegram telegram = clientCom.Rx(-1);
