@@ -19,10 +19,10 @@ namespace Plugin.DeviceCom
         private Plugin.Common.Interfaces.ICommandDispatcher _commands = new Plugin.Common.ModuleCommandDispatcher();
 
         [ImportingConstructor]
-        public DeviceComModule([Import(typeof(Plugin.Common.Interfaces.IModuleHandler))] Plugin.Common.Interfaces.IModuleHandler moduleHandler_)
+        public DeviceComModule([Import(typeof(Plugin.Common.Interfaces.IModuleHandler))] Plugin.Common.Interfaces.IModuleHandler moduleHandler)
         {
             // Save the module handler in the facade
-            DeviceComCommandFacade.ModuleHandler = moduleHandler_;
+            DeviceComCommandFacade.ModuleHandler = moduleHandler;
 
             RegisterCommands();
         }
