@@ -11,12 +11,12 @@ namespace Plugin.Common
     public static class CommonCommandFacade
     {
         public static string Plugin = "CommonCommandFacade";
-        private static IModuleHandler mod_;
+        private static IModuleHandler _moduleHandler;
 
         public static IModuleHandler ModuleHandler
         {
-          get { return mod_; }
-          set { mod_ = value; }
+          get { return _moduleHandler; }
+          set { _moduleHandler = value; }
         }
 
         /// <summary>
