@@ -53,10 +53,10 @@ namespace Plugin.Common
             // The entry assembly is loaded again by its full name; because the identity matches,
             // the loader returns the assembly already in the domain.
             var appName = Assembly.GetEntryAssembly().FullName;
-            var catalog1 = new DirectoryCatalog(catalogPath, "*.dll");
+            var directoryCatalog = new DirectoryCatalog(catalogPath, "*.dll");
             catalog = new AggregateCatalog(new AssemblyCatalog(Assembly.GetExecutingAssembly().Location),
                                            new AssemblyCatalog(Assembly.Load(appName)),
-                                           catalog1);
+                                           directoryCatalog);
             container = new CompositionContainer(catalog);
             // ComposeParts fills the imports on this instance and throws a CompositionException
             // when no export, or more than one, matches IHost.
