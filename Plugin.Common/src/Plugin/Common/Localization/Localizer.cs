@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace Plugin.Common.Localization
+{
+    public class Localizer
+    {
+        protected string m_tag;
+       
+        private static readonly Localizer instance;
+        public string Tag
+        {
+            get { return m_tag; }
+            set { m_tag = value; }
+        }
+
+        public static Localizer Instance
+        {
+            get { return instance; }
+        }
+        static Localizer()  //Wird einmal aufgerufen, um die instance zu setzen.
+        {
+            instance = new Localizer();
+        }
+
+        private Dictionary<string, Dictionary<string, string>> m_plugins = new Dictionary<string, Dictionary<string, string>>();
+
+        private Localizer()
+        {
+            List<string> commands = Environment.GetCommandLineArgs().ToList();
+            if (commands.Contains("\\de", StringComparer.OrdinalIgnoreCase))
+            {
+                m_tag = "de";
+            }
+            else
+            {
+                m_tag = "en";
+            }
+        }
+
+        public void Initialize(string pluginName, string localization)
+        {
+            Dictionary<string, string> m_strings;
+
+            if (!m_plugins.ContainsKey(pluginName))
+            {
+                m_strings = new Dictionary<string, string>();
+                m_plugins.Add(pluginName, m_strings);
+            }
+            else
+            {
+                m_strings = m_plugins[pluginName];
+            }
+
+            XDocument doc = XDocument.Parse(localization);
+            XElement localize = doc.Element("Localization");
+            IEnumerable<XElement> texts = localize.Descendants("Text");
+            texts.ForEach(text =>
+            {
+                IEnumerable<XElement> items = text.Elements("Item");
+                XElement item = items.FirstOrDefault(item1 => item1.Attribute("language").Value.ToString() == m_tag);
+                if (item != null)
+                {
+                    string name = text.Attribute("name").Value.ToString();
+                    if (!m_strings.ContainsKey(name))
+                    {
+                        m_strings.Add(name, item.Attribute("value").Value.ToString());
+                    }
+                }
+            });
+        }
+
+        public string GetText(string pluginName, string name)
+        {
+            if (m_plugins.ContainsKey(pluginName))
+            {
+                Dictionary<string, string> strings = m_plugins[pluginName];
+                if (strings.ContainsKey(name))
+                {
+                    return strings[name];
+                }
+            }
+            return name;
+        }
+    }
+}
