@@ -275,8 +275,7 @@ namespace Plugin.Common
 
         public String GetClassName()
         {
-            String Result = TypeDescriptor.GetClassName(this, true);
-            return Result;
+            return TypeDescriptor.GetClassName(this, true);
         }
 
         public AttributeCollection GetAttributes()

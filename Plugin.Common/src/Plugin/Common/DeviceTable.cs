@@ -195,8 +195,7 @@ namespace Plugin.Common
 
         public string GetClassName()
         {
-            var str = TypeDescriptor.GetClassName(this, true);
-            return str;
+            return TypeDescriptor.GetClassName(this, true);
         }
 
         public AttributeCollection GetAttributes()

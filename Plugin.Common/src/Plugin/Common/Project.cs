@@ -130,56 +130,47 @@ namespace Plugin.Common
         /// </summary>
         public string GetClassName()
         {
-            var className = TypeDescriptor.GetClassName(this, true);
-            return className;
+            return TypeDescriptor.GetClassName(this, true);
         }
 
         public AttributeCollection GetAttributes()
         {
-            var attributes = TypeDescriptor.GetAttributes(this, true);
-            return attributes;
+            return TypeDescriptor.GetAttributes(this, true);
         }
 
         public string GetComponentName()
         {
-            var componentName = TypeDescriptor.GetComponentName(this, true);
-            return componentName;
+            return TypeDescriptor.GetComponentName(this, true);
         }
 
         public TypeConverter GetConverter()
         {
-            var converter = TypeDescriptor.GetConverter(this, true);
-            return converter;
+            return TypeDescriptor.GetConverter(this, true);
         }
 
         public EventDescriptor GetDefaultEvent()
         {
-            var eventDescriptor = TypeDescriptor.GetDefaultEvent(this, true);
-            return eventDescriptor;
+            return TypeDescriptor.GetDefaultEvent(this, true);
         }
 
         public PropertyDescriptor GetDefaultProperty()
         {
-            var propertyDescriptor = TypeDescriptor.GetDefaultProperty(this, true);
-            return propertyDescriptor;
+            return TypeDescriptor.GetDefaultProperty(this, true);
         }
 
         public Object GetEditor(Type editorBaseType)
         {
-            var editor = TypeDescriptor.GetEditor(this, editorBaseType, true);
-            return editor;
+            return TypeDescriptor.GetEditor(this, editorBaseType, true);
         }
 
         public EventDescriptorCollection GetEvents(Attribute[] attributes)
         {
-            var descriptorCollection = TypeDescriptor.GetEvents(this, attributes, true);
-            return descriptorCollection;
+            return TypeDescriptor.GetEvents(this, attributes, true);
         }
 
         public EventDescriptorCollection GetEvents()
         {
-            var descriptorCollection = TypeDescriptor.GetEvents(this, true);
-            return descriptorCollection;
+            return TypeDescriptor.GetEvents(this, true);
         }
 
 
