@@ -691,7 +691,7 @@ namespace Plugin.Common
                     myConnection = new OleDbConnection("Provider=Microsoft.ACE.OLEDB.12.0;data source=" + filename);
                     myConnection.Open();
 
-                    var myCommand = new OleDbDataAdapter();
+                    var adapter = new OleDbDataAdapter();
                     var mySelectQuery = new OleDbCommand();
 
                     var sql = "Select * From [" + deviceTable.Name + "] Where " +
@@ -699,18 +699,18 @@ namespace Plugin.Common
 
                     mySelectQuery.CommandText = sql;
                     mySelectQuery.Connection = myConnection;
-                    myCommand.SelectCommand = mySelectQuery;
+                    adapter.SelectCommand = mySelectQuery;
 
-                    DataTable dataSet = new DataTable();
-                    dataSet.Locale = CultureInfo.InvariantCulture;
-                    myCommand.Fill(dataSet);
-                    myCommand.Dispose();
+                    DataTable dataTable = new DataTable();
+                    dataTable.Locale = CultureInfo.InvariantCulture;
+                    adapter.Fill(dataTable);
+                    adapter.Dispose();
 
                     myConnection.Close();
 
-                    dataSet.TableName = deviceTable.Name;
+                    dataTable.TableName = deviceTable.Name;
 
-                    return dataSet;
+                    return dataTable;
                 }
                 catch (Exception ex)
                 {
@@ -736,7 +736,7 @@ namespace Plugin.Common
                     myConnection = new OleDbConnection("Provider=Microsoft.ACE.OLEDB.12.0;data source=" + dest);
                     myConnection.Open();
 
-                    var myCommand = new OleDbDataAdapter();
+                    var adapter = new OleDbDataAdapter();
                     var mySelectQuery = new OleDbCommand();
 
                     int conditionCount = deviceTable.fields.FindAll(p => p.ConditionType != ConditionType.NONE).Count;
@@ -765,12 +765,12 @@ namespace Plugin.Common
 
                     mySelectQuery.CommandText = selectQuery.Replace("!=", "<>");
                     mySelectQuery.Connection = myConnection;
-                    myCommand.SelectCommand = mySelectQuery;
+                    adapter.SelectCommand = mySelectQuery;
 
                     DataTable dataTable = new DataTable();
                     dataTable.Locale = CultureInfo.InvariantCulture;
-                    myCommand.Fill(dataTable);
-                    myCommand.Dispose();
+                    adapter.Fill(dataTable);
+                    adapter.Dispose();
 
                     myConnection.Close();
 
@@ -807,13 +807,13 @@ namespace Plugin.Common
                 DataTable modified = table.GetChanges(DataRowState.Modified);
 
                 DBEngine dbEngine = new DBEngine();
-                var tools = dbEngine.OpenDatabase(dest, Type.Missing, Type.Missing);
-                var query = tools.OpenRecordset(table.TableName, Type.Missing, Type.Missing, Type.Missing);
-                query.Index = "PrimaryKey";
+                var db = dbEngine.OpenDatabase(dest, Type.Missing, Type.Missing);
+                var recordset = db.OpenRecordset(table.TableName, Type.Missing, Type.Missing, Type.Missing);
+                recordset.Index = "PrimaryKey";
                 var fields = new Field[table.Columns.Count];
                 for (var i = 0; i < table.Columns.Count; i++)
                 {
-                    fields[i] = query.Fields[i];
+                    fields[i] = recordset.Fields[i];
                 }
 
                 try
@@ -825,10 +825,10 @@ namespace Plugin.Common
                     {
                         for (var i = 0; i < deleted.Rows.Count; i++)
                         {
-                            query.Seek("=", deleted.Rows[i][0, DataRowVersion.Original]);
-                            if (query.NoMatch == false)
+                            recordset.Seek("=", deleted.Rows[i][0, DataRowVersion.Original]);
+                            if (recordset.NoMatch == false)
                             {
-                                query.Delete();
+                                recordset.Delete();
                             }
                         }
                     }
@@ -840,15 +840,15 @@ namespace Plugin.Common
                         {
                             var row = modified.Rows[i].ItemArray;
 
-                            query.Seek("=", row[0]);
-                            if (query.NoMatch == false)
+                            recordset.Seek("=", row[0]);
+                            if (recordset.NoMatch == false)
                             {
-                                query.Edit();
+                                recordset.Edit();
                                 for (var j = 1; j < row.Length; j++)
                                 {
-                                    query.Fields[fields[j].Name].Value = row[j];
+                                    recordset.Fields[fields[j].Name].Value = row[j];
                                 }
-                                query.Update((int)UpdateTypeEnum.dbUpdateRegular, false);
+                                recordset.Update((int)UpdateTypeEnum.dbUpdateRegular, false);
                             }
                         }
                     }
@@ -859,20 +859,20 @@ namespace Plugin.Common
                         for (var i = 0; i < added.Rows.Count; i++)
                         {
                             var row = added.Rows[i].ItemArray;
-                            query.AddNew();
+                            recordset.AddNew();
                             for (var j = 1; j < row.Length; j++)
                             {
-                                query.Fields[fields[j].Name].Value = row[j];
+                                recordset.Fields[fields[j].Name].Value = row[j];
                             }
-                            query.Update((int)UpdateTypeEnum.dbUpdateRegular, false);
+                            recordset.Update((int)UpdateTypeEnum.dbUpdateRegular, false);
                         }
                     }
 
                     dbEngine.CommitTrans(0);
-                    query.Close();
-                    query = null;
-                    tools.Close();
-                    tools = null;
+                    recordset.Close();
+                    recordset = null;
+                    db.Close();
+                    db = null;
                     dbEngine = null;
 
                 }
@@ -889,10 +889,10 @@ namespace Plugin.Common
                     }
 
                     dbEngine.Rollback();
-                    query.Close();
-                    query = null;
-                    tools.Close();
-                    tools = null;
+                    recordset.Close();
+                    recordset = null;
+                    db.Close();
+                    db = null;
                     dbEngine = null;
 
                     return returnValue;
