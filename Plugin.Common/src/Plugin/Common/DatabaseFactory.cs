@@ -525,12 +525,8 @@ namespace Plugin.Common
 
 
                     // Find and remove deleted fields.
-                    foreach (Field dbField in dbFieldList)
+                    foreach (Field field in dbFieldList)
                     {
-
-                        // Find the Field.
-                        Field field = dbField;
-
 
                         // Skip Primary and Wght DataType.
                         if (field.Name == primaryKeyName ||
