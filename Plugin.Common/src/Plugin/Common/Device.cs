@@ -322,13 +322,13 @@ namespace Plugin.Common
         public PropertyDescriptorCollection GetProperties(Attribute[] attributes)
         {
             // Create the globalized collection on each call: another call may filter by other attributes
-            PropertyDescriptorCollection _originalProps =
+            PropertyDescriptorCollection originalProps =
             TypeDescriptor.GetProperties(this, attributes, true);
 
             PropertyDescriptorCollection globalizedProps = new PropertyDescriptorCollection(null);
-            for (int i = 0; i < _originalProps.Count; i++)
+            for (int i = 0; i < originalProps.Count; i++)
                 globalizedProps.Add(
-                    new GlobalPropertyDescriptor(_originalProps[i]));
+                    new GlobalPropertyDescriptor(originalProps[i]));
             return globalizedProps;
 
         }
@@ -338,10 +338,10 @@ namespace Plugin.Common
             // Only create the globalized collection once for this object
             if (_globalizedProps == null)
             {
-                PropertyDescriptorCollection _originalProps = TypeDescriptor.GetProperties(this, true);
+                PropertyDescriptorCollection originalProps = TypeDescriptor.GetProperties(this, true);
 
                 _globalizedProps = new PropertyDescriptorCollection(null);
-                foreach (PropertyDescriptor currProp in _originalProps)
+                foreach (PropertyDescriptor currProp in originalProps)
                 {
                     _globalizedProps.Add(new GlobalPropertyDescriptor(currProp));
                 }

@@ -42,16 +42,16 @@ namespace Plugin.Common.Localization
 
         public void Initialize(string pluginName, string localization)
         {
-            Dictionary<string, string> m_strings;
+            Dictionary<string, string> strings;
 
             if (!m_plugins.ContainsKey(pluginName))
             {
-                m_strings = new Dictionary<string, string>();
-                m_plugins.Add(pluginName, m_strings);
+                strings = new Dictionary<string, string>();
+                m_plugins.Add(pluginName, strings);
             }
             else
             {
-                m_strings = m_plugins[pluginName];
+                strings = m_plugins[pluginName];
             }
 
             XDocument doc = XDocument.Parse(localization);
@@ -64,9 +64,9 @@ namespace Plugin.Common.Localization
                 if (item != null)
                 {
                     string name = text.Attribute("name").Value.ToString();
-                    if (!m_strings.ContainsKey(name))
+                    if (!strings.ContainsKey(name))
                     {
-                        m_strings.Add(name, item.Attribute("value").Value.ToString());
+                        strings.Add(name, item.Attribute("value").Value.ToString());
                     }
                 }
             });
