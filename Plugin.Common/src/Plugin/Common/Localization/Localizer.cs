@@ -60,13 +60,13 @@ namespace Plugin.Common.Localization
             texts.ForEach(text =>
             {
                 IEnumerable<XElement> items = text.Elements("Item");
-                XElement item = items.FirstOrDefault(item1 => item1.Attribute("language").Value.ToString() == m_tag);
+                XElement item = items.FirstOrDefault(item1 => item1.Attribute("language").Value == m_tag);
                 if (item != null)
                 {
-                    string name = text.Attribute("name").Value.ToString();
+                    string name = text.Attribute("name").Value;
                     if (!strings.ContainsKey(name))
                     {
-                        strings.Add(name, item.Attribute("value").Value.ToString());
+                        strings.Add(name, item.Attribute("value").Value);
                     }
                 }
             });
