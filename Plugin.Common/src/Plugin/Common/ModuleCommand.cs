@@ -9,18 +9,18 @@ namespace Plugin.Common
     {
         private Func<InType, OutType> _paramAction;
         
-        public ModuleCommand(Func<InType, OutType> paramAction_)
+        public ModuleCommand(Func<InType, OutType> paramAction)
         {
-            this._paramAction = paramAction_;
+            this._paramAction = paramAction;
         }
         /// <summary>
         /// 按参数执行命令操作
         /// </summary>
-        public OutType Execute(InType param_)
+        public OutType Execute(InType param)
         {
             if (_paramAction != null)
             {
-                return _paramAction(param_);
+                return _paramAction(param);
             }
             return default(OutType);
         }
@@ -32,15 +32,15 @@ namespace Plugin.Common
     {
         private Func<InType1, InType2, OutType> _paramAction;
 
-        public ModuleCommand(Func<InType1, InType2, OutType> paramAction_)
+        public ModuleCommand(Func<InType1, InType2, OutType> paramAction)
         {
-            this._paramAction = paramAction_;
+            this._paramAction = paramAction;
         }
 
-        public OutType Execute(InType1 param1_, InType2 param2_)
+        public OutType Execute(InType1 param1, InType2 param2)
         {
             if (_paramAction != null)
-                return _paramAction(param1_, param2_);
+                return _paramAction(param1, param2);
             return default(OutType);
         }
     }
@@ -49,15 +49,15 @@ namespace Plugin.Common
     {
         private Func<InType1, InType2, InType3, OutType> _paramAction;
 
-        public ModuleCommand(Func<InType1, InType2, InType3, OutType> paramAction_)
+        public ModuleCommand(Func<InType1, InType2, InType3, OutType> paramAction)
         {
-            this._paramAction = paramAction_;
+            this._paramAction = paramAction;
         }
 
-        public OutType Execute(InType1 param1_, InType2 param2_, InType3 param3_)
+        public OutType Execute(InType1 param1, InType2 param2, InType3 param3)
         {
             if (_paramAction != null)
-                return _paramAction(param1_,param2_,param3_);
+                return _paramAction(param1,param2,param3);
             return default(OutType);
         }
     }
@@ -66,15 +66,15 @@ namespace Plugin.Common
     {
         private Func<InType1, InType2, InType3, InType4, OutType> _paramAction;
 
-        public ModuleCommand(Func<InType1, InType2, InType3, InType4, OutType> paramAction_)
+        public ModuleCommand(Func<InType1, InType2, InType3, InType4, OutType> paramAction)
         {
-            this._paramAction = paramAction_;
+            this._paramAction = paramAction;
         }
 
-        public OutType Execute(InType1 param1_, InType2 param2_, InType3 param3_, InType4 param4_)
+        public OutType Execute(InType1 param1, InType2 param2, InType3 param3, InType4 param4)
         {
             if (_paramAction != null)
-                return _paramAction(param1_, param2_, param3_,param4_);
+                return _paramAction(param1, param2, param3,param4);
             return default(OutType);
         }
     }
@@ -82,9 +82,9 @@ namespace Plugin.Common
     public class ModuleCommand<OutType> : ICommand
     {
         private Func<OutType> _action;
-        public ModuleCommand(Func<OutType> action_)
+        public ModuleCommand(Func<OutType> action)
         {
-            this._action = action_;
+            this._action = action;
 
         }
 

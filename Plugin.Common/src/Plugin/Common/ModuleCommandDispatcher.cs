@@ -20,21 +20,21 @@ namespace Plugin.Common
         /// </summary>
         private Dictionary<string, ICommand> _commands = new Dictionary<string, ICommand>();
 
-        public void Register(string key_, ICommand command_)
+        public void Register(string key, ICommand command)
         {
             // Dictionary.Add throws ArgumentException for a duplicate key and
             // ArgumentNullException for a null one, so an existing command is never silently
             // replaced.
-            _commands.Add(key_, command_);
+            _commands.Add(key, command);
         }
 
-        public OutType Execute<OutType>(string key_)
+        public OutType Execute<OutType>(string key)
         {
-            if (CanExecute(key_))
+            if (CanExecute(key))
             {
               // Throws InvalidCastException if this key holds any other command type, e.g. one
               // that takes an input parameter.
-              var c = (ModuleCommand<OutType>)_commands[key_];
+              var c = (ModuleCommand<OutType>)_commands[key];
                 return c.Execute();
             }
             // Unregistered key: the caller cannot tell this apart from a command that returned the
@@ -42,43 +42,43 @@ namespace Plugin.Common
             return default(OutType);
         }
 
-        public OutType Execute<InType, OutType>(string key_, InType params_)
+        public OutType Execute<InType, OutType>(string key, InType param)
         {
-            if (CanExecute(key_))
+            if (CanExecute(key))
             {
-              var c = (ModuleCommand<InType, OutType>)_commands[key_];
-              return c.Execute(params_);
+              var c = (ModuleCommand<InType, OutType>)_commands[key];
+              return c.Execute(param);
             }
             return default(OutType);
         }
 
-        public OutType Execute<InType1, InType2, OutType>(string key_, InType1 params_, InType2 params2_)
+        public OutType Execute<InType1, InType2, OutType>(string key, InType1 param1, InType2 param2)
         {
-            if (CanExecute(key_))
+            if (CanExecute(key))
             {
-              var c = (ModuleCommand<InType1, InType2, OutType>)_commands[key_];
-              return c.Execute(params_, params2_);
+              var c = (ModuleCommand<InType1, InType2, OutType>)_commands[key];
+              return c.Execute(param1, param2);
             }
             return default(OutType);
         }
 
-        public OutType Execute<InType1, InType2, InType3, OutType>(string key_, InType1 params_, InType2 params2_, InType3 params3_)
+        public OutType Execute<InType1, InType2, InType3, OutType>(string key, InType1 param1, InType2 param2, InType3 param3)
         {
-            if (CanExecute(key_))
+            if (CanExecute(key))
             {
-              var c = (ModuleCommand<InType1, InType2, InType3, OutType>)_commands[key_];
-              return c.Execute(params_, params2_, params3_);
+              var c = (ModuleCommand<InType1, InType2, InType3, OutType>)_commands[key];
+              return c.Execute(param1, param2, param3);
             }
             return default(OutType);
         }
 
 
-        public OutType Execute<InType1, InType2, InType3, InType4, OutType>(string key_, InType1 params_, InType2 params2_, InType3 params3_, InType4 params4_)
+        public OutType Execute<InType1, InType2, InType3, InType4, OutType>(string key, InType1 param1, InType2 param2, InType3 param3, InType4 param4)
         {
-            if (CanExecute(key_))
+            if (CanExecute(key))
             {
-              var c = (ModuleCommand<InType1, InType2, InType3, InType4, OutType>)_commands[key_];
-              return c.Execute(params_, params2_, params3_, params4_);
+              var c = (ModuleCommand<InType1, InType2, InType3, InType4, OutType>)_commands[key];
+              return c.Execute(param1, param2, param3, param4);
             }
             return default(OutType);
         }
@@ -87,9 +87,9 @@ namespace Plugin.Common
         /// Checks only that the key is registered, not that the command fits a given Execute
         /// overload; a null key throws.
         /// </summary>
-        public bool CanExecute(string key_)
+        public bool CanExecute(string key)
         {
-            return (_commands.ContainsKey(key_));
+            return (_commands.ContainsKey(key));
         }
     }
 }

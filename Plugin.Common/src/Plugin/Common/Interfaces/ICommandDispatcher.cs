@@ -3,18 +3,18 @@ using System;
 namespace Plugin.Common.Interfaces {
     public interface ICommandDispatcher
     {
-        void Register(String key_, ICommand command_);
+        void Register(String key, ICommand command);
 
-        O Execute<I1, O>(String key_, I1 params_);
+        O Execute<I1, O>(String key, I1 param);
 
-        O Execute<I1, I2, O>(String key_, I1 params_, I2 params2_);
+        O Execute<I1, I2, O>(String key, I1 param1, I2 param2);
 
-        O Execute<I1, I2, I3, O>(String key_, I1 params_, I2 params2_, I3 params3_);
+        O Execute<I1, I2, I3, O>(String key, I1 param1, I2 param2, I3 param3);
 
-        O Execute<I1, I2, I3, I4, O>(String key_, I1 params_, I2 params2_, I3 params3_, I4 params4_);
+        O Execute<I1, I2, I3, I4, O>(String key, I1 param1, I2 param2, I3 param3, I4 param4);
 
-        O Execute<O>(String key_);
+        O Execute<O>(String key);
 
-        Boolean CanExecute(String key_);
+        Boolean CanExecute(String key);
     }
 }
