@@ -12,11 +12,11 @@ namespace Plugin.Common
         /// <summary>
         ///  IModule任务模块 Attribute
         /// </summary>
-        /// <param name="moduleName_">模块名</param>
-        public ModuleAttibute(string moduleName_)
+        /// <param name="moduleName">模块名</param>
+        public ModuleAttibute(string moduleName)
             : base(typeof(IModule))
         {
-            this.ModuleName = moduleName_;           
+            this.ModuleName = moduleName;           
         }
     }
 }

@@ -69,7 +69,7 @@ namespace Plugin.Common
         /// Reads only the metadata, so no module is created; names compare exactly and
         /// case-sensitively.
         /// </summary>
-        public bool ContainsModule(string moduleName_)
+        public bool ContainsModule(string moduleName)
         {
             bool bFound = false;
 
@@ -80,7 +80,7 @@ namespace Plugin.Common
 
             foreach (var module in ModuleList)
             {
-                if (module.Metadata.ModuleName == moduleName_)
+                if (module.Metadata.ModuleName == moduleName)
                 {
                     bFound = true;
                     break;
@@ -94,7 +94,7 @@ namespace Plugin.Common
         /// returns null when no name matches, or when ModuleList is null because InitializeModules
         /// has not run or Dispose has cleared it.
         /// </summary>
-        public IModule GetModuleInstance(string moduleName_)
+        public IModule GetModuleInstance(string moduleName)
         {
             IModule module = null;
 
@@ -105,7 +105,7 @@ namespace Plugin.Common
 
             foreach (var mod in ModuleList)
             {
-                if (mod.Metadata.ModuleName == moduleName_)
+                if (mod.Metadata.ModuleName == moduleName)
                 {
                     module = mod.Value;
                     break;

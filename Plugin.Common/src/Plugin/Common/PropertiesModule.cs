@@ -36,11 +36,11 @@ namespace Plugin.Common
         }
 
         [ImportingConstructor]
-        public PropertiesModule([Import(typeof(IModuleHandler))] IModuleHandler moduleHandler_)
+        public PropertiesModule([Import(typeof(IModuleHandler))] IModuleHandler moduleHandler)
         {
             // That member is reached through the type, so all instances share it, and the
             // ModuleHandler property returns whichever handler was stored last.
-            CommonCommandFacade.ModuleHandler = moduleHandler_;
+            CommonCommandFacade.ModuleHandler = moduleHandler;
             RegisterCommands();
         }
 

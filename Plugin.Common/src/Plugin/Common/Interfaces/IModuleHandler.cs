@@ -12,8 +12,8 @@ namespace Plugin.Common.Interfaces
 
         List<ToolStripMenuItem> ToolStripMenuItems { get; set; }
 
-        IModule GetModuleInstance(string moduleName_);
+        IModule GetModuleInstance(string moduleName);
 
-        bool ContainsModule(string moduleName_);
+        bool ContainsModule(string moduleName);
     }
 }
