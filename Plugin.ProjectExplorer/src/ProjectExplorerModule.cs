@@ -22,10 +22,10 @@ namespace Plugin.ProjectExplorer
         private ICommandDispatcher _commands = new Plugin.Common.ModuleCommandDispatcher();
 
         [ImportingConstructor]
-        public ProjectExplorerModule([Import(typeof(IModuleHandler))]IModuleHandler moduleHandler_)
+        public ProjectExplorerModule([Import(typeof(IModuleHandler))]IModuleHandler moduleHandler)
         {            
             // Must run before RegisterCommands so facade methods can reach the handler.
-            ProjectExplorerCommandFacade.ModuleHandler = moduleHandler_;
+            ProjectExplorerCommandFacade.ModuleHandler = moduleHandler;
             RegisterCommands();
         }
 
