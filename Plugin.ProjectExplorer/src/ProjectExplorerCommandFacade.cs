@@ -1561,8 +1561,8 @@ namespace Plugin.ProjectExplorer
             {
                 if (ProjectExplorerCommandFacade.currentDevice != null)
                 {
-                    bool result = moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentDevice, ProjectExplorerCommandFacade.currentDevice.HostName);
-                    result = moduleHost.Commands.Execute<bool>("Properties.Show");
+                    moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentDevice, ProjectExplorerCommandFacade.currentDevice.HostName);
+                    moduleHost.Commands.Execute<bool>("Properties.Show");
                 }
             }
 
@@ -1969,8 +1969,8 @@ namespace Plugin.ProjectExplorer
             {
                 if (ProjectExplorerCommandFacade.currentTable != null)
                 {
-                    bool result = moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentTable, ProjectExplorerCommandFacade.currentTable.Name);
-                    result = moduleHost.Commands.Execute<bool>("Properties.Show");
+                    moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentTable, ProjectExplorerCommandFacade.currentTable.Name);
+                    moduleHost.Commands.Execute<bool>("Properties.Show");
                 }
             }
 
@@ -2302,8 +2302,8 @@ namespace Plugin.ProjectExplorer
             {
                 if (ProjectExplorerCommandFacade.currentProject != null)
                 {
-                    bool result = moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentProject, ProjectExplorerCommandFacade.currentProject.Name);
-                    result = moduleHost.Commands.Execute<bool>("Properties.Show");
+                    moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentProject, ProjectExplorerCommandFacade.currentProject.Name);
+                    moduleHost.Commands.Execute<bool>("Properties.Show");
                 }
             }
 
@@ -2395,7 +2395,7 @@ namespace Plugin.ProjectExplorer
                     IModule moduleHost = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
                     if (moduleHost != null)
                     {
-                        bool result = moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentProject, ProjectExplorerCommandFacade.currentProject.Name);
+                        moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentProject, ProjectExplorerCommandFacade.currentProject.Name);
                     }
                 }
                 else if (obj.GetType() == typeof(Device))
@@ -2426,7 +2426,7 @@ namespace Plugin.ProjectExplorer
                     IModule moduleHost = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
                     if (moduleHost != null)
                     {
-                        bool result = moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentDevice, ProjectExplorerCommandFacade.currentDevice.HostName);
+                        moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentDevice, ProjectExplorerCommandFacade.currentDevice.HostName);
                     }
                 }
                 else if (obj.GetType() == typeof(DeviceTable))
@@ -2516,7 +2516,7 @@ namespace Plugin.ProjectExplorer
                     IModule moduleHost = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
                     if (moduleHost != null)
                     {
-                        bool result = moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentTable, ProjectExplorerCommandFacade.currentTable.Name);
+                        moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentTable, ProjectExplorerCommandFacade.currentTable.Name);
                     }
                 }
             }
@@ -2537,7 +2537,7 @@ namespace Plugin.ProjectExplorer
             IModule loggerPlugin = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Logger");
             if (loggerPlugin != null)
             {
-                bool ret = loggerPlugin.Commands.Execute<string, bool>("Logger.Log", message);
+                loggerPlugin.Commands.Execute<string, bool>("Logger.Log", message);
             }
         }
 
@@ -2979,7 +2979,7 @@ namespace Plugin.ProjectExplorer
             IModule moduleHost = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
             if (moduleHost != null)
             {
-                bool result = moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", device, device.HostName);
+                moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", device, device.HostName);
             }
         }
 
@@ -2994,7 +2994,7 @@ namespace Plugin.ProjectExplorer
             IModule moduleHost = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
             if (moduleHost != null)
             {
-                bool result = moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", project, project.Name);
+                moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", project, project.Name);
             }
         }
 
@@ -3009,8 +3009,8 @@ namespace Plugin.ProjectExplorer
             IModule moduleHost = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Host");
             if (moduleHost != null)
             {
-                bool result = moduleHost.Commands.Execute<string, bool>("Host.ShowStatus", message);
-                result = moduleHost.Commands.Execute<string, bool>("Host.ShowStatus", message);
+                moduleHost.Commands.Execute<string, bool>("Host.ShowStatus", message);
+                moduleHost.Commands.Execute<string, bool>("Host.ShowStatus", message);
             }
         }
 
@@ -3133,8 +3133,8 @@ namespace Plugin.ProjectExplorer
             IModule upnpModule = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("UPnP");
             if (upnpModule != null)
             {
-                bool ret = upnpModule.Commands.Execute<UPnPDeviceRemovedEventHandler, bool>("UPnP.RemoveSubscriptionRemoved", ProjectExplorerCommandFacade.OnUPnPDeviceRemoved);
-                ret = upnpModule.Commands.Execute<UPnPDeviceAddedEventHandler, bool>("UPnP.RemoveSubscriptionAdded", ProjectExplorerCommandFacade.OnUPnPDeviceAdded);
+                upnpModule.Commands.Execute<UPnPDeviceRemovedEventHandler, bool>("UPnP.RemoveSubscriptionRemoved", ProjectExplorerCommandFacade.OnUPnPDeviceRemoved);
+                upnpModule.Commands.Execute<UPnPDeviceAddedEventHandler, bool>("UPnP.RemoveSubscriptionAdded", ProjectExplorerCommandFacade.OnUPnPDeviceAdded);
             }
 
             ProjectExplorerCommandFacade.currentProjects.Remove(ProjectExplorerCommandFacade.currentProject);
