@@ -1087,8 +1087,7 @@ namespace Plugin.ProjectExplorer
 
             foreach (Device device in openProject.Devices.ToArray())
             {
-                Device Device = device;
-                DatabaseFactory.CompactAndRepair(Device);
+                DatabaseFactory.CompactAndRepair(device);
             }
 
             ProjectExplorerCommandFacade.currentProject = ProjectExplorerCommandFacade.currentProjects.Find(p => p.Name == openProject.Name);
@@ -1102,32 +1101,31 @@ namespace Plugin.ProjectExplorer
 
             foreach (Device device in ProjectExplorerCommandFacade.currentProject.Devices)
             {
-                Device Device = device;
-                Device onlineDevice = GetOnlineDevice(Device);
+                Device onlineDevice = GetOnlineDevice(device);
                 if (onlineDevice == null)
                 {
-                    Device.Available = false;
+                    device.Available = false;
                 }
                 else
                 {
-                    Device.Available = onlineDevice.Available;
-                    Device.ApplicationVersion = onlineDevice.ApplicationVersion;
-                    Device.Application = onlineDevice.Application;
-                    Device.HostName = onlineDevice.HostName;
-                    Device.UniqueDeviceName = onlineDevice.UniqueDeviceName;
-                    Device.IpAddress = onlineDevice.IpAddress;
-                    Device.ManuafacturerName = onlineDevice.ManuafacturerName;
-                    Device.ManuafacturerURL = onlineDevice.ManuafacturerURL;
-                    Device.SerialNumber = onlineDevice.SerialNumber;
-                    if (Device.Available)
+                    device.Available = onlineDevice.Available;
+                    device.ApplicationVersion = onlineDevice.ApplicationVersion;
+                    device.Application = onlineDevice.Application;
+                    device.HostName = onlineDevice.HostName;
+                    device.UniqueDeviceName = onlineDevice.UniqueDeviceName;
+                    device.IpAddress = onlineDevice.IpAddress;
+                    device.ManuafacturerName = onlineDevice.ManuafacturerName;
+                    device.ManuafacturerURL = onlineDevice.ManuafacturerURL;
+                    device.SerialNumber = onlineDevice.SerialNumber;
+                    if (device.Available)
                     {
-                        GetTablesStructure(Device);
-                        ProjectExplorerCommandFacade.ProjectExplorer.UpdateTables(Device);
-                        ShowDeviceProperties(Device);
+                        GetTablesStructure(device);
+                        ProjectExplorerCommandFacade.ProjectExplorer.UpdateTables(device);
+                        ShowDeviceProperties(device);
                     }
                 }
 
-                ProjectExplorerCommandFacade.ProjectExplorer.UpdateDevice(Device);
+                ProjectExplorerCommandFacade.ProjectExplorer.UpdateDevice(device);
             }
 
             ProjectExplorerCommandFacade.currentProject.StartAutomaticImport(AutomaticUpload);
@@ -2708,23 +2706,23 @@ namespace Plugin.ProjectExplorer
                 return;
             }
 
-            foreach (Device Device in ProjectExplorerCommandFacade.currentProject.Devices)
+            foreach (Device device in ProjectExplorerCommandFacade.currentProject.Devices)
             {
-                if (Device.IpAddress == eventArgs.IpAddress)
+                if (device.IpAddress == eventArgs.IpAddress)
                 {
-                    Device.Available = true;
-                    Device.Application = eventArgs.Application;
-                    Device.ApplicationVersion = eventArgs.ApplicationVersion;
-                    Device.SerialNumber = eventArgs.SerialNumber;
-                    Device.IpAddress = eventArgs.IpAddress;
-                    Device.ManuafacturerName = eventArgs.ManuafacturerName;
-                    Device.ManuafacturerURL = eventArgs.ManuafacturerURL;
-                    Device.Type = eventArgs.Type;
-                    Device.UniqueDeviceName = eventArgs.UniqueDeviceName;
-                    Device.HostName = eventArgs.HostName;
-                    GetTablesStructure(Device);
-                    ProjectExplorerCommandFacade.ProjectExplorer.UpdateTables(Device);
-                    ProjectExplorerCommandFacade.ProjectExplorer.UpdateDevice(Device);
+                    device.Available = true;
+                    device.Application = eventArgs.Application;
+                    device.ApplicationVersion = eventArgs.ApplicationVersion;
+                    device.SerialNumber = eventArgs.SerialNumber;
+                    device.IpAddress = eventArgs.IpAddress;
+                    device.ManuafacturerName = eventArgs.ManuafacturerName;
+                    device.ManuafacturerURL = eventArgs.ManuafacturerURL;
+                    device.Type = eventArgs.Type;
+                    device.UniqueDeviceName = eventArgs.UniqueDeviceName;
+                    device.HostName = eventArgs.HostName;
+                    GetTablesStructure(device);
+                    ProjectExplorerCommandFacade.ProjectExplorer.UpdateTables(device);
+                    ProjectExplorerCommandFacade.ProjectExplorer.UpdateDevice(device);
                     break;
                 }
             }
@@ -2748,12 +2746,12 @@ namespace Plugin.ProjectExplorer
                 return;
             }
 
-            foreach (Device Device in ProjectExplorerCommandFacade.currentProject.Devices)
+            foreach (Device device in ProjectExplorerCommandFacade.currentProject.Devices)
             {
-                if (Device.UniqueDeviceName == eventArgs.UniqueDeviceName)
+                if (device.UniqueDeviceName == eventArgs.UniqueDeviceName)
                 {
-                    Device.Available = false;
-                    ProjectExplorerCommandFacade.ProjectExplorer.UpdateDevice(Device);
+                    device.Available = false;
+                    ProjectExplorerCommandFacade.ProjectExplorer.UpdateDevice(device);
                     return;
                 }
             }
@@ -3100,18 +3098,18 @@ namespace Plugin.ProjectExplorer
 
             MessageCheckBox dlg;
             DialogResult result;
-            foreach (Device Device in ProjectExplorerCommandFacade.currentProject.Devices)
+            foreach (Device device in ProjectExplorerCommandFacade.currentProject.Devices)
             {
-                if (!(Device.Available && Device.OPCLicense))
+                if (!(device.Available && device.OPCLicense))
                 {
                     continue;
                 }
 
-                foreach (DeviceTable table in Device.Tables)
+                foreach (DeviceTable table in device.Tables)
                 {
                     if ((table.Downloaded < table.Updated) && !table.Obsolete)
                     {
-                        dlg = new MessageCheckBox(string.Format(ProjectExplorerCommandFacade.Plugin.Localize("MSG_NOT_DOWNLOADED"), table.Name, ProjectExplorerCommandFacade.currentProject.Name, Device.HostName), ProjectExplorerCommandFacade.Plugin.Localize("CAP_PROJECT_CLOSE"), ProjectExplorerCommandFacade.Plugin.Localize("MSG_DONTSHOW_DWONLOADDIALOG"));
+                        dlg = new MessageCheckBox(string.Format(ProjectExplorerCommandFacade.Plugin.Localize("MSG_NOT_DOWNLOADED"), table.Name, ProjectExplorerCommandFacade.currentProject.Name, device.HostName), ProjectExplorerCommandFacade.Plugin.Localize("CAP_PROJECT_CLOSE"), ProjectExplorerCommandFacade.Plugin.Localize("MSG_DONTSHOW_DWONLOADDIALOG"));
                         result = dlg.ShowDialog();
                         if (result == DialogResult.Cancel)
                         {
