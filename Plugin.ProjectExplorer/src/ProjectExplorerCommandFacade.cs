@@ -2696,10 +2696,10 @@ namespace Plugin.ProjectExplorer
         /// <param name="sender">
         /// The sender.
         /// </param>
-        /// <param name="eventArgs">
-        /// The event args.
+        /// <param name="upnpDevice">
+        /// The device that UPnP found.
         /// </param>
-        internal static void OnUPnPDeviceAdded(object sender, Device eventArgs)
+        internal static void OnUPnPDeviceAdded(object sender, Device upnpDevice)
         {
             if (ProjectExplorerCommandFacade.currentProject == null)
             {
@@ -2708,18 +2708,18 @@ namespace Plugin.ProjectExplorer
 
             foreach (Device device in ProjectExplorerCommandFacade.currentProject.Devices)
             {
-                if (device.IpAddress == eventArgs.IpAddress)
+                if (device.IpAddress == upnpDevice.IpAddress)
                 {
                     device.Available = true;
-                    device.Application = eventArgs.Application;
-                    device.ApplicationVersion = eventArgs.ApplicationVersion;
-                    device.SerialNumber = eventArgs.SerialNumber;
-                    device.IpAddress = eventArgs.IpAddress;
-                    device.ManuafacturerName = eventArgs.ManuafacturerName;
-                    device.ManuafacturerURL = eventArgs.ManuafacturerURL;
-                    device.Type = eventArgs.Type;
-                    device.UniqueDeviceName = eventArgs.UniqueDeviceName;
-                    device.HostName = eventArgs.HostName;
+                    device.Application = upnpDevice.Application;
+                    device.ApplicationVersion = upnpDevice.ApplicationVersion;
+                    device.SerialNumber = upnpDevice.SerialNumber;
+                    device.IpAddress = upnpDevice.IpAddress;
+                    device.ManuafacturerName = upnpDevice.ManuafacturerName;
+                    device.ManuafacturerURL = upnpDevice.ManuafacturerURL;
+                    device.Type = upnpDevice.Type;
+                    device.UniqueDeviceName = upnpDevice.UniqueDeviceName;
+                    device.HostName = upnpDevice.HostName;
                     GetTablesStructure(device);
                     ProjectExplorerCommandFacade.ProjectExplorer.UpdateTables(device);
                     ProjectExplorerCommandFacade.ProjectExplorer.UpdateDevice(device);
@@ -2736,10 +2736,10 @@ namespace Plugin.ProjectExplorer
         /// <param name="sender">
         /// The sender.
         /// </param>
-        /// <param name="eventArgs">
-        /// The event args.
+        /// <param name="upnpDevice">
+        /// The device that UPnP lost.
         /// </param>
-        internal static void OnUPnPDeviceRemoved(object sender, Device eventArgs)
+        internal static void OnUPnPDeviceRemoved(object sender, Device upnpDevice)
         {
             if (ProjectExplorerCommandFacade.currentProject == null)
             {
@@ -2748,7 +2748,7 @@ namespace Plugin.ProjectExplorer
 
             foreach (Device device in ProjectExplorerCommandFacade.currentProject.Devices)
             {
-                if (device.UniqueDeviceName == eventArgs.UniqueDeviceName)
+                if (device.UniqueDeviceName == upnpDevice.UniqueDeviceName)
                 {
                     device.Available = false;
                     ProjectExplorerCommandFacade.ProjectExplorer.UpdateDevice(device);
