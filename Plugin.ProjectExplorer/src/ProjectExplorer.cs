@@ -625,7 +625,6 @@ namespace Plugin.ProjectExplorer
                                 {
                                     if (tableNode.Tag.GetType() == typeof(DeviceTable))
                                     {
-                                        DeviceTable tabletag = (DeviceTable)tableNode.Tag;
                                         UpdateTableIcon(tableNode);
                                     }
                                 }

@@ -1915,7 +1915,6 @@ namespace Plugin.ProjectExplorer
             string hostName = ProjectExplorerCommandFacade.currentTable.Name;
             ProjectExplorerCommandFacade.currentDevice.Tables.Remove(ProjectExplorerCommandFacade.currentTable);
             ProjectExplorerCommandFacade.ProjectExplorer.DeleteTable(ProjectExplorerCommandFacade.currentTable);
-            string location = projectPath + ProjectExplorerCommandFacade.currentDevice.Project.Name + "\\" + ProjectExplorerCommandFacade.currentDevice.GUID;
 
             DatabaseFactory.DeleteTable(ProjectExplorerCommandFacade.currentDevice, hostName);
 
@@ -2663,7 +2662,6 @@ namespace Plugin.ProjectExplorer
                 project.Devices = new List<Device>();
                 foreach (string dev in dirs)
                 {
-                    string GUID = System.IO.Path.GetFileName(dev);
                     serializer = new XmlSerializer(typeof(Device));
                     reader = new StreamReader(dev + "\\Properties.xml");
                     Device devie = (Device)serializer.Deserialize(reader);

@@ -150,7 +150,6 @@ namespace Plugin.ProjectExplorer
 
         private void bindingSourcedDevice_PositionChanged(object sender, EventArgs e)
         {
-            DataRowView view = (DataRowView)this.bindingSourcedDevice.Current;
         }
 
         private void dataGridViewDevice_MouseDoubleClick(object sender, MouseEventArgs e)
