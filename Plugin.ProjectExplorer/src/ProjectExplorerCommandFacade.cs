@@ -2660,18 +2660,18 @@ namespace Plugin.ProjectExplorer
                 // Devices
                 string[] dirs = Directory.GetDirectories(path);
                 project.Devices = new List<Device>();
-                foreach (string dev in dirs)
+                foreach (string deviceDirectory in dirs)
                 {
                     serializer = new XmlSerializer(typeof(Device));
-                    reader = new StreamReader(dev + "\\Properties.xml");
-                    Device devie = (Device)serializer.Deserialize(reader);
+                    reader = new StreamReader(deviceDirectory + "\\Properties.xml");
+                    Device device = (Device)serializer.Deserialize(reader);
                     reader.Close();
-                    devie.Project = project;
-                    devie.GUID = System.IO.Path.GetFileName(dev);
-                    project.Devices.Add(devie);
-                    foreach (DeviceTable table in devie.Tables)
+                    device.Project = project;
+                    device.GUID = System.IO.Path.GetFileName(deviceDirectory);
+                    project.Devices.Add(device);
+                    foreach (DeviceTable table in device.Tables)
                     {
-                        table.Device = devie;
+                        table.Device = device;
                     }
                 }
 
