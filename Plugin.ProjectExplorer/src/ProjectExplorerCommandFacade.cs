@@ -1075,9 +1075,9 @@ namespace Plugin.ProjectExplorer
                 else if (ProjectExplorerCommandFacade.currentProjects.Find(p => p.Devices.Exists(pp => pp.IpAddress == device.IpAddress)) != null)
                 {
                     project = ProjectExplorerCommandFacade.currentProjects.Find(p => p.Devices.Exists(pp => pp.IpAddress == device.IpAddress));
-                    Device ipaddress = project.Devices.Find(p => p.IpAddress == device.IpAddress);
+                    Device deviceWithAddress = project.Devices.Find(p => p.IpAddress == device.IpAddress);
                     MessageBoxManager.Register();
-                    MessageBox.Show(string.Format(ProjectExplorerCommandFacade.Plugin.Localize("MSG_IPADR_EXISTS"), project.Name, ipaddress.HostName), ProjectExplorerCommandFacade.Plugin.Localize("CAP_PROJECT_OPEN"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show(string.Format(ProjectExplorerCommandFacade.Plugin.Localize("MSG_IPADR_EXISTS"), project.Name, deviceWithAddress.HostName), ProjectExplorerCommandFacade.Plugin.Localize("CAP_PROJECT_OPEN"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                     MessageBoxManager.Unregister();
                     return;
                 }
@@ -1284,23 +1284,23 @@ namespace Plugin.ProjectExplorer
 
             Device newDevice = dialog.Device;
 
-            Project sameDevice = ProjectExplorerCommandFacade.currentProjects.Find(p => p.Devices.Exists(pp => (pp.HostName == newDevice.HostName) && (pp.GUID != newDevice.GUID)));
-            if (sameDevice != null)
+            Project projectWithHostName = ProjectExplorerCommandFacade.currentProjects.Find(p => p.Devices.Exists(pp => (pp.HostName == newDevice.HostName) && (pp.GUID != newDevice.GUID)));
+            if (projectWithHostName != null)
             {
                 MessageBoxManager.Register();
-                MessageBox.Show(string.Format(ProjectExplorerCommandFacade.Plugin.Localize("MSG_DEVICE_EXISTS_PROJECT"), newDevice.HostName, sameDevice.Name), ProjectExplorerCommandFacade.Plugin.Localize("CAP_DEVICE_EDIT"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(string.Format(ProjectExplorerCommandFacade.Plugin.Localize("MSG_DEVICE_EXISTS_PROJECT"), newDevice.HostName, projectWithHostName.Name), ProjectExplorerCommandFacade.Plugin.Localize("CAP_DEVICE_EDIT"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 MessageBoxManager.Unregister();
                 return;
             }
 
-            Project sameAddress = ProjectExplorerCommandFacade.currentProjects.Find(p => p.Devices.Exists(pp => (pp.IpAddress == newDevice.IpAddress) && (pp.GUID != newDevice.GUID)));
-            if (sameAddress != null)
+            Project projectWithAddress = ProjectExplorerCommandFacade.currentProjects.Find(p => p.Devices.Exists(pp => (pp.IpAddress == newDevice.IpAddress) && (pp.GUID != newDevice.GUID)));
+            if (projectWithAddress != null)
             {
-                Device ipaddress = sameAddress.Devices.Find(pp => pp.IpAddress == newDevice.IpAddress);
-                if (ipaddress != null)
+                Device deviceWithAddress = projectWithAddress.Devices.Find(pp => pp.IpAddress == newDevice.IpAddress);
+                if (deviceWithAddress != null)
                 {
                     MessageBoxManager.Register();
-                    MessageBox.Show(string.Format(ProjectExplorerCommandFacade.Plugin.Localize("MSG_IPADR_EXISTS"), sameAddress.Name, ipaddress.HostName), ProjectExplorerCommandFacade.Plugin.Localize("CAP_DEVICE_ADD"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show(string.Format(ProjectExplorerCommandFacade.Plugin.Localize("MSG_IPADR_EXISTS"), projectWithAddress.Name, deviceWithAddress.HostName), ProjectExplorerCommandFacade.Plugin.Localize("CAP_DEVICE_ADD"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                     MessageBoxManager.Unregister();
                 }
 
@@ -1457,23 +1457,23 @@ namespace Plugin.ProjectExplorer
 
             Device newDevice = dialog.Device;
 
-            Project sameDevice = ProjectExplorerCommandFacade.currentProjects.Find(p => p.Devices.Exists(pp => pp.HostName == newDevice.HostName));
-            if (sameDevice != null)
+            Project projectWithHostName = ProjectExplorerCommandFacade.currentProjects.Find(p => p.Devices.Exists(pp => pp.HostName == newDevice.HostName));
+            if (projectWithHostName != null)
             {
                 MessageBoxManager.Register();
-                MessageBox.Show(string.Format(ProjectExplorerCommandFacade.Plugin.Localize("MSG_DEVICE_EXISTS_PROJECT"), newDevice.HostName, sameDevice.Name), ProjectExplorerCommandFacade.Plugin.Localize("CAP_DEVICE_ADD"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(string.Format(ProjectExplorerCommandFacade.Plugin.Localize("MSG_DEVICE_EXISTS_PROJECT"), newDevice.HostName, projectWithHostName.Name), ProjectExplorerCommandFacade.Plugin.Localize("CAP_DEVICE_ADD"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 MessageBoxManager.Unregister();
                 return;
             }
 
-            Project sameAddress = ProjectExplorerCommandFacade.currentProjects.Find(p => p.Devices.Exists(pp => pp.IpAddress == newDevice.IpAddress));
-            if (sameAddress != null)
+            Project projectWithAddress = ProjectExplorerCommandFacade.currentProjects.Find(p => p.Devices.Exists(pp => pp.IpAddress == newDevice.IpAddress));
+            if (projectWithAddress != null)
             {
-                Device ipaddress = sameAddress.Devices.Find(pp => pp.IpAddress == newDevice.IpAddress);
-                if (ipaddress != null)
+                Device deviceWithAddress = projectWithAddress.Devices.Find(pp => pp.IpAddress == newDevice.IpAddress);
+                if (deviceWithAddress != null)
                 {
                     MessageBoxManager.Register();
-                    MessageBox.Show(string.Format(ProjectExplorerCommandFacade.Plugin.Localize("MSG_IPADR_EXISTS"), sameAddress.Name, ipaddress.HostName), ProjectExplorerCommandFacade.Plugin.Localize("CAP_DEVICE_ADD"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show(string.Format(ProjectExplorerCommandFacade.Plugin.Localize("MSG_IPADR_EXISTS"), projectWithAddress.Name, deviceWithAddress.HostName), ProjectExplorerCommandFacade.Plugin.Localize("CAP_DEVICE_ADD"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                     MessageBoxManager.Unregister();
                 }
 
@@ -1912,11 +1912,11 @@ namespace Plugin.ProjectExplorer
             ProjectExplorerCommandFacade.currentTable.StopAutomaticImport();
             ProjectExplorerCommandFacade.currentTable.WaitForAutomaticImportStopped();
 
-            string hostName = ProjectExplorerCommandFacade.currentTable.Name;
+            string tableName = ProjectExplorerCommandFacade.currentTable.Name;
             ProjectExplorerCommandFacade.currentDevice.Tables.Remove(ProjectExplorerCommandFacade.currentTable);
             ProjectExplorerCommandFacade.ProjectExplorer.DeleteTable(ProjectExplorerCommandFacade.currentTable);
 
-            DatabaseFactory.DeleteTable(ProjectExplorerCommandFacade.currentDevice, hostName);
+            DatabaseFactory.DeleteTable(ProjectExplorerCommandFacade.currentDevice, tableName);
 
             SaveProject(ProjectExplorerCommandFacade.currentProject);
 
