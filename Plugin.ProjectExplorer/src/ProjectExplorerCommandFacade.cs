@@ -2186,12 +2186,12 @@ namespace Plugin.ProjectExplorer
             }
 
             bool downloaded = false;
-            editorPlugin = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("DeviceCom");
-            if (editorPlugin != null)
+            IModule deviceComPlugin = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("DeviceCom");
+            if (deviceComPlugin != null)
             {
-                if (editorPlugin.Commands.CanExecute("DeviceCom.DeleteTableData"))
+                if (deviceComPlugin.Commands.CanExecute("DeviceCom.DeleteTableData"))
                 {
-                    if (!editorPlugin.Commands.Execute<Device, DeviceTable, bool>("DeviceCom.DeleteTableData", ProjectExplorerCommandFacade.currentDevice, table))
+                    if (!deviceComPlugin.Commands.Execute<Device, DeviceTable, bool>("DeviceCom.DeleteTableData", ProjectExplorerCommandFacade.currentDevice, table))
                     {
                         if (ProjectExplorerCommandFacade.currentDevice.Status == CommunicationStatus.DbLocked)
                         {
@@ -2204,7 +2204,7 @@ namespace Plugin.ProjectExplorer
                     }
 
                     DataTable dt = DatabaseFactory.SelectTableData(table);
-                    downloaded = editorPlugin.Commands.Execute<Device, DataTable, DeviceTable, bool>("DeviceCom.DownloadTableData", ProjectExplorerCommandFacade.currentDevice, dt, table);
+                    downloaded = deviceComPlugin.Commands.Execute<Device, DataTable, DeviceTable, bool>("DeviceCom.DownloadTableData", ProjectExplorerCommandFacade.currentDevice, dt, table);
                     ProjectExplorerCommandFacade.ProjectExplorer.SelectTable(table);
                 }
             }
