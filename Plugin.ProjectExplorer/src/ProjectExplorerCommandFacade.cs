@@ -1554,13 +1554,13 @@ namespace Plugin.ProjectExplorer
         private static void MenuDeviceProperties(object sender, EventArgs e)
         {
             Cursor.Current = Cursors.WaitCursor;
-            IModule moduleHost = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
-            if (moduleHost != null)
+            IModule propertiesModule = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
+            if (propertiesModule != null)
             {
                 if (ProjectExplorerCommandFacade.currentDevice != null)
                 {
-                    moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentDevice, ProjectExplorerCommandFacade.currentDevice.HostName);
-                    moduleHost.Commands.Execute<bool>("Properties.Show");
+                    propertiesModule.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentDevice, ProjectExplorerCommandFacade.currentDevice.HostName);
+                    propertiesModule.Commands.Execute<bool>("Properties.Show");
                 }
             }
 
@@ -1961,13 +1961,13 @@ namespace Plugin.ProjectExplorer
         private static void MenuTableProperties(object sender, EventArgs e)
         {
             Cursor.Current = Cursors.WaitCursor;
-            IModule moduleHost = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
-            if (moduleHost != null)
+            IModule propertiesModule = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
+            if (propertiesModule != null)
             {
                 if (ProjectExplorerCommandFacade.currentTable != null)
                 {
-                    moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentTable, ProjectExplorerCommandFacade.currentTable.Name);
-                    moduleHost.Commands.Execute<bool>("Properties.Show");
+                    propertiesModule.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentTable, ProjectExplorerCommandFacade.currentTable.Name);
+                    propertiesModule.Commands.Execute<bool>("Properties.Show");
                 }
             }
 
@@ -2294,13 +2294,13 @@ namespace Plugin.ProjectExplorer
         private static void MenuProjectProperties(object sender, EventArgs e)
         {
             Cursor.Current = Cursors.WaitCursor;
-            IModule moduleHost = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
-            if (moduleHost != null)
+            IModule propertiesModule = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
+            if (propertiesModule != null)
             {
                 if (ProjectExplorerCommandFacade.currentProject != null)
                 {
-                    moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentProject, ProjectExplorerCommandFacade.currentProject.Name);
-                    moduleHost.Commands.Execute<bool>("Properties.Show");
+                    propertiesModule.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentProject, ProjectExplorerCommandFacade.currentProject.Name);
+                    propertiesModule.Commands.Execute<bool>("Properties.Show");
                 }
             }
 
@@ -2389,10 +2389,10 @@ namespace Plugin.ProjectExplorer
                     mainMenuProjectOpenFolder.Enabled = ProjectExplorerCommandFacade.menuProjectOpenFolder.Enabled;
                     ProjectExplorerCommandFacade.ProjectExplorer.SetContextMenu(ProjectExplorerCommandFacade.contextMenuProject);
 
-                    IModule moduleHost = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
-                    if (moduleHost != null)
+                    IModule propertiesModule = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
+                    if (propertiesModule != null)
                     {
-                        moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentProject, ProjectExplorerCommandFacade.currentProject.Name);
+                        propertiesModule.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentProject, ProjectExplorerCommandFacade.currentProject.Name);
                     }
                 }
                 else if (obj.GetType() == typeof(Device))
@@ -2420,10 +2420,10 @@ namespace Plugin.ProjectExplorer
                     mainMenuTableAutoImportInterval.Enabled = false;
                     ProjectExplorerCommandFacade.ProjectExplorer.SetContextMenu(ProjectExplorerCommandFacade.contextMenuDevice);
 
-                    IModule moduleHost = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
-                    if (moduleHost != null)
+                    IModule propertiesModule = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
+                    if (propertiesModule != null)
                     {
-                        moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentDevice, ProjectExplorerCommandFacade.currentDevice.HostName);
+                        propertiesModule.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentDevice, ProjectExplorerCommandFacade.currentDevice.HostName);
                     }
                 }
                 else if (obj.GetType() == typeof(DeviceTable))
@@ -2510,10 +2510,10 @@ namespace Plugin.ProjectExplorer
                         }
                     }
 
-                    IModule moduleHost = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
-                    if (moduleHost != null)
+                    IModule propertiesModule = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
+                    if (propertiesModule != null)
                     {
-                        moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentTable, ProjectExplorerCommandFacade.currentTable.Name);
+                        propertiesModule.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentTable, ProjectExplorerCommandFacade.currentTable.Name);
                     }
                 }
             }
@@ -2972,10 +2972,10 @@ namespace Plugin.ProjectExplorer
         /// </param>
         private static void ShowDeviceProperties(Device device)
         {
-            IModule moduleHost = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
-            if (moduleHost != null)
+            IModule propertiesModule = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
+            if (propertiesModule != null)
             {
-                moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", device, device.HostName);
+                propertiesModule.Commands.Execute<object, string, bool>("Properties.SetProperty", device, device.HostName);
             }
         }
 
@@ -2987,10 +2987,10 @@ namespace Plugin.ProjectExplorer
         /// </param>
         private static void ShowProjectProperties(Project project)
         {
-            IModule moduleHost = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
-            if (moduleHost != null)
+            IModule propertiesModule = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
+            if (propertiesModule != null)
             {
-                moduleHost.Commands.Execute<object, string, bool>("Properties.SetProperty", project, project.Name);
+                propertiesModule.Commands.Execute<object, string, bool>("Properties.SetProperty", project, project.Name);
             }
         }
 
@@ -3137,12 +3137,12 @@ namespace Plugin.ProjectExplorer
             ProjectExplorerCommandFacade.ProjectExplorer.CloseProject(ProjectExplorerCommandFacade.currentProject);
             if (ProjectExplorerCommandFacade.currentProjects.Count == 0)
             {
-                IModule moduleHost = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
-                if (moduleHost != null)
+                IModule propertiesModule = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("Properties");
+                if (propertiesModule != null)
                 {
-                    if (moduleHost.Commands.CanExecute("Properties.Hide"))
+                    if (propertiesModule.Commands.CanExecute("Properties.Hide"))
                     {
-                        moduleHost.Commands.Execute<bool>("Properties.Hide");
+                        propertiesModule.Commands.Execute<bool>("Properties.Hide");
                     }
                 }
 
