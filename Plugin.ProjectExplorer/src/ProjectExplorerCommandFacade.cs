@@ -2325,17 +2325,17 @@ namespace Plugin.ProjectExplorer
         /// <summary>
         /// Updates the menu.
         /// </summary>
-        /// <param name="obj">
-        /// The obj.
+        /// <param name="selectedItem">
+        /// The selected project, device or table, or null when nothing is selected.
         /// </param>
-        internal static void UpdateMenu(object obj)
+        internal static void UpdateMenu(object selectedItem)
         {
             if (!ProjectExplorerCommandFacade.menuCreated)
             {
                 return;
             }
 
-            if (obj == null)
+            if (selectedItem == null)
             {
                 ProjectExplorerCommandFacade.ProjectExplorer.SetContextMenu(null);
                 mainMenuProjectProperties.Enabled = false;
@@ -2358,9 +2358,9 @@ namespace Plugin.ProjectExplorer
             }
             else
             {
-                if (obj.GetType() == typeof(Project))
+                if (selectedItem.GetType() == typeof(Project))
                 {
-                    ProjectExplorerCommandFacade.currentProject = (Project)obj;
+                    ProjectExplorerCommandFacade.currentProject = (Project)selectedItem;
                     ProjectExplorerCommandFacade.currentDevice = null;
                     ProjectExplorerCommandFacade.currentTable = null;
                     mainMenuDeviceEdit.Enabled = false;
@@ -2395,9 +2395,9 @@ namespace Plugin.ProjectExplorer
                         propertiesModule.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentProject, ProjectExplorerCommandFacade.currentProject.Name);
                     }
                 }
-                else if (obj.GetType() == typeof(Device))
+                else if (selectedItem.GetType() == typeof(Device))
                 {
-                    ProjectExplorerCommandFacade.currentDevice = (Device)obj;
+                    ProjectExplorerCommandFacade.currentDevice = (Device)selectedItem;
                     ProjectExplorerCommandFacade.currentProject = ProjectExplorerCommandFacade.currentDevice.Project;
                     ProjectExplorerCommandFacade.currentTable = null;
                     ProjectExplorerCommandFacade.UpdatePasteMenu();
@@ -2426,9 +2426,9 @@ namespace Plugin.ProjectExplorer
                         propertiesModule.Commands.Execute<object, string, bool>("Properties.SetProperty", ProjectExplorerCommandFacade.currentDevice, ProjectExplorerCommandFacade.currentDevice.HostName);
                     }
                 }
-                else if (obj.GetType() == typeof(DeviceTable))
+                else if (selectedItem.GetType() == typeof(DeviceTable))
                 {
-                    ProjectExplorerCommandFacade.currentTable = (DeviceTable)obj;
+                    ProjectExplorerCommandFacade.currentTable = (DeviceTable)selectedItem;
                     ProjectExplorerCommandFacade.currentDevice = ProjectExplorerCommandFacade.currentTable.Device;
                     ProjectExplorerCommandFacade.currentProject = ProjectExplorerCommandFacade.currentDevice.Project;
                     ProjectExplorerCommandFacade.UpdatePasteMenu();
