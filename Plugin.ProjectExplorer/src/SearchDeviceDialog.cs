@@ -40,49 +40,49 @@ namespace Plugin.ProjectExplorer
             this.dataGridViewDevice.DataSource = this.bindingSourcedDevice;
             this.dataGridViewDevice.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCellsExceptHeader);
             
-            DataGridViewColumn colName3 = new DataGridViewTextBoxColumn();
-            colName3.ReadOnly = true;
-            colName3.DataPropertyName = "Name";
-            colName3.HeaderText = this.Plugin.Localize("LAB_NAME");
-            this.dataGridViewDevice.Columns.Add(colName3);
+            DataGridViewColumn nameColumn = new DataGridViewTextBoxColumn();
+            nameColumn.ReadOnly = true;
+            nameColumn.DataPropertyName = "Name";
+            nameColumn.HeaderText = this.Plugin.Localize("LAB_NAME");
+            this.dataGridViewDevice.Columns.Add(nameColumn);
 
-            DataGridViewColumn colName0 = new DataGridViewTextBoxColumn();
-            colName0.ReadOnly = true;
-            colName0.DataPropertyName = "ModelName";
-            colName0.HeaderText = this.Plugin.Localize("LAB_MODEL_NAME");
-            this.dataGridViewDevice.Columns.Add(colName0);
+            DataGridViewColumn modelNameColumn = new DataGridViewTextBoxColumn();
+            modelNameColumn.ReadOnly = true;
+            modelNameColumn.DataPropertyName = "ModelName";
+            modelNameColumn.HeaderText = this.Plugin.Localize("LAB_MODEL_NAME");
+            this.dataGridViewDevice.Columns.Add(modelNameColumn);
 
-            DataGridViewColumn colName1 = new DataGridViewTextBoxColumn();
-            colName1.ReadOnly = true;
-            colName1.DataPropertyName = "IpAddress";
-            colName1.HeaderText = this.Plugin.Localize("LAB_IPADR");
-            this.dataGridViewDevice.Columns.Add(colName1);
+            DataGridViewColumn ipAddressColumn = new DataGridViewTextBoxColumn();
+            ipAddressColumn.ReadOnly = true;
+            ipAddressColumn.DataPropertyName = "IpAddress";
+            ipAddressColumn.HeaderText = this.Plugin.Localize("LAB_IPADR");
+            this.dataGridViewDevice.Columns.Add(ipAddressColumn);
 
-            DataGridViewColumn colName2 = new DataGridViewTextBoxColumn();
-            colName2.ReadOnly = true;
-            colName2.DataPropertyName = "Application";
-            colName2.HeaderText = this.Plugin.Localize("LAB_APPLICATION");
-            this.dataGridViewDevice.Columns.Add(colName2);
+            DataGridViewColumn applicationColumn = new DataGridViewTextBoxColumn();
+            applicationColumn.ReadOnly = true;
+            applicationColumn.DataPropertyName = "Application";
+            applicationColumn.HeaderText = this.Plugin.Localize("LAB_APPLICATION");
+            this.dataGridViewDevice.Columns.Add(applicationColumn);
 
-            DataGridViewColumn colName5 = new DataGridViewTextBoxColumn();
-            colName5.ReadOnly = true;
-            colName5.DataPropertyName = "ApplicationVersion";
-            colName5.HeaderText = this.Plugin.Localize("LAB_VERSION");
-            this.dataGridViewDevice.Columns.Add(colName5);
+            DataGridViewColumn versionColumn = new DataGridViewTextBoxColumn();
+            versionColumn.ReadOnly = true;
+            versionColumn.DataPropertyName = "ApplicationVersion";
+            versionColumn.HeaderText = this.Plugin.Localize("LAB_VERSION");
+            this.dataGridViewDevice.Columns.Add(versionColumn);
 
-            DataGridViewColumn colName10 = new DataGridViewTextBoxColumn();
-            colName10.ReadOnly = true;
-            colName10.Visible = false;
-            colName10.DataPropertyName = "UniqueDeviceName";
-            colName10.HeaderText = this.Plugin.Localize("LAB_UNIQUE_DEVICE_NAME");
-            this.dataGridViewDevice.Columns.Add(colName10);
+            DataGridViewColumn uniqueDeviceNameColumn = new DataGridViewTextBoxColumn();
+            uniqueDeviceNameColumn.ReadOnly = true;
+            uniqueDeviceNameColumn.Visible = false;
+            uniqueDeviceNameColumn.DataPropertyName = "UniqueDeviceName";
+            uniqueDeviceNameColumn.HeaderText = this.Plugin.Localize("LAB_UNIQUE_DEVICE_NAME");
+            this.dataGridViewDevice.Columns.Add(uniqueDeviceNameColumn);
 
-            DataGridViewColumn colName13 = new DataGridViewTextBoxColumn();
-            colName13.ReadOnly = true;
-            colName13.Visible = false;
-            colName13.DataPropertyName = "Type";
-            colName13.HeaderText = this.Plugin.Localize("LAB_TYPE");
-            this.dataGridViewDevice.Columns.Add(colName13);
+            DataGridViewColumn typeColumn = new DataGridViewTextBoxColumn();
+            typeColumn.ReadOnly = true;
+            typeColumn.Visible = false;
+            typeColumn.DataPropertyName = "Type";
+            typeColumn.HeaderText = this.Plugin.Localize("LAB_TYPE");
+            this.dataGridViewDevice.Columns.Add(typeColumn);
 
             IModule module = ProjectExplorerCommandFacade.ModuleHandler.GetModuleInstance("UPnP");
             if (module != null)
