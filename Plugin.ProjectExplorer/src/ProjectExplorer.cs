@@ -152,15 +152,15 @@ namespace Plugin.ProjectExplorer
                         if (projectNode.Text != table.Device.Project.Name)
                             continue;
 
-                        foreach (TreeNode device in projectNode.Nodes)
+                        foreach (TreeNode deviceNode in projectNode.Nodes)
                         {
-                            if (device.Tag.GetType() == typeof(Device))
+                            if (deviceNode.Tag.GetType() == typeof(Device))
                             {
-                                Device deviceTag = (Device)device.Tag;
+                                Device deviceTag = (Device)deviceNode.Tag;
                                 if (deviceTag.GUID != table.Device.GUID)
                                     continue;
 
-                                foreach (TreeNode tableNode in device.Nodes)
+                                foreach (TreeNode tableNode in deviceNode.Nodes)
                                 {
                                     if (tableNode.Tag.GetType() == typeof(DeviceTable))
                                     {
@@ -181,7 +181,7 @@ namespace Plugin.ProjectExplorer
                                             }
                                             else
                                             {
-                                                this.treeViewProject.SelectedNode = device;
+                                                this.treeViewProject.SelectedNode = deviceNode;
                                             }
                                             tableNode.Remove();
                                             return;
