@@ -48,9 +48,9 @@ namespace Plugin.ProjectExplorer
 
             string[] directories = Directory.GetDirectories(projectPath);
 
-            foreach (string projectName in directories)
+            foreach (string directory in directories)
             {
-                string ident=Path.GetFileName(projectName);
+                string ident=Path.GetFileName(directory);
 
                     Common.Project project=ProjectExplorerCommandFacade.LoadProject(ident);
                 projects.Add(project);
