@@ -33,8 +33,8 @@ namespace Plugin.ProjectExplorer
 			DataGridViewTextBoxData.HeaderText = Plugin.Localize("LAB_VALUE");
 			Text = Plugin.Localize("CAP_DOWNLOAD");
 
-			foreach (Control ac in Controls)
-				ac.Font = System.Drawing.SystemFonts.DefaultFont;
+			foreach (Control control in Controls)
+				control.Font = System.Drawing.SystemFonts.DefaultFont;
 		}
 
 		protected override void Dispose(bool disposing)
@@ -191,8 +191,8 @@ namespace Plugin.ProjectExplorer
 				dataGridViewFilter.Rows.Add();
 				dataGridViewFilter[0,index].Value = field.Ident;
 
-				DataGridViewComboBoxCell cb = new DataGridViewComboBoxCell();
-				dataGridViewFilter[1,index] = cb;
+				DataGridViewComboBoxCell conditionCell = new DataGridViewComboBoxCell();
+				dataGridViewFilter[1,index] = conditionCell;
 				DataGridViewCellStyle cellStyle = null;
 				Common.DataGridViewNumericBoxCell cbNum = null;
 				Common.DataGridViewTimePickerBoxCell tpCell = null;
@@ -200,7 +200,7 @@ namespace Plugin.ProjectExplorer
 				switch (field.DataTypeIEC)
 				{
 					case Common.DataTypeIEC.BOOL:
-						cb.Items.AddRange(new object[] { "---", "=", "!=" });
+						conditionCell.Items.AddRange(new object[] { "---", "=", "!=" });
 						DataGridViewCheckBoxCell cbCell = new DataGridViewCheckBoxCell();
 						cbCell.Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
 						dataGridViewFilter[2,index] = cbCell;
@@ -213,7 +213,7 @@ namespace Plugin.ProjectExplorer
 
 					case Common.DataTypeIEC.STRING:
 					case Common.DataTypeIEC.WSTRING:
-						cb.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+						conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
 						DataGridViewTextBoxCell tbCell = new DataGridViewTextBoxCell();
 						dataGridViewFilter[2,index] = tbCell;
 						tbCell.Value = "?";
@@ -222,7 +222,7 @@ namespace Plugin.ProjectExplorer
 
 					case Common.DataTypeIEC.WORD:
 					case Common.DataTypeIEC.DWORD:
-						cb.Items.AddRange(new object[] { "---", "=", "!=" });
+						conditionCell.Items.AddRange(new object[] { "---", "=", "!=" });
 						cbNum = new Common.DataGridViewNumericBoxCell();
 						cbNum.DecimalLength = 0;
 						cbNum.Value = 0;
@@ -234,7 +234,7 @@ namespace Plugin.ProjectExplorer
 						break;
 
 					case Common.DataTypeIEC.USINT:
-						cb.Items.AddRange(new object[] { "---", "=", "!=" });
+						conditionCell.Items.AddRange(new object[] { "---", "=", "!=" });
 						cbNum = new Common.DataGridViewNumericBoxCell();
 						cbNum.DecimalLength = 0;
 						cbNum.Value = 0;
@@ -251,7 +251,7 @@ namespace Plugin.ProjectExplorer
 					case Common.DataTypeIEC.DINT:
 					case Common.DataTypeIEC.LINT:
 					case Common.DataTypeIEC.BYTE:
-						cb.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+						conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
 						cbNum = new Common.DataGridViewNumericBoxCell();
 						cbNum.DecimalLength = 0;
 						cbNum.Value = 0;
@@ -265,7 +265,7 @@ namespace Plugin.ProjectExplorer
 					case Common.DataTypeIEC.UINT:
 					case Common.DataTypeIEC.UDINT:
 					case Common.DataTypeIEC.ULINT:
-						cb.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+						conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
 						cbNum = new Common.DataGridViewNumericBoxCell();
 						cbNum.DecimalLength = 0;
 						cbNum.Value = 0;
@@ -278,7 +278,7 @@ namespace Plugin.ProjectExplorer
 						break;
 
 					case Common.DataTypeIEC.LULINT:
-						cb.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+						conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
 						cbNum = new Common.DataGridViewNumericBoxCell();
 						cbNum.DecimalLength = 0;
 						cbNum.Value = 0;
@@ -291,7 +291,7 @@ namespace Plugin.ProjectExplorer
 						break;
 
 					case Common.DataTypeIEC.WEIGHT:
-						cb.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+						conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
 						cbNum = new Common.DataGridViewNumericBoxCell();
 						cbNum.DecimalLength = 6;
 						cbNum.Value = 0.0;
@@ -300,17 +300,17 @@ namespace Plugin.ProjectExplorer
 						cbNum.Style = cellStyle;
 						dataGridViewFilter[2,index] = cbNum;
 
-						DataGridViewComboBoxCell cbBox = new DataGridViewComboBoxCell();
-						cbBox.Items.AddRange(new object[] { "mg", "g", "kg", "t", "lb", "oz", "s", "l", "ml", "%", "pcs", "ct", "u5", "u6", "" });
-						cbBox.Value = "kg";
+						DataGridViewComboBoxCell unitCell = new DataGridViewComboBoxCell();
+						unitCell.Items.AddRange(new object[] { "mg", "g", "kg", "t", "lb", "oz", "s", "l", "ml", "%", "pcs", "ct", "u5", "u6", "" });
+						unitCell.Value = "kg";
 						cellStyle = new DataGridViewCellStyle();
 						cellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
-						cbBox.Style = cellStyle;
-						dataGridViewFilter[3,index] = cbBox;
+						unitCell.Style = cellStyle;
+						dataGridViewFilter[3,index] = unitCell;
 						break;
 
 					case Common.DataTypeIEC.LREAL:
-						cb.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+						conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
 						cbNum = new Common.DataGridViewNumericBoxCell();
 						cbNum.DecimalLength = 6;
 						cbNum.Value = 0.0;
@@ -322,7 +322,7 @@ namespace Plugin.ProjectExplorer
 						break;
 
 					case Common.DataTypeIEC.REAL:
-						cb.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+						conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
 						cbNum = new Common.DataGridViewNumericBoxCell();
 						cbNum.DecimalLength = 3;
 						cbNum.Value = 0.0;
@@ -334,7 +334,7 @@ namespace Plugin.ProjectExplorer
 						break;
 
 					case Common.DataTypeIEC.DATE:
-						cb.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+						conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
 						Common.DataGridViewTimePickerBoxCell tpBox = new Common.DataGridViewTimePickerBoxCell();
 						tpBox.Value = DateTime.Now;
 						cellStyle = new DataGridViewCellStyle();
@@ -347,7 +347,7 @@ namespace Plugin.ProjectExplorer
 						break;
 
 					case Common.DataTypeIEC.TIME:
-						cb.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+						conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
 						cbNum = new Common.DataGridViewNumericBoxCell();
 						cbNum.DecimalLength = 0;
 						cbNum.Value = 0;
@@ -360,7 +360,7 @@ namespace Plugin.ProjectExplorer
 						break;
 
 					case Common.DataTypeIEC.TOD:
-						cb.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+						conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
 						tpCell = new Common.DataGridViewTimePickerBoxCell();
 						tpCell.Value = DateTime.Now;
 						cellStyle = new DataGridViewCellStyle();
@@ -372,7 +372,7 @@ namespace Plugin.ProjectExplorer
 						break;
 
 					case Common.DataTypeIEC.DT:
-						cb.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+						conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
 						tpCell = new Common.DataGridViewTimePickerBoxCell();
 						tpCell.Value = DateTime.Now;
 						cellStyle = new DataGridViewCellStyle();
@@ -385,7 +385,7 @@ namespace Plugin.ProjectExplorer
 
 				}
 
-				cb.Value = Common.EnumHelper.GetAttributeOfType<DescriptionAttribute>(Common.ConditionType.NONE).Description;
+				conditionCell.Value = Common.EnumHelper.GetAttributeOfType<DescriptionAttribute>(Common.ConditionType.NONE).Description;
 				index++;
 			}
 		}
