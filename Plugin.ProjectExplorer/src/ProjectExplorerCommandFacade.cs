@@ -2841,8 +2841,8 @@ namespace Plugin.ProjectExplorer
                                 field.DeleteConditionType = ConditionType.EQ;
                                 if (field.DataTypeIEC == DataTypeIEC.WEIGHT)
                                 {
-                                    string b = (string)row[field.Ident + "_raw"];
-                                    Weight weight = Serialize.XmlDeserializeFromString<Weight>(b);
+                                    string rawWeight = (string)row[field.Ident + "_raw"];
+                                    Weight weight = Serialize.XmlDeserializeFromString<Weight>(rawWeight);
                                     field.DeleteConditionValue = weight;
                                 }
                                 else
