@@ -2827,8 +2827,7 @@ namespace Plugin.ProjectExplorer
                             field.DeleteConditionType = ConditionType.EQ;
                         }
 
-                        List<DeviceField> deleteFields = new List<DeviceField>();
-                        deleteFields = deviceTable.fields.FindAll(p => p.Index);
+                        List<DeviceField> deleteFields = deviceTable.fields.FindAll(p => p.Index);
                         if (deleteFields.Count == 0)
                         {
                             deleteFields = deviceTable.fields;
