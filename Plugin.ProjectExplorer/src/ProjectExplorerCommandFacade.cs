@@ -1720,8 +1720,8 @@ namespace Plugin.ProjectExplorer
 
                 if (data.GetDataPresent(typeof(GenericTable).ToString()))
                 {
-                    GenericTable tb = data.GetData(typeof(GenericTable).ToString()) as GenericTable;
-                    if (tb == null)
+                    GenericTable clipboardTable = data.GetData(typeof(GenericTable).ToString()) as GenericTable;
+                    if (clipboardTable == null)
                     {
                         Cursor.Current = Cursors.Default;
                         MessageBoxManager.Register();
@@ -1730,11 +1730,11 @@ namespace Plugin.ProjectExplorer
                         return;
                     }
 
-                    if (ProjectExplorerCommandFacade.currentDevice.Application != tb.Application)
+                    if (ProjectExplorerCommandFacade.currentDevice.Application != clipboardTable.Application)
                     {
                         Cursor.Current = Cursors.Default;
                         MessageBoxManager.Register();
-                        if (MessageBox.Show(string.Format(ProjectExplorerCommandFacade.Plugin.Localize("MSG_APPLICATION_MISMATCH"), ProjectExplorerCommandFacade.currentDevice.Application, tb.Application), ProjectExplorerCommandFacade.Plugin.Localize("CAP_TABLE_PASTE"), MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) == DialogResult.Cancel)
+                        if (MessageBox.Show(string.Format(ProjectExplorerCommandFacade.Plugin.Localize("MSG_APPLICATION_MISMATCH"), ProjectExplorerCommandFacade.currentDevice.Application, clipboardTable.Application), ProjectExplorerCommandFacade.Plugin.Localize("CAP_TABLE_PASTE"), MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) == DialogResult.Cancel)
                         {
                             MessageBoxManager.Unregister();
                             return;
@@ -1743,7 +1743,7 @@ namespace Plugin.ProjectExplorer
                         MessageBoxManager.Unregister();
                     }
 
-                    DeviceTable table = ProjectExplorerCommandFacade.currentDevice.Tables.Find(p => p.Name == tb.Name);
+                    DeviceTable table = ProjectExplorerCommandFacade.currentDevice.Tables.Find(p => p.Name == clipboardTable.Name);
                     if (table != null)
                     {
                         if (table.AutomaticImport)
@@ -1759,8 +1759,8 @@ namespace Plugin.ProjectExplorer
                     if (table == null)
                     {
                         table = new DeviceTable();
-                        table.Name = tb.Name;
-                        foreach (GenericColumn column in tb.Columns)
+                        table.Name = clipboardTable.Name;
+                        foreach (GenericColumn column in clipboardTable.Columns)
                         {
                             if (column.Name.EndsWith("_raw") || column.Name.EndsWith("_unit") || column.Name.EndsWith("_kg"))
                             {
@@ -1804,18 +1804,18 @@ namespace Plugin.ProjectExplorer
                         }
                     }
 
-                    object[] objArray = new object[tb.Columns.Count + 1];
+                    object[] values = new object[clipboardTable.Columns.Count + 1];
                     DataTable destinationTable = DatabaseFactory.GetDataTable(table);
-                    for (int r = 0; r < tb.Rows.Count; r++)
+                    for (int r = 0; r < clipboardTable.Rows.Count; r++)
                     {
                         DataRow row = destinationTable.NewRow();
-                        GenericRow rw = tb.Rows[r];
-                        for (int i = 0; i < rw.Cells.Count; i++)
+                        GenericRow clipboardRow = clipboardTable.Rows[r];
+                        for (int i = 0; i < clipboardRow.Cells.Count; i++)
                         {
-                            objArray[i + 1] = rw.Cells[i].Value;
+                            values[i + 1] = clipboardRow.Cells[i].Value;
                         }
 
-                        row.ItemArray = objArray;
+                        row.ItemArray = values;
                         destinationTable.Rows.Add(row);
                     }
 
@@ -2902,8 +2902,8 @@ namespace Plugin.ProjectExplorer
             }
             else if (data.GetDataPresent(typeof(GenericTable).ToString()))
             {
-                GenericTable tb = (GenericTable)data.GetData(typeof(GenericTable).ToString());
-                if (tb == null)
+                GenericTable clipboardTable = (GenericTable)data.GetData(typeof(GenericTable).ToString());
+                if (clipboardTable == null)
                 {
                     menuTablePaste.Enabled = false;
                     menuDeviceTablePaste.Enabled = false;
@@ -2913,7 +2913,7 @@ namespace Plugin.ProjectExplorer
                     return;
                 }
 
-                DeviceTable table = ProjectExplorerCommandFacade.currentDevice == null ? null : ProjectExplorerCommandFacade.currentDevice.Tables.Find(p => p.Name == tb.Name);
+                DeviceTable table = ProjectExplorerCommandFacade.currentDevice == null ? null : ProjectExplorerCommandFacade.currentDevice.Tables.Find(p => p.Name == clipboardTable.Name);
                 if (table != null)
                 {
                     if (table.AutomaticImport)
