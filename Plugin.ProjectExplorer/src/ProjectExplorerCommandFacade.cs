@@ -2584,8 +2584,8 @@ namespace Plugin.ProjectExplorer
                         serializer.Serialize(writer, device);
                     }
 
-                    PermissionController controller2 = new PermissionController(directoryPath + "\\Properties.xml");
-                    controller2.Allow(FileSystemRights.FullControl);
+                    PermissionController devicePropertiesController = new PermissionController(directoryPath + "\\Properties.xml");
+                    devicePropertiesController.Allow(FileSystemRights.FullControl);
                     try
                     {
                         FileInfo[] files = new DirectoryInfo(directoryPath).GetFiles("*.txt");
@@ -2603,12 +2603,12 @@ namespace Plugin.ProjectExplorer
 
                     FileStream fs = File.Create(directoryPath + "\\" + device.HostName + ".txt");
                     fs.Close();
-                    PermissionController controller3 = new PermissionController(directoryPath + "\\" + device.HostName + ".txt");
-                    controller3.Allow(FileSystemRights.FullControl);
+                    PermissionController hostNameFileController = new PermissionController(directoryPath + "\\" + device.HostName + ".txt");
+                    hostNameFileController.Allow(FileSystemRights.FullControl);
                 }
 
-                PermissionController controller4 = new PermissionController(directoryPath + "\\Properties.xml");
-                controller4.Allow(FileSystemRights.FullControl);
+                PermissionController propertiesController = new PermissionController(directoryPath + "\\Properties.xml");
+                propertiesController.Allow(FileSystemRights.FullControl);
             }
             catch (Exception ex)
             {
