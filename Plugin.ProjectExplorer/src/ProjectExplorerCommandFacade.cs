@@ -3062,9 +3062,9 @@ namespace Plugin.ProjectExplorer
                     {
                         if (editorPlugin.Commands.CanExecute(plugin + ".CloseEditor"))
                         {
-                            foreach (Device currentDevice in ProjectExplorerCommandFacade.currentProject.Devices)
+                            foreach (Device device in ProjectExplorerCommandFacade.currentProject.Devices)
                             {
-                                foreach (DeviceTable table in currentDevice.Tables)
+                                foreach (DeviceTable table in device.Tables)
                                 {
                                     if (!editorPlugin.Commands.Execute<DeviceTable, bool>(plugin + ".CloseEditor", table))
                                     {
