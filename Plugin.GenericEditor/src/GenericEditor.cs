@@ -232,147 +232,147 @@ namespace Plugin.GenericEditor
                             col.DefaultValue = "kg";
                             break;
                         case DataTypeIEC.BOOL:
-                            DataGridViewCheckBoxColumn dgvcol = new DataGridViewCheckBoxColumn();
-                            dgvcol.DataPropertyName = col.Caption;
-                            dgvcol.HeaderText = col.Caption;
-                            dgvcol.Name = col.ColumnName;
-                            dgvcol.SortMode = DataGridViewColumnSortMode.Automatic;
-                            dataGridViewGeneric.Columns.Add(dgvcol);
+                            DataGridViewCheckBoxColumn checkBoxColumn = new DataGridViewCheckBoxColumn();
+                            checkBoxColumn.DataPropertyName = col.Caption;
+                            checkBoxColumn.HeaderText = col.Caption;
+                            checkBoxColumn.Name = col.ColumnName;
+                            checkBoxColumn.SortMode = DataGridViewColumnSortMode.Automatic;
+                            dataGridViewGeneric.Columns.Add(checkBoxColumn);
                             col.DefaultValue = false;
                             break;
                         case DataTypeIEC.STRING:
                         case DataTypeIEC.WSTRING:
-                            DataGridViewTextBoxColumn dgvcol2 = new DataGridViewTextBoxColumn();
-                            dgvcol2.DataPropertyName = col.Caption;
-                            dgvcol2.HeaderText = col.Caption;
-                            dgvcol2.Name = col.ColumnName;
-                            dgvcol2.MaxInputLength = dataSize;
-                            dataGridViewGeneric.Columns.Add(dgvcol2);
+                            DataGridViewTextBoxColumn stringColumn = new DataGridViewTextBoxColumn();
+                            stringColumn.DataPropertyName = col.Caption;
+                            stringColumn.HeaderText = col.Caption;
+                            stringColumn.Name = col.ColumnName;
+                            stringColumn.MaxInputLength = dataSize;
+                            dataGridViewGeneric.Columns.Add(stringColumn);
                             col.DefaultValue = "?";
                             break;
                         case DataTypeIEC.SINT:
                         case DataTypeIEC.INT:
-                            DataGridViewNumericBoxColumn dgvcol1 = new DataGridViewNumericBoxColumn();
-                            dgvcol1.DataPropertyName = col.Caption;
-                            dgvcol1.DecimalLength = 0;
-                            dgvcol1.HeaderText = col.Caption;
-                            dgvcol1.Name = col.ColumnName;
-                            dataGridViewGeneric.Columns.Add(dgvcol1);
+                            DataGridViewNumericBoxColumn intColumn = new DataGridViewNumericBoxColumn();
+                            intColumn.DataPropertyName = col.Caption;
+                            intColumn.DecimalLength = 0;
+                            intColumn.HeaderText = col.Caption;
+                            intColumn.Name = col.ColumnName;
+                            dataGridViewGeneric.Columns.Add(intColumn);
                             col.DefaultValue = 0;
-                            dgvcol1.SortMode = DataGridViewColumnSortMode.NotSortable;
+                            intColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
                             break;
                         case DataTypeIEC.UINT:
-                            DataGridViewNumericBoxColumn dgvcol3 = new DataGridViewNumericBoxColumn();
-                            dgvcol3.DataPropertyName = col.Caption;
-                            dgvcol3.DecimalLength = 0;
-                            dgvcol3.HeaderText = col.Caption;
-                            dgvcol3.Name = col.ColumnName;
-                            dgvcol3.AllowNegative = false;
-                            dataGridViewGeneric.Columns.Add(dgvcol3);
+                            DataGridViewNumericBoxColumn uintColumn = new DataGridViewNumericBoxColumn();
+                            uintColumn.DataPropertyName = col.Caption;
+                            uintColumn.DecimalLength = 0;
+                            uintColumn.HeaderText = col.Caption;
+                            uintColumn.Name = col.ColumnName;
+                            uintColumn.AllowNegative = false;
+                            dataGridViewGeneric.Columns.Add(uintColumn);
                             col.DefaultValue = 0;
-                            dgvcol3.SortMode = DataGridViewColumnSortMode.NotSortable;
+                            uintColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
                             break;
                         case DataTypeIEC.DINT:
                         case DataTypeIEC.UDINT:
                         case DataTypeIEC.ULINT:
-                            DataGridViewNumericBoxColumn dgvcol7 = new DataGridViewNumericBoxColumn();
-                            dgvcol7.DataPropertyName = col.Caption;
-                            dgvcol7.DecimalLength = 0;
-                            dgvcol7.HeaderText = col.Caption;
-                            dgvcol7.Name = col.ColumnName;
-                            dgvcol7.AllowNegative = false;
-                            dataGridViewGeneric.Columns.Add(dgvcol7);
+                            DataGridViewNumericBoxColumn dintColumn = new DataGridViewNumericBoxColumn();
+                            dintColumn.DataPropertyName = col.Caption;
+                            dintColumn.DecimalLength = 0;
+                            dintColumn.HeaderText = col.Caption;
+                            dintColumn.Name = col.ColumnName;
+                            dintColumn.AllowNegative = false;
+                            dataGridViewGeneric.Columns.Add(dintColumn);
                             col.DefaultValue = 0;
                             break;
                         case DataTypeIEC.LINT:
                         case DataTypeIEC.TIME:
                         case DataTypeIEC.LTIME:
-                            DataGridViewNumericBoxColumn dgvcol4 = new DataGridViewNumericBoxColumn();
-                            dgvcol4.DataPropertyName = col.Caption;
-                            dgvcol4.DecimalLength = 0;
-                            dgvcol4.HeaderText = col.Caption; dgvcol4.Name = col.ColumnName;
-                            dataGridViewGeneric.Columns.Add(dgvcol4);
+                            DataGridViewNumericBoxColumn lintColumn = new DataGridViewNumericBoxColumn();
+                            lintColumn.DataPropertyName = col.Caption;
+                            lintColumn.DecimalLength = 0;
+                            lintColumn.HeaderText = col.Caption; lintColumn.Name = col.ColumnName;
+                            dataGridViewGeneric.Columns.Add(lintColumn);
                             col.DefaultValue = 0;
                             break;
                         case DataTypeIEC.BYTE:
-                            DataGridViewNumericBoxColumn dgvcol5 = new DataGridViewNumericBoxColumn();
-                            dgvcol5.DataPropertyName = col.Caption;
-                            dgvcol5.DecimalLength = 0;
-                            dgvcol5.AllowNegative = false;
-                            dgvcol5.MaxInputLength = 3;
-                            dgvcol5.HeaderText = col.Caption;
-                            dgvcol5.Name = col.ColumnName;
-                            dataGridViewGeneric.Columns.Add(dgvcol5);
+                            DataGridViewNumericBoxColumn byteColumn = new DataGridViewNumericBoxColumn();
+                            byteColumn.DataPropertyName = col.Caption;
+                            byteColumn.DecimalLength = 0;
+                            byteColumn.AllowNegative = false;
+                            byteColumn.MaxInputLength = 3;
+                            byteColumn.HeaderText = col.Caption;
+                            byteColumn.Name = col.ColumnName;
+                            dataGridViewGeneric.Columns.Add(byteColumn);
                             col.DefaultValue = 0;
                             break;
                         case DataTypeIEC.REAL:
                         case DataTypeIEC.LREAL:
                         case DataTypeIEC.WEIGHT:
-                            DataGridViewNumericBoxColumn dgvcol6 = new DataGridViewNumericBoxColumn();
-                            dgvcol6.DataPropertyName = col.Caption;
-                            dgvcol6.DecimalLength = 6;
-                            dgvcol6.HeaderText = col.Caption;
-                            dgvcol6.Name = col.ColumnName;
-                            dataGridViewGeneric.Columns.Add(dgvcol6);
+                            DataGridViewNumericBoxColumn realColumn = new DataGridViewNumericBoxColumn();
+                            realColumn.DataPropertyName = col.Caption;
+                            realColumn.DecimalLength = 6;
+                            realColumn.HeaderText = col.Caption;
+                            realColumn.Name = col.ColumnName;
+                            dataGridViewGeneric.Columns.Add(realColumn);
                             col.DefaultValue = 0;
                             break;
                         case DataTypeIEC.WORD:
-                            DataGridViewNumericBoxColumn dgvcol0 = new DataGridViewNumericBoxColumn();
-                            dgvcol0.DataPropertyName = col.Caption;
-                            dgvcol0.DecimalLength = 3;
-                            dgvcol0.HeaderText = col.Caption;
-                            dgvcol0.Name = col.ColumnName;
-                            dataGridViewGeneric.Columns.Add(dgvcol0);
+                            DataGridViewNumericBoxColumn wordColumn = new DataGridViewNumericBoxColumn();
+                            wordColumn.DataPropertyName = col.Caption;
+                            wordColumn.DecimalLength = 3;
+                            wordColumn.HeaderText = col.Caption;
+                            wordColumn.Name = col.ColumnName;
+                            dataGridViewGeneric.Columns.Add(wordColumn);
                             col.DefaultValue = 0;
                             break;
                         case DataTypeIEC.DWORD:
-                            DataGridViewNumericBoxColumn dgvcol8 = new DataGridViewNumericBoxColumn();
-                            dgvcol8.DataPropertyName = col.Caption;
-                            dgvcol8.DecimalLength = 0;
-                            dgvcol8.HeaderText = col.Caption;
-                            dgvcol8.AllowNegative = false;
-                            dgvcol8.Name = col.ColumnName;
-                            dataGridViewGeneric.Columns.Add(dgvcol8);
+                            DataGridViewNumericBoxColumn dwordColumn = new DataGridViewNumericBoxColumn();
+                            dwordColumn.DataPropertyName = col.Caption;
+                            dwordColumn.DecimalLength = 0;
+                            dwordColumn.HeaderText = col.Caption;
+                            dwordColumn.AllowNegative = false;
+                            dwordColumn.Name = col.ColumnName;
+                            dataGridViewGeneric.Columns.Add(dwordColumn);
                             col.DefaultValue = 0;
                             break;
                         case DataTypeIEC.DATE:
-                            DataGridViewTimePickerColumn timeColumn = new DataGridViewTimePickerColumn();
-                            timeColumn.DataPropertyName = col.Caption;
-                            timeColumn.HeaderText = col.Caption;
-                            timeColumn.Name = col.ColumnName;
-                            timeColumn.SortMode = DataGridViewColumnSortMode.Automatic;
-                            dataGridViewGeneric.Columns.Add(timeColumn);
+                            DataGridViewTimePickerColumn dateColumn = new DataGridViewTimePickerColumn();
+                            dateColumn.DataPropertyName = col.Caption;
+                            dateColumn.HeaderText = col.Caption;
+                            dateColumn.Name = col.ColumnName;
+                            dateColumn.SortMode = DataGridViewColumnSortMode.Automatic;
+                            dataGridViewGeneric.Columns.Add(dateColumn);
                             col.DefaultValue = DateTime.Now;
                             DataGridViewCellStyle dataGridViewCellStyle = new DataGridViewCellStyle();
                             dataGridViewCellStyle.Format = "d";
                             dataGridViewCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
-                            timeColumn.DefaultCellStyle = dataGridViewCellStyle;
+                            dateColumn.DefaultCellStyle = dataGridViewCellStyle;
                             break;
                         case DataTypeIEC.TOD:
-                            DataGridViewTimePickerColumn timeColumn1 = new DataGridViewTimePickerColumn();
-                            timeColumn1.DataPropertyName = col.Caption;
-                            timeColumn1.HeaderText = col.Caption;
-                            timeColumn1.Name = col.ColumnName;
-                            timeColumn1.SortMode = DataGridViewColumnSortMode.Automatic;
-                            dataGridViewGeneric.Columns.Add(timeColumn1);
+                            DataGridViewTimePickerColumn timeOfDayColumn = new DataGridViewTimePickerColumn();
+                            timeOfDayColumn.DataPropertyName = col.Caption;
+                            timeOfDayColumn.HeaderText = col.Caption;
+                            timeOfDayColumn.Name = col.ColumnName;
+                            timeOfDayColumn.SortMode = DataGridViewColumnSortMode.Automatic;
+                            dataGridViewGeneric.Columns.Add(timeOfDayColumn);
                             col.DefaultValue = DateTime.Now;
                             DataGridViewCellStyle dataGridViewCellStyle1 = new DataGridViewCellStyle();
                             dataGridViewCellStyle1.Alignment = DataGridViewContentAlignment.MiddleRight;
                             dataGridViewCellStyle1.Format = "T";
-                            timeColumn1.DefaultCellStyle = dataGridViewCellStyle1;
+                            timeOfDayColumn.DefaultCellStyle = dataGridViewCellStyle1;
                             break;
                         case DataTypeIEC.DT:
-                            DataGridViewTimePickerColumn timeColumn2 = new DataGridViewTimePickerColumn();
-                            timeColumn2.DataPropertyName = col.Caption;
-                            timeColumn2.HeaderText = col.Caption;
-                            timeColumn2.Name = col.ColumnName;
-                            timeColumn2.SortMode = DataGridViewColumnSortMode.Automatic;
-                            dataGridViewGeneric.Columns.Add(timeColumn2);
+                            DataGridViewTimePickerColumn dateTimeColumn = new DataGridViewTimePickerColumn();
+                            dateTimeColumn.DataPropertyName = col.Caption;
+                            dateTimeColumn.HeaderText = col.Caption;
+                            dateTimeColumn.Name = col.ColumnName;
+                            dateTimeColumn.SortMode = DataGridViewColumnSortMode.Automatic;
+                            dataGridViewGeneric.Columns.Add(dateTimeColumn);
                             col.DefaultValue = DateTime.Now;
                             DataGridViewCellStyle dataGridViewCellStyle2 = new DataGridViewCellStyle();
                             dataGridViewCellStyle2.Alignment = DataGridViewContentAlignment.MiddleRight;
                             dataGridViewCellStyle2.Format = "G";
-                            timeColumn2.DefaultCellStyle = dataGridViewCellStyle2;
+                            dateTimeColumn.DefaultCellStyle = dataGridViewCellStyle2;
                             break;
                         case DataTypeIEC.NULL:
                             break;
