@@ -180,7 +180,7 @@ namespace Plugin.GenericEditor
                 {
                     DataGridViewColumn dgvcol = new DataGridViewTextBoxColumn();
                     dgvcol.DataPropertyName = col.Caption;
-                    ((DataGridViewTextBoxColumn)dgvcol).HeaderText = col.Caption;
+                    dgvcol.HeaderText = col.Caption;
                     dgvcol.Visible = false;
                     dgvcol.Name = col.ColumnName;
                     dataGridViewGeneric.Columns.Add(dgvcol);
@@ -189,7 +189,7 @@ namespace Plugin.GenericEditor
                 {
                     DataGridViewTextBoxColumn dgvcol = new DataGridViewTextBoxColumn();
                     dgvcol.DataPropertyName = col.Caption;
-                    ((DataGridViewTextBoxColumn)dgvcol).HeaderText = col.Caption;
+                    dgvcol.HeaderText = col.Caption;
                     dgvcol.Visible = false;
                     dgvcol.Name = col.ColumnName;
                     dataGridViewGeneric.Columns.Add(dgvcol);
@@ -199,10 +199,10 @@ namespace Plugin.GenericEditor
                 {
                     DataGridViewNumericBoxColumn dgvcol = new DataGridViewNumericBoxColumn();
                     dgvcol.DataPropertyName = col.Caption;
-                    ((DataGridViewTextBoxColumn)dgvcol).HeaderText = col.Caption;
+                    dgvcol.HeaderText = col.Caption;
                     dgvcol.Name = col.ColumnName;
                     dataGridViewGeneric.Columns.Add(dgvcol);
-                    ((DataGridViewTextBoxColumn)dgvcol).Visible = false;
+                    dgvcol.Visible = false;
                     col.DefaultValue = "0";
                 }
                 else

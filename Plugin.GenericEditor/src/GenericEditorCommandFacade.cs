@@ -141,7 +141,7 @@ namespace Plugin.GenericEditor
         {
             // Iterates a snapshot so that removing from the list does not alter the sequence being
             // enumerated. Only the first window with the GUID is removed.
-            GenericEditor[] editors = GenericEditors.ToArray() as GenericEditor[];
+            GenericEditor[] editors = GenericEditors.ToArray();
             foreach (GenericEditor editor in editors)
             {
                 if ((string)editor.Tag == GUID)
