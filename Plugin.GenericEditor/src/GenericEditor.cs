@@ -645,7 +645,7 @@ namespace Plugin.GenericEditor
                 GenericTable clipboardTable = new GenericTable();
                 clipboardTable.Name = currentTable.TableName;
                 clipboardTable.Application = deviceTable.Device.Application;
-                clipboardTable.ApplicationVersion = deviceTable.Device.ApplicationVersion; ;
+                clipboardTable.ApplicationVersion = deviceTable.Device.ApplicationVersion;
                 clipboardTable.DeviceName = deviceTable.Device.HostName;
                 for (int i = 1; i < currentTable.Columns.Count; i++)
                 {

@@ -158,7 +158,7 @@ namespace Plugin.GenericEditor
             IModule printModule = ModuleHandler.GetModuleInstance("PrintDataGrid");
             if (printModule != null)
             {
-                bool result = printModule.Commands.Execute<DataGridView, DeviceTable, bool>("PrintDataGrid.Print", dataGridView, deviceTable);
+                printModule.Commands.Execute<DataGridView, DeviceTable, bool>("PrintDataGrid.Print", dataGridView, deviceTable);
             }
         }
 
