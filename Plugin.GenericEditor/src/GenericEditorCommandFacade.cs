@@ -103,24 +103,24 @@ namespace Plugin.GenericEditor
                 }
             }
            
-            GenericEditor editor2 = new GenericEditor();
+            GenericEditor newEditor = new GenericEditor();
             
             // The second argument is true for this first load and false in RefreshEditor. A window
             // that fails to load is closed and never tracked.
-            if(!editor2.OpenTable(deviceTable, true))
+            if(!newEditor.OpenTable(deviceTable, true))
             {
-                editor2.Close();
-                editor2 = null;
+                newEditor.Close();
+                newEditor = null;
             }
             else
             {
                 DockPanel dockPanel = ModuleHandler.Host.GetDockPanel(); 
-                editor2.Text = deviceTable.Name + " - " + deviceTable.Device.HostName;
+                newEditor.Text = deviceTable.Name + " - " + deviceTable.Device.HostName;
                 // Every lookup compares Tag with deviceTable.GUID, so the Tag must hold the GUID
                 // before the window enters the list.
-                editor2.Tag = deviceTable.GUID;
-                editor2.Show(dockPanel);
-                GenericEditors.Add(editor2);
+                newEditor.Tag = deviceTable.GUID;
+                newEditor.Show(dockPanel);
+                GenericEditors.Add(newEditor);
             }            
             return true;
         }
