@@ -21,9 +21,9 @@ namespace Plugin.GenericEditor
         /// MEF calls this constructor and supplies the part exported as IModuleHandler.
         /// </summary>
         [ImportingConstructor]
-        public GenericEditorModule([Import(typeof(IModuleHandler))] IModuleHandler moduleHandler_)
+        public GenericEditorModule([Import(typeof(IModuleHandler))] IModuleHandler moduleHandler)
         {
-            GenericEditorCommandFacade.ModuleHandler = moduleHandler_;
+            GenericEditorCommandFacade.ModuleHandler = moduleHandler;
             RegisterCommands();
         }
 

@@ -16,9 +16,9 @@ namespace Plugin.GenericEditor
         private IModuleHandler _moduleHandler;
 
         [ImportingConstructor]
-        public PrintDataGridModule([Import(typeof(IModuleHandler))] IModuleHandler moduleHandler_)
+        public PrintDataGridModule([Import(typeof(IModuleHandler))] IModuleHandler moduleHandler)
         {
-            _moduleHandler = moduleHandler_;
+            _moduleHandler = moduleHandler;
             _commands.Register("PrintDataGrid.Print", new ModuleCommand<DataGridView, DeviceTable, bool>(PrintDataGridCommandFacade.Print));
         }
 
