@@ -905,14 +905,14 @@ namespace Plugin.GenericEditor
                             WeightUnit unit = EnumEx.GetValueFromDescription<WeightUnit>(Convert.ToString(e.Row[deviceColumn.Ident + "_unit"]));
                             double value = Convert.ToDouble(e.Row[deviceColumn.Ident]);
                             string xmlRaw = Convert.ToString(e.Row[deviceColumn.Ident + "_raw"]);
-                            Weight rawColumn = Serialize.XmlDeserializeFromString<Weight>(xmlRaw);
-                            if (rawColumn.Unit != unit || rawColumn.Value != value)
+                            Weight rawWeight = Serialize.XmlDeserializeFromString<Weight>(xmlRaw);
+                            if (rawWeight.Unit != unit || rawWeight.Value != value)
                             {
-                                rawColumn.Value = Convert.ToDouble(e.Row[deviceColumn.Ident]);
-                                rawColumn.Unit = unit;
-                                rawColumn.Update(true, true);
-                                e.Row[deviceColumn.Ident + "_raw"] = Serialize.XmlSerializeToString<Weight>(rawColumn);
-                                e.Row[deviceColumn.Ident + "_kg"] = rawColumn.ValueKg;
+                                rawWeight.Value = Convert.ToDouble(e.Row[deviceColumn.Ident]);
+                                rawWeight.Unit = unit;
+                                rawWeight.Update(true, true);
+                                e.Row[deviceColumn.Ident + "_raw"] = Serialize.XmlSerializeToString<Weight>(rawWeight);
+                                e.Row[deviceColumn.Ident + "_kg"] = rawWeight.ValueKg;
                             }
                         }
                     }
