@@ -210,8 +210,8 @@ namespace Plugin.GenericEditor
 
                 dataGridViewFilter[0, i].Value = name;
 
-                DataGridViewComboBoxCell cbCell = new DataGridViewComboBoxCell();
-                dataGridViewFilter[1, i] = cbCell;
+                DataGridViewComboBoxCell conditionCell = new DataGridViewComboBoxCell();
+                dataGridViewFilter[1, i] = conditionCell;
 
                 DataGridViewCellStyle rightAlignment = null;
                 DataGridViewNumericBoxCell numCell = null;
@@ -222,7 +222,7 @@ namespace Plugin.GenericEditor
                 switch (field.DataTypeIEC)
                 {
                     case DataTypeIEC.BOOL:
-                        cbCell.Items.AddRange(new object[] { "---", "=", "!=" });
+                        conditionCell.Items.AddRange(new object[] { "---", "=", "!=" });
 
                         DataGridViewCheckBoxCell boolCell = new DataGridViewCheckBoxCell();
                         boolCell.Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
@@ -243,7 +243,7 @@ namespace Plugin.GenericEditor
                         break;
                     case DataTypeIEC.LINT:
                     case DataTypeIEC.TOD:
-                        cbCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+                        conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
                         DataGridViewTextBoxCell textCell = new DataGridViewTextBoxCell();
                         dataGridViewFilter[2, i] = textCell;
                         if (condVal == null)
@@ -257,7 +257,7 @@ namespace Plugin.GenericEditor
                         dataGridViewFilter[3, i].ReadOnly = true;
                         break;
                     case DataTypeIEC.INT_BCD_UNSIGNED:
-                        cbCell.Items.AddRange(new object[] { "---", "=", "!=" });
+                        conditionCell.Items.AddRange(new object[] { "---", "=", "!=" });
                         numCell = new DataGridViewNumericBoxCell();
                         numCell.DecimalLength = 0;
                         if (condVal == null)
@@ -277,7 +277,7 @@ namespace Plugin.GenericEditor
                         break;
                     case DataTypeIEC.INT:
                     case DataTypeIEC.DINT:
-                        cbCell.Items.AddRange(new object[] { "---", "=", "!=" });
+                        conditionCell.Items.AddRange(new object[] { "---", "=", "!=" });
                         numCell = new DataGridViewNumericBoxCell();
                         numCell.DecimalLength = 0;
                         if (condVal == null)
@@ -299,7 +299,7 @@ namespace Plugin.GenericEditor
                     case DataTypeIEC.INT_TORQUE:
                     case DataTypeIEC.DINT_TORQUE:
                     case DataTypeIEC.SINT_TORQUE:
-                        cbCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+                        conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
                         numCell = new DataGridViewNumericBoxCell();
                         numCell.DecimalLength = 0;
                         if (condVal == null)
@@ -319,7 +319,7 @@ namespace Plugin.GenericEditor
                     case DataTypeIEC.USINT:
                     case DataTypeIEC.UINT:
                     case DataTypeIEC.UDINT:
-                        cbCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+                        conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
                         numCell = new DataGridViewNumericBoxCell();
                         numCell.DecimalLength = 0;
                         if (condVal == null)
@@ -338,7 +338,7 @@ namespace Plugin.GenericEditor
                         dataGridViewFilter[3, i].ReadOnly = true;
                         break;
                     case DataTypeIEC.BYTE:
-                        cbCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+                        conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
                         numCell = new DataGridViewNumericBoxCell();
                         numCell.DecimalLength = 0;
                         if (condVal == null)
@@ -357,7 +357,7 @@ namespace Plugin.GenericEditor
                         dataGridViewFilter[3, i].ReadOnly = true;
                         break;
                     case DataTypeIEC.WEIGHT:
-                        cbCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+                        conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
                         numCell = new DataGridViewNumericBoxCell();
                         numCell.DecimalLength = 6;
                         if (condVal == null)
@@ -373,23 +373,23 @@ namespace Plugin.GenericEditor
                         numCell.Style = rightAlignment;
                         dataGridViewFilter[2, i] = numCell;
 
-                        DataGridViewComboBoxCell cbUnitCell = new DataGridViewComboBoxCell();
-                        cbUnitCell.Items.AddRange(new object[] { "mg", "g", "kg", "t", "lb", "oz", "s", "l", "ml", "%", "pcs", "ct", "u5", "u6", "" });
+                        DataGridViewComboBoxCell unitCell = new DataGridViewComboBoxCell();
+                        unitCell.Items.AddRange(new object[] { "mg", "g", "kg", "t", "lb", "oz", "s", "l", "ml", "%", "pcs", "ct", "u5", "u6", "" });
                         if (condVal == null)
                         {
-                            cbUnitCell.Value = "kg";
+                            unitCell.Value = "kg";
                         }
                         else
                         {
-                            cbUnitCell.Value = ((Weight)condVal).Unit.GetAttributeOfType<DescriptionAttribute>().Description;
+                            unitCell.Value = ((Weight)condVal).Unit.GetAttributeOfType<DescriptionAttribute>().Description;
                         }
                         rightAlignment = new DataGridViewCellStyle();
                         rightAlignment.Alignment = DataGridViewContentAlignment.MiddleLeft;
-                        cbUnitCell.Style = rightAlignment;
-                        dataGridViewFilter[3, i] = cbUnitCell;
+                        unitCell.Style = rightAlignment;
+                        dataGridViewFilter[3, i] = unitCell;
                         break;
                     case DataTypeIEC.REAL:
-                        cbCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+                        conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
                         numCell = new DataGridViewNumericBoxCell();
                         numCell.DecimalLength = 6;
                         if (condVal == null)
@@ -407,7 +407,7 @@ namespace Plugin.GenericEditor
                         dataGridViewFilter[3, i].ReadOnly = true;
                         break;
                     case DataTypeIEC.LREAL:
-                        cbCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+                        conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
                         numCell = new DataGridViewNumericBoxCell();
                         numCell.DecimalLength = 3;
                         if (condVal == null)
@@ -425,7 +425,7 @@ namespace Plugin.GenericEditor
                         dataGridViewFilter[3, i].ReadOnly = true;
                         break;
                     case DataTypeIEC.DT:
-                        cbCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+                        conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
                         timeCell = new DataGridViewTimePickerBoxCell();
                         if (condVal == null)
                         {
@@ -443,7 +443,7 @@ namespace Plugin.GenericEditor
                         dataGridViewFilter[3, i].ReadOnly = true;
                         break;
                     case DataTypeIEC.UINT_HOURS:
-                        cbCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+                        conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
                         numCell = new DataGridViewNumericBoxCell();
                         numCell.DecimalLength = 0;
                         if (condVal == null)
@@ -462,7 +462,7 @@ namespace Plugin.GenericEditor
                         dataGridViewFilter[3, i].ReadOnly = true;
                         break;
                     case DataTypeIEC.TIME:
-                        cbCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+                        conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
                         timeCell = new DataGridViewTimePickerBoxCell();
                         if (condVal == null)
                         {
@@ -480,7 +480,7 @@ namespace Plugin.GenericEditor
                         dataGridViewFilter[3, i].ReadOnly = true;
                         break;
                     case DataTypeIEC.TIME_LONG:
-                        cbCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
+                        conditionCell.Items.AddRange(new object[] { "---", "<", "<=", ">", ">=", "=", "!=" });
                         timeCell = new DataGridViewTimePickerBoxCell();
                         if (condVal == null)
                         {
@@ -499,7 +499,7 @@ namespace Plugin.GenericEditor
                         break;
                 }
 
-                cbCell.Value = field.ConditionType.GetAttributeOfType<DescriptionAttribute>().Description;
+                conditionCell.Value = field.ConditionType.GetAttributeOfType<DescriptionAttribute>().Description;
                 i++;
             }
         }
